@@ -221,18 +221,18 @@ public class GameUI : MonoBehaviour
     /// </summary>
     private void onBoutOver()
     {
-        if (GameControler.Instance.GameState == GameState.GAME_OVER)
+        if (GameControler.Instance.GameState == GameControler.STATE_FAIL)
         {
             GameControler.Instance.failPanel.OpenView("没有可以相连的元素");
         }
         else if (isDoneGoal)
         {
-            GameControler.Instance.GameState = GameState.GAME_SUCCESS;
+            GameControler.Instance.GameState = GameControler.STATE_SUCC;
             GameControler.Instance.succPanel.Open();
         }
         else if (step <= 0)
         {
-            GameControler.Instance.GameState = GameState.GAME_OVER;
+            GameControler.Instance.GameState = GameControler.STATE_FAIL;
             GameControler.Instance.stepDonePanel.Open();
         }
     }
@@ -261,9 +261,9 @@ public class GameUI : MonoBehaviour
         // new value right away.
         TweenParms parms = new TweenParms().Prop("StepValue", this.step).Ease(EaseType.Linear);
         HOTween.To(this, 0.3f, parms);
-        if (this.step > 0 && GameControler.Instance.GameState != GameState.GAME_PLAY)
+        if (this.step > 0 && GameControler.Instance.GameState != GameControler.STATE_RUN)
         {
-            GameControler.Instance.GameState = GameState.GAME_PLAY;
+            GameControler.Instance.GameState = GameControler.STATE_RUN;
             ProcessManager.Instance.KeepGame();
         }
     }
@@ -335,7 +335,7 @@ public class GameUI : MonoBehaviour
                 hasItem.Add(item.id, useNum);
             }
         }
-        if (item.logic == (int)ItemLogic.STEP_ADD)
+        if (item.logic == Constants.ITEM_LOGIC_STEP)
         {
             UpdateGoal((int)TargetType.STEP, useNum);
         }
@@ -405,11 +405,11 @@ public class GameUI : MonoBehaviour
         {
             return;
         }
-        if (item.type == ItemType.FIGHT)//战斗道具特效
+        if (item.type == Constants.ITEM_TYPE_FIGHT)//战斗道具特效
         {
             PlayFightEffect(objV3, item, itemNum);
         }
-        else if (item.type == ItemType.STEP)//增加步数道具特效
+        else if (item.type == Constants.ITEM_TYPE_STEP)//增加步数道具特效
         {
             PlayStepEffect(objV3, item, itemNum);
         }
@@ -476,7 +476,7 @@ public class GameUI : MonoBehaviour
         uiSpr.depth = 10000;
         lbl.text = "+" + itemNum;
         // Summoner stones hide the "+n" label.
-        if (item.logic == (int)ItemLogic.SUMMONER_STONE)//召唤师符石不显示+1字样
+        if (item.logic == Constants.ITEM_LOGIC_GETPET)//召唤师符石不显示+1字样
         {
             lbl.gameObject.SetActive(false);
         }
@@ -512,12 +512,12 @@ public class GameUI : MonoBehaviour
         int itemNum = (int)((object[])te.parms)[1];
         GameObject itemObj = ((object[])te.parms)[2] as GameObject;
         Destroy(itemObj);
-        if (item.type == ItemType.FIGHT)
+        if (item.type == Constants.ITEM_TYPE_FIGHT)
         {
             ItemView itemView = ItemViewManager.Instance.GetItemView(item.id);
             itemView.UpdateTempItem(itemNum);
         }
-        else if (item.type == ItemType.STEP)
+        else if (item.type == Constants.ITEM_TYPE_STEP)
         {
             AddStep(int.Parse(item.logicParam) * itemNum);
         }

@@ -1,0 +1,421 @@
+// The engine player's part, headless: registers the scenes and the prefabs that must hold a given
+// game class, loads the boot scene and runs frames, reading commands from standard input or a file
+// (../shared/DESIGN.md, "The host"). It holds no game logic.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+    const float Step = 1f / 30f;
+    static readonly Assembly game = typeof(App).Assembly;
+
+    public static int Main(string[] args)
+    {
+        Console.OutputEncoding = Encoding.UTF8;
+        string data = null, script = null;
+        for (int i = 0; i < args.Length; i++)
+        {
+            if (args[i] == "--data") data = args[++i];
+            else if (args[i] == "--seed") UnityEngine.Random.generator = new System.Random(int.Parse(args[++i]));
+            else script = args[i];
+        }
+        if (data != null) Engine.persistentDataPath = Path.GetFullPath(data);
+        Directory.CreateDirectory(Engine.persistentDataPath);
+        Register();
+        Engine.LoadLevel("boot");
+        Engine.Frame(Step);
+
+        TextReader input = script == null ? Console.In : new StreamReader(script);
+        string line;
+        while (!Engine.quitRequested && (line = input.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            try { Run(line); }
+            catch (Exception e) { Console.WriteLine("! " + e.Message); }
+        }
+        // As when the player's process ends: the game's save thread does not keep it alive.
+        Environment.Exit(0);
+        return 0;
+    }
+
+    static void Frames(int n) { for (int i = 0; i < n && !Engine.quitRequested; i++) Engine.Frame(Step); }
+
+    static void Run(string line)
+    {
+        int sp = line.IndexOf(' ');
+        string cmd = sp < 0 ? line : line.Substring(0, sp), arg = sp < 0 ? null : line.Substring(sp + 1).Trim();
+        switch (cmd)
+        {
+            case "frames": Frames(int.Parse(arg)); return;
+            case "wait": Frames((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / Step)); return;
+            case "tree": Tree(arg); return;
+            case "click": Send(arg, "OnClick", null); break;
+            case "press": Send(arg, "OnPress", true); break;
+            case "over": Send(arg, "OnDragOver", null); break;
+            case "release": Send(arg, "OnPress", false); break;
+            case "touch":
+                GameObject go = Find(arg);
+                Engine.Guard(() => EasyTouch.Tap(go, Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : new Vector2()));
+                break;
+            case "call": Call(arg); break;
+            case "add":
+                int last = arg.LastIndexOf(' ');
+                Add(arg.Substring(0, last), arg.Substring(last + 1));
+                break;
+            case "key": Engine.PressKey(arg == "home" ? KeyCode.Home : KeyCode.Escape); break;
+            case "quit": Engine.Quit(); return;
+            default: throw new ArgumentException("unknown command: " + cmd);
+        }
+        Frames(1);
+    }
+
+    static GameObject Find(string path)
+    {
+        GameObject go = Engine.FindPath(path);
+        if (go == null) throw new ArgumentException("no object " + path);
+        return go;
+    }
+
+    /// <summary>An NGUI message, as UICamera sends it to the object under the touch.</summary>
+    static void Send(string path, string message, object arg)
+    {
+        GameObject go = Find(path);
+        if (!go.activeInHierarchy) throw new ArgumentException(path + " is not active");
+        Engine.Guard(() => go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver));
+    }
+
+    /// <summary>A public method that the editor would have wired to a button: Component.method [args].</summary>
+    static void Call(string line)
+    {
+        string[] w = line.Split(' ');
+        int k = w.Length - 1;
+        while (k > 0 && (!w[k].Contains(".") || Engine.FindPath(string.Join(" ", w, 0, k)) == null)) k--;
+        GameObject go = Find(string.Join(" ", w, 0, Math.Max(k, 1)));
+        string[] cm = w[k].Split('.');
+        string[] args = w.Skip(k + 1).ToArray();
+        Component c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == cm[0]);
+        if (c == null) throw new ArgumentException(go.name + " has no " + cm[0]);
+        MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .FirstOrDefault(x => x.Name == cm[1] && x.GetParameters().Length == args.Length);
+        if (m == null) throw new ArgumentException(cm[0] + " has no public " + cm[1] + " with " + args.Length + " arguments");
+        object[] values = m.GetParameters().Select((p, i) => System.Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        Engine.Guard(() => m.Invoke(c, values));
+    }
+
+    static void Add(string path, string typeName)
+    {
+        Type t = game.GetType(typeName) ?? typeof(Engine).Assembly.GetType(typeName);
+        if (t == null) throw new ArgumentException("no component " + typeName);
+        GameObject go = Engine.FindPath(path);
+        if (go == null)
+        {
+            Transform parent = null;
+            foreach (string part in path.Split('/'))
+            {
+                GameObject next = parent == null ? Engine.FindPath(part) : parent.Find(part)?.gameObject;
+                if (next == null) { next = new GameObject(part); if (parent != null) next.transform.SetParent(parent, false); }
+                parent = next.transform;
+            }
+            go = parent.gameObject;
+        }
+        Engine.Guard(() => go.AddComponent(t));
+    }
+
+    /// <summary>The active hierarchy, with components, labels' text and sprites' names.</summary>
+    static void Tree(string path)
+    {
+        IEnumerable<GameObject> roots = path == null ? Engine.Roots() : new[] { Find(path) };
+        foreach (GameObject r in roots) Tree(r, 0);
+    }
+
+    static void Tree(GameObject go, int depth)
+    {
+        if (!go.activeInHierarchy) return;
+        StringBuilder sb = new StringBuilder(new string(' ', depth * 2)).Append(go.name);
+        List<string> comps = new List<string>();
+        foreach (Component c in go.GetComponents<Component>())
+        {
+            if (c is Transform) continue;
+            string s = c.GetType().Name;
+            if (c is UILabel) s += " \"" + ((UILabel)c).text + "\"";
+            if (c is UISprite && !string.IsNullOrEmpty(((UISprite)c).spriteName)) s += " '" + ((UISprite)c).spriteName + "'";
+            if (c is UIBase && !string.IsNullOrEmpty(((UIBase)c).sysName)) s += " <" + ((UIBase)c).sysName + ">";
+            comps.Add(s);
+        }
+        if (comps.Count > 0) sb.Append(" [").Append(string.Join(", ", comps)).Append("]");
+        Console.WriteLine(sb);
+        foreach (Transform t in go.transform) Tree(t.gameObject, depth + 1);
+    }
+
+    // ---------------- scenes ----------------
+
+    static GameObject Obj(string name, Transform parent, params Type[] comps)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        foreach (Type t in comps) go.AddComponent(t);
+        return go;
+    }
+
+    static T Comp<T>(string name, Transform parent, Action<T> init = null) where T : Component
+    {
+        T c = Obj(name, parent, typeof(T)).GetComponent<T>();
+        if (init != null) init(c);
+        return c;
+    }
+
+    static T[] Many<T>(Transform parent, string prefix, int n, Action<T, int> init = null) where T : Component
+    {
+        T[] a = new T[n];
+        for (int i = 0; i < n; i++)
+        {
+            int k = i;
+            a[i] = Comp<T>(prefix + i, parent, c => { if (init != null) init(c, k); });
+        }
+        return a;
+    }
+
+    static void Register()
+    {
+        Engine.RegisterScene("boot", Boot);
+        Engine.RegisterScene(GameService.MAP_SCENE, Map);
+        Engine.RegisterScene(GameService.LEVEL_SCENE, Level);
+        Engine.RegisterScene("Test", () => { });
+        Engine.RegisterScene("Test2", () => { });
+        Prefabs();
+    }
+
+    static void Boot()
+    {
+        GameObject uiRoot = Obj("UI Root", null);
+        LoginPanel login = uiRoot.AddComponent<LoginPanel>();
+        GameObject observer = Obj("AppObserver", null, typeof(App));
+        observer.SetActive(false);
+        Comp<Bootstrap>("Bootstrap", null, b =>
+        {
+            b.appObserver = observer;
+            b.loginPanel = login;
+            b.appUpdatePanel = Obj("UpdatePanel", uiRoot.transform);
+            b.appUpdatePanel.SetActive(false);
+            b.appRebootPanel = Obj("RebootPanel", uiRoot.transform);
+            b.appRebootPanel.SetActive(false);
+        });
+    }
+
+    static readonly string[][] Panels =
+    {
+        new[] { "Main", "UIMainPanel" }, new[] { "Start", "UIStartPanel" }, new[] { "MsgBox", "UIMsgBoxPanel" },
+        new[] { "Shop", "UIShopPanel" }, new[] { "BuyEnergy", "UIBuyEnergyPanel" }, new[] { "ExchangeResult", "UIExchangeCodeResultPanel" },
+        new[] { "PetLevelUp", "UIPetLevelUpPanel" }, new[] { "PetStarUp", "UIPetStarUpPanel" }, new[] { "BuyPet", "UIEggPanel" },
+        new[] { "Pet", "UIPetPanel" }, new[] { "Star", "StarExchangePanel" }, new[] { "Sign", "UISignInPanel" },
+        new[] { "Setting", "UISettingPanel" }, new[] { "Bag", "UIBagPanel" }, new[] { "ExchangeCode", "UIExchangeCodePanel" },
+    };
+
+    static void Map()
+    {
+        Obj("AppObserver", null, typeof(App));
+        GameObject uiRoot = Obj("UI Root", null);
+        Camera uiCamera = Comp<Camera>("Camera", uiRoot.transform);
+        uiCamera.gameObject.AddComponent<UICamera>();
+        GameObject controler = Obj("UIControler", uiRoot.transform, typeof(UIControler));
+        foreach (string[] p in Panels)
+        {
+            UIBase panel = (UIBase)Obj(p[0], controler.transform, game.GetType(p[1])).GetComponent(game.GetType(p[1]));
+            panel.sysName = p[0];
+        }
+        UIMainPanel main = controler.transform.Find("Main").GetComponent<UIMainPanel>();
+        main.uiCamera = uiCamera;
+        string[] buttons = { "btnStar", "btnEgg", "btnSign", "btnExchangeCode", "btnSetting", "btnBag", "btnPet", "btnShop" };
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            int id = i + 1;
+            typeof(UIMainPanel).GetField(buttons[i]).SetValue(main, Comp<UISysBtn>(buttons[i], main.transform, b => b.uiId = id));
+        }
+        UIStartPanel start = controler.transform.Find("Start").GetComponent<UIStartPanel>();
+        start.stars = Many<UIStartStar>(start.transform, "star", 3);
+        start.goalsSprite = Many<UISprite>(start.transform, "goal", 5);
+        start.petGrids = Comp<UIGrid>("petGrids", start.transform);
+        for (int i = 0; i < 5; i++)
+        {
+            UIStartPetChoose choose = Comp<UIStartPetChoose>("choose" + (i + 1), start.petGrids.transform);
+            choose.transform.localPosition = new Vector3(i * 100, 0);
+            for (int k = 0; k < 3; k++) Comp<UIStartPetChooseCell>("cell" + k, choose.transform).transform.localPosition = new Vector3(0, -k * 100);
+        }
+        UIPetPanel pets = controler.transform.Find("Pet").GetComponent<UIPetPanel>();
+        pets.colors = Many<UIPetColor>(pets.transform, "color", 5, (c, i) => c.color = i + 1);
+
+        MapCamera mapCamera = Comp<MapCamera>("MapCamera", null, c =>
+        {
+            c.realCamera = Comp<Camera>("Camera", c.transform);
+            c.realCamera.gameObject.AddComponent<AudioListener>();
+        });
+        Comp<MapControler>("MapControler", null, m =>
+        {
+            m.mapCamera = mapCamera;
+            m.point_open1 = PointPrefab("point_open1", 1);
+            m.point_open2 = PointPrefab("point_open2", 3);
+            m.point_close1 = PointPrefab("point_close1", 1);
+            m.point_close2 = PointPrefab("point_close2", 3);
+            for (int i = 1; i <= Data.ConfigData.MAX_POINT; i++)
+                Obj("point" + i, m.transform).transform.localPosition = new Vector3(0, i * 2f, 0);
+        });
+        Obj("MainGuidance", uiRoot.transform, typeof(MainGuidance));
+        Obj("UITopPanel", uiRoot.transform, typeof(UITopPanel));
+        Obj("GameEffectXing", uiRoot.transform, typeof(GameEffectXing));
+    }
+
+    /// <summary>A map point prefab: MapLevelPoint with its star renderers.</summary>
+    static GameObject PointPrefab(string name, int stars)
+    {
+        GameObject go = Engine.BuildAsset(name, typeof(MapLevelPoint), typeof(BoxCollider));
+        MapLevelPoint p = go.GetComponent<MapLevelPoint>();
+        p.m_star1 = new Sprite { name = "star1" };
+        p.m_star2 = new Sprite { name = "star2" };
+        p.m_texture2d = new Texture2D { name = "gate_num" };
+        p.m_stars = new SpriteRenderer[stars];
+        for (int i = 0; i < stars; i++)
+        {
+            GameObject s = Engine.BuildAsset("star" + i, typeof(SpriteRenderer));
+            s.transform.SetParent(go.transform, false);
+            p.m_stars[i] = s.GetComponent<SpriteRenderer>();
+        }
+        return go;
+    }
+
+    static void Level()
+    {
+        Obj("AppObserver", null, typeof(App));
+        GameObject uiRoot = Obj("UI Root", null);
+        GameObject camera = Obj("Camera", uiRoot.transform, typeof(Camera), typeof(UICamera));
+        Comp<SceneManager>("SceneManager", null, s => s.m_taizis = Enumerable.Range(1, 5).Select(i => Obj("taizi" + i, s.transform)).ToArray());
+        Obj("AttackManager", uiRoot.transform, typeof(AttackManager));
+        Many<ItemView>(Obj("ItemViewManager", uiRoot.transform, typeof(ItemViewManager)).transform, "item", 5);
+        Obj("ItemUseView", uiRoot.transform, typeof(ItemUseView));
+        Obj("FallManager", uiRoot.transform, typeof(FallManager));
+        Obj("GoalPanel", uiRoot.transform, typeof(GoalPanel));
+        GamePanel panel = Comp<GamePanel>("GamePanel", uiRoot.transform, p =>
+        {
+            p.lineX = -400; p.lineY = 300; p.lineW = 100; p.lineH = -100;
+        });
+        for (int i = 0; i < 9; i++)
+        {
+            int col = i;
+            Comp<ElementSpawn>("ElementSpawn" + i, panel.transform, s => s.m_index = col);
+        }
+        GameUI ui = Comp<GameUI>("GameUI", uiRoot.transform);
+        ui.GoalPanels = Many<GoalItem2>(ui.transform, "goal", 5);
+        GameControler gc = camera.AddComponent<GameControler>();
+        gc.gamePanel = panel;
+        gc.gameUI = ui;
+        gc.DefaultLevel = 1;
+    }
+
+    // ---------------- prefabs ----------------
+
+    static void Prefabs()
+    {
+        foreach (string name in new[] { "AppExitPanel", "AppPayChoosePanel", "AppPayWOPanel", "AppTipPanel" })
+            Engine.RegisterPrefab("AppPanel/" + name, p => Engine.BuildAsset(name, game.GetType(name)));
+        Dictionary<string, Type> controls = new Dictionary<string, Type>
+        {
+            { "Guidance1", typeof(GuidanceView1) }, { "Guidance2", typeof(GuidanceView2) }, { "Guidance3", typeof(GuidanceView3) },
+            { "Guidance4", typeof(GuidanceView4) }, { "Hint", typeof(UIHintView) }, { "Loading", typeof(UILoadingView) },
+            { "MainGuidanceView", typeof(MainGuidanceView) }, { "BeginGuidanceView", typeof(BeginGuidanceView) },
+            { "Knocking", typeof(KnockingView) }, { "MonsterHP", typeof(MonsterHP) }, { "Shield", typeof(ShieldView) }, { "Tips", typeof(TipsView) },
+        };
+        foreach (KeyValuePair<string, Type> c in controls)
+            Engine.RegisterPrefab("UIControl/Control-" + c.Key, p => Engine.BuildAsset("Control-" + c.Key, Tiers, c.Value));
+        Engine.RegisterPrefab("Spine/pet/", p => Spine(p, typeof(PetView)));
+        Engine.RegisterPrefab("Spine/monster/", p => Spine(p, typeof(MonsterView)));
+        Engine.RegisterPrefab("Scene/", ScenePrefab);
+        Engine.RegisterPrefab("Audio/", p => new AudioClip { name = p.Substring(p.LastIndexOf('/') + 1) });
+        Engine.RegisterPrefab("BeginGuidance/", p => new Texture2D { name = p.Substring(p.LastIndexOf('/') + 1) });
+        Engine.RegisterFolder("BeginGuidance/", () => new[] { "0", "1", "2" });
+        Engine.RegisterPrefab("EleType/", ElementPrefab);
+        Engine.RegisterFolder("EleType/", () =>
+        {
+            List<string> names = Data.ElementData.datas.Values.Select(e => "ElePrefab_" + e.type + "_" + e.displayType).ToList();
+            names.AddRange(Data.WallData.datas.Values.Select(w => "EleWall_" + w.direction));
+            names.Add("ElementRound");
+            return names.Distinct();
+        });
+    }
+
+    /// <summary>The label scales and pulse speeds per combo tier that the HP and knocking views hold.</summary>
+    static void Tiers(GameObject go)
+    {
+        float[] scales = { 1f, 1.1f, 1.2f, 1.3f, 1.4f, 1.5f };
+        MonsterHP hp = go.GetComponent<MonsterHP>();
+        if (hp != null) hp.m_scaleMultiple = scales;
+        KnockingView k = go.GetComponent<KnockingView>();
+        if (k != null) { k.m_scaleMultiple = scales; k.m_tweenSpeed = new[] { 1f, 1.5f, 2f, 2.5f, 3f }; }
+    }
+
+    static readonly Dictionary<int, Type> elementTypes = game.GetTypes()
+        .Where(t => typeof(Element).IsAssignableFrom(t) && t.GetField("TYPE", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly) != null)
+        .ToDictionary(t => (int)t.GetField("TYPE", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly).GetValue(null));
+
+    static UnityEngine.Object ElementPrefab(string path)
+    {
+        string name = path.Substring(path.LastIndexOf('/') + 1);
+        if (name.StartsWith("ElePrefab_") || name.StartsWith("EleWall_"))
+            return Engine.BuildAsset(name, go =>
+            {
+                GameObj e = go.GetComponent<GameObj>();
+                e.m_atlas1 = Engine.BuildAsset("atlas1", typeof(UIAtlas)).GetComponent<UIAtlas>();
+                e.m_atlas2 = Engine.BuildAsset("atlas2", typeof(UIAtlas)).GetComponent<UIAtlas>();
+                go.GetComponent<UISprite>().atlas = e.m_atlas1;
+                e.MBoxCollider = go.GetComponent<BoxCollider>();
+            }, name.StartsWith("EleWall_") ? typeof(Wall) : elementTypes[int.Parse(name.Split('_')[1])], typeof(UISprite), typeof(BoxCollider));
+        return Engine.BuildAsset(name, typeof(UISprite));
+    }
+
+    /// <summary>A Spine character: the view, its BFSpineAnimation and the skeleton standing by default.</summary>
+    static UnityEngine.Object Spine(string path, Type view)
+    {
+        return Engine.BuildAsset(path.Substring(path.LastIndexOf('/') + 1), go =>
+        {
+            SkeletonAnimation skeleton = go.GetComponent<SkeletonAnimation>();
+            skeleton.animationName = PetView.SA_STAND;
+            BFSpineAnimation spine = go.GetComponent<BFSpineAnimation>();
+            spine.sAnimation = skeleton;
+            spine.defaultAnimation = PetView.SA_STAND;
+            view.GetField("spineAnimation").SetValue(go.GetComponent(view), spine);
+        }, view, typeof(BFSpineAnimation), typeof(SkeletonAnimation));
+    }
+
+    /// <summary>A fight scene: a stand per monster position, the skybox camera and a camera path stopping at each.</summary>
+    static UnityEngine.Object ScenePrefab(string path)
+    {
+        Data.Scene scene = Data.SceneData.datas.Values.FirstOrDefault(s => s.resource == path);
+        int positions = scene == null ? 3 : scene.totalFightPos;
+        GameObject go = Engine.BuildAsset(path.Substring(path.LastIndexOf('/') + 1));
+        Engine.BuildAsset("SkyboxCamera", typeof(Camera)).transform.SetParent(go.transform, false);
+        GameObject pathObj = Engine.BuildAsset("CameraPath", typeof(CameraPath), typeof(CameraPathAnimator), typeof(CameraPathEventList));
+        pathObj.transform.SetParent(go.transform, false);
+        CameraPathEventList events = pathObj.GetComponent<CameraPathEventList>();
+        pathObj.GetComponent<CameraPath>().eventList = events;
+        for (int i = 1; i <= positions; i++)
+        {
+            GameObject stand = Engine.BuildAsset("monster_" + i);
+            stand.transform.SetParent(go.transform, false);
+            stand.transform.localPosition = new Vector3(0, 0, i * 10f);
+            Engine.BuildAsset("GameObject").transform.SetParent(stand.transform, false);
+            GameObject stop = Engine.BuildAsset("event" + i, typeof(CameraPathEvent));
+            stop.transform.SetParent(pathObj.transform, false);
+            stop.transform.localPosition = new Vector3(0, 0, i * 10f - 5f);
+            CameraPathEvent e = stop.GetComponent<CameraPathEvent>();
+            e.percent = (float)i / (positions + 1);
+            events.points.Add(e);
+        }
+        return go;
+    }
+}

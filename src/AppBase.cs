@@ -1,0 +1,6 @@
+/// <summary>
+/// The namespace UIStartPanel imports; the app's base classes (UIBase, AppPanel) are global.
+/// </summary>
+namespace AppBase
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised when an effect is over.
+/// </summary>
+public delegate void EffectOverEvent();

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Asks the center server for the game server's address and keeps it in Constants.GAME_SERVER_URL,
+/// which HttpServerAPI's requests use. Until it answers they go to Constants.API_SERVER_URL.
+/// </summary>
+public static class HttpCenterAPI
+{
+	public static void getGameServerInfo ()
+	{
+		WWW www = new WWW (Constants.CENTER_SERVER_URL + "?packinfo=" + Constants.VERSION + "_" + Constants.SDK_GROUP + "_" + Constants.CHANNEL);
+		WWWPoller.wait (www, () => {
+			if (!string.IsNullOrEmpty (www.error)) {
+				Debug.Log ("center: " + www.error);
+				return;
+			}
+			JSONObject jo = new JSONObject (www.text);
+			jo.GetField (ref Constants.GAME_SERVER_URL, "url", null);
+			Debug.Log ("game server: " + Constants.GAME_SERVER_URL);
+		});
+	}
+}

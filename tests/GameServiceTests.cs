@@ -1,0 +1,55 @@
+using Data;
+using Xunit;
+
+[Collection("in-process")]
+public class GameServiceTests
+{
+    public GameServiceTests() { InProcess.Start(); }
+
+    [Fact]
+    public void ServicesAreMadeOnceAndReRegisteredAfterASceneChange()
+    {
+        GameService gs = GameService.Instance;
+        AccountService account = gs.AccountService;
+        int handlers = InProcess.Handlers(gs, "endPlayLevelEvent");
+
+        gs.onSceneChange();
+        Assert.Equal(0, InProcess.Handlers(gs, "endPlayLevelEvent"));
+        gs.registerServices();
+
+        Assert.Same(account, gs.AccountService);
+        Assert.Equal(handlers, InProcess.Handlers(gs, "endPlayLevelEvent"));
+    }
+
+    [Fact]
+    public void TheAccountIsReadyBeforeTheOtherServicesStart()
+    {
+        Assert.NotNull(Account.player);
+        Assert.Equal(ConfigData.MAX_ENERGY, Account.player.energy);
+        Assert.Equal(ConfigData.DEF_GOLD, Account.player.gold);
+        Assert.NotEmpty(Account.myPets);
+    }
+
+    [Fact]
+    public void ServicesTickOnceASecond()
+    {
+        Account.player.energy = ConfigData.MAX_ENERGY - 1;
+        int ticks = 0;
+        EnergeCDEvent count = s => ticks++;
+        GameService.Instance.energeCDEvent += count;
+        InProcess.Run(3.05f);
+        GameService.Instance.energeCDEvent -= count;
+        Account.player.energy = ConfigData.MAX_ENERGY;
+        Assert.InRange(ticks, 3, 4);
+    }
+
+    [Fact]
+    public void StartingALevelKeepsItsPointForTheLevelScene()
+    {
+        MapPoint point = new MapPoint { id = 2, levelId = 2, star = 1 };
+        GameService.Instance.onStartPlayLevel(point);
+        Assert.Same(point, GameService.Instance.getCurrentPlayMapPoint());
+        UnityEngine.Engine.Frame(1f / 30f);
+        Assert.Equal(GameService.LEVEL_SCENE, UnityEngine.Application.loadedLevelName);
+    }
+}
