@@ -315,6 +315,9 @@ public static class Program
         GameControler gc = camera.AddComponent<GameControler>();
         gc.gamePanel = panel;
         gc.gameUI = ui;
+        gc.succPanel = Comp<SuccPanel>("succPanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.spoilItems = Many<SpoilsView>(p.transform, "spoil", 6); });
+        gc.failPanel = Comp<FailPanel>("failPanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.spoilItems = Many<SpoilsView>(p.transform, "spoil", 6); });
+        gc.stepDonePanel = Comp<StepDonePanel>("stepDonePanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.goalItems = Many<GoalItem2>(p.transform, "goal", 5); });
         gc.DefaultLevel = 1;
     }
 
@@ -353,9 +356,9 @@ public static class Program
     static void Tiers(GameObject go)
     {
         float[] scales = { 1f, 1.1f, 1.2f, 1.3f, 1.4f, 1.5f };
-        MonsterHP hp = go.GetComponent<MonsterHP>();
+        MonsterHP hp = go.GetComponents<MonsterHP>().FirstOrDefault();
         if (hp != null) hp.m_scaleMultiple = scales;
-        KnockingView k = go.GetComponent<KnockingView>();
+        KnockingView k = go.GetComponents<KnockingView>().FirstOrDefault();
         if (k != null) { k.m_scaleMultiple = scales; k.m_tweenSpeed = new[] { 1f, 1.5f, 2f, 2.5f, 3f }; }
     }
 

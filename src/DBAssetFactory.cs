@@ -72,6 +72,12 @@ public class DBAssetFactory
 				Debug.LogError(e.ToString());
 			}
 		}
+		// Jobs queued while the last sleep ran, such as the saves made on quit, are still written.
+		if (execEvents != null)
+		{
+			execEvents();
+			execEvents = null;
+		}
 	}
 	
 	public void releaseDBAsset(DBAsset db)

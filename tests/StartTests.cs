@@ -1,0 +1,43 @@
+using System.Linq;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void BootReachesTheMapWithANewSavedAccountAndTheSameOneAfterARestart()
+    {
+        HostRun first = HostRun.Run(HostRun.ToMap + "tree UI Root/UIControler\n");
+        Assert.Contains(first.Tree("UI Root/UIControler"), l => l.Contains("Main [UIMainPanel <Main>"));
+        JSONObject save = first.Save();
+        Assert.Equal(1, first.Player("mapPoint"));
+        Assert.Equal(30, first.Player("energy"));
+        string id = null;
+        save["player"].GetField(ref id, "accountId");
+
+        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 4\ntree UI Root/UIControler/Main\n", first.Data);
+        string id2 = null;
+        again.Save()["player"].GetField(ref id2, "accountId");
+        Assert.Equal(id, id2);
+        Assert.Contains(again.Tree("UI Root/UIControler/Main"), l => l.Contains("goldText") && l.Contains("\"500\""));
+    }
+
+    [Fact]
+    public void StartingLevelOneBuildsTheLevelScene()
+    {
+        HostRun r = HostRun.Run(HostRun.ToMap + @"
+touch MapControler/m_mapPoints/point_1
+wait 1
+call UI Root/UIControler/Start UIStartPanel.onStart
+wait 4
+tree UI Root/GamePanel
+tree UI Root/GameUI
+tree SceneManager
+");
+        string[] board = r.Tree("UI Root/GamePanel");
+        Assert.Equal(63, board.Count(l => l.Contains("[ElementHandle")));
+        Assert.Contains(board, l => l.Contains("ele_2_4 [ElementHandle, UISprite 'element_ball_3'"));
+        Assert.Contains(r.Tree("UI Root/GameUI"), l => l.Contains("lblStep [UILabel \"15\"]"));
+        Assert.Equal(2, r.Tree("SceneManager").Count(l => l.Contains("[MonsterView")));
+        Assert.Equal(25, r.Player("energy"));
+    }
+}
