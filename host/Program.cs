@@ -19,14 +19,19 @@ public static class Program
     {
         Console.OutputEncoding = Encoding.UTF8;
         string data = null, script = null;
+        bool offline = false;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--data") data = args[++i];
             else if (args[i] == "--seed") UnityEngine.Random.generator = new System.Random(int.Parse(args[++i]));
+            else if (args[i] == "--update") Servers.UpdateFolder = Path.GetFullPath(args[++i]);
+            else if (args[i] == "--offline") offline = true;
             else script = args[i];
         }
         if (data != null) Engine.persistentDataPath = Path.GetFullPath(data);
         Directory.CreateDirectory(Engine.persistentDataPath);
+        if (offline) Engine.reachability = NetworkReachability.NotReachable;
+        else Servers.Start();
         Register();
         Engine.LoadLevel("boot");
         Engine.Frame(Step);
@@ -41,6 +46,7 @@ public static class Program
             try { Run(line); }
             catch (Exception e) { Console.WriteLine("! " + e.Message); }
         }
+        Servers.Stop();
         // As when the player's process ends: the game's save thread does not keep it alive.
         Environment.Exit(0);
         return 0;

@@ -433,6 +433,7 @@ namespace UnityEngine
         /// <summary>One frame of dt seconds: Start, invokes, Update, coroutines, end of frame, destruction, level load.</summary>
         public static void Frame(float dt)
         {
+            WWW.WaitPending();
             Time.deltaTime = dt;
             Time.time += dt;
             Time.frameCount++;
@@ -457,7 +458,7 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.m_destroyed) Send(b, "OnApplicationQuit", null);
+            foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.m_destroyed && b.gameObject.activeInHierarchy) Send(b, "OnApplicationQuit", null);
             quitRequested = true;
         }
 

@@ -101,6 +101,7 @@ namespace UnityEngine
     public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static readonly List<Task> pending = new List<Task>();
         readonly Task task;
         public string url { get; private set; }
         public string error { get; private set; }
@@ -128,6 +129,15 @@ namespace UnityEngine
                 }
                 catch (Exception e) { error = e.InnerException != null ? e.InnerException.Message : e.Message; }
             });
+            lock (pending) pending.Add(task);
+        }
+
+        /// <summary>Headless frames run faster than the clock: each frame first lets the requests made before it finish.</summary>
+        internal static void WaitPending()
+        {
+            Task[] now;
+            lock (pending) { now = pending.ToArray(); pending.Clear(); }
+            Task.WaitAll(now, TimeSpan.FromSeconds(15));
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }

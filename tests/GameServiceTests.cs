@@ -24,10 +24,13 @@ public class GameServiceTests
     [Fact]
     public void TheAccountIsReadyBeforeTheOtherServicesStart()
     {
-        Assert.NotNull(Account.player);
-        Assert.Equal(ConfigData.MAX_ENERGY, Account.player.energy);
-        Assert.Equal(ConfigData.DEF_GOLD, Account.player.gold);
-        Assert.NotEmpty(Account.myPets);
+        JSONObject player = InProcess.NewAccount["player"];
+        int energy = 0, gold = 0;
+        player.GetField(ref energy, "energy");
+        player.GetField(ref gold, "gold");
+        Assert.Equal(ConfigData.MAX_ENERGY, energy);
+        Assert.Equal(ConfigData.DEF_GOLD, gold);
+        Assert.Equal(ConfigData.INIT_PETS.Split('_').Length, InProcess.NewAccount["myPets"].Count);
     }
 
     [Fact]

@@ -25,12 +25,12 @@ click UI Root/MainGuidance/BeginGuidanceView
 wait 1
 ";
 
-    public static HostRun Run(string commands, string data = null)
+    public static HostRun Run(string commands, string data = null, params string[] options)
     {
         HostRun r = new HostRun { Data = data ?? Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N")) };
         string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
         ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-        foreach (string a in new[] { host, "--data", r.Data, "--seed", "1" }) psi.ArgumentList.Add(a);
+        foreach (string a in new[] { host, "--data", r.Data, "--seed", "1" }.Concat(options)) psi.ArgumentList.Add(a);
         using (Process p = Process.Start(psi))
         {
             p.StandardInput.Write(commands + "\nquit\n");

@@ -14,6 +14,8 @@ public class InProcessCollection { }
 public static class InProcess
 {
     static bool started;
+    /// <summary>The account as initServices left it, before any test changed it.</summary>
+    public static JSONObject NewAccount;
 
     public static void Start()
     {
@@ -27,6 +29,7 @@ public static class InProcess
         DB.init();
         GameService.Instance.registerServices();
         GameService.Instance.initServices();
+        NewAccount = Data.Account.toJSON();
     }
 
     /// <summary>Runs frames of the engine, ticking the services as App.Update does.</summary>
