@@ -255,6 +255,13 @@ public static class Program
             choose.transform.localPosition = new Vector3(i * 100, 0);
             for (int k = 0; k < 3; k++) Comp<UIStartPetChooseCell>("cell" + k, choose.transform).transform.localPosition = new Vector3(0, -k * 100);
         }
+        UIShopPanel shop = controler.transform.Find("Shop").GetComponent<UIShopPanel>();
+        shop.packToggle = Toggle("packToggle", shop, "onTabChange");
+        shop.itemToggle = Toggle("itemToggle", shop, "onTabChange");
+        shop.gemToggle = Toggle("gemToggle", shop, "onTabChange");
+        shop.packPanel = Cells<UIShopPackCell, UIShopPackPanel>("packPanel", shop.transform, 4);
+        shop.itemPanel = Cells<UIShopItemCell, UIShopItemPanel>("itemPanel", shop.transform, 4);
+        shop.gemPanel = Cells<UIShopGemCell, UIShopGemPanel>("gemPanel", shop.transform, 4);
         UIPetPanel pets = controler.transform.Find("Pet").GetComponent<UIPetPanel>();
         pets.colors = Many<UIPetColor>(pets.transform, "color", 5, (c, i) => c.color = i + 1);
 
@@ -276,6 +283,25 @@ public static class Program
         Obj("MainGuidance", uiRoot.transform, typeof(MainGuidance));
         Obj("UITopPanel", uiRoot.transform, typeof(UITopPanel));
         Obj("GameEffectXing", uiRoot.transform, typeof(GameEffectXing));
+    }
+
+    /// <summary>A tab of a panel: one of its radio group, calling the panel's handler when it changes.</summary>
+    static UIToggle Toggle(string name, MonoBehaviour panel, string handler)
+    {
+        return Comp<UIToggle>(name, panel.transform, t => { t.group = panel.GetInstanceID(); t.onChange.Add(new EventDelegate(panel, handler)); });
+    }
+
+    /// <summary>A list of cells under a panel, top to bottom, hidden until the panel fills them.</summary>
+    static P Cells<C, P>(string name, Transform parent, int n) where C : Component where P : Component
+    {
+        P panel = Comp<P>(name, parent);
+        for (int i = 0; i < n; i++)
+        {
+            C cell = Comp<C>("cell" + i, panel.transform);
+            cell.transform.localPosition = new Vector3(0, -100 * i);
+            cell.gameObject.SetActive(false);
+        }
+        return panel;
     }
 
     /// <summary>A map point prefab: MapLevelPoint with its star renderers.</summary>

@@ -113,7 +113,9 @@ public class UIWidget : UIRect
 
 public class UILabel : UIWidget
 {
-    public string text = "";
+    [SerializeField] string mText = "";
+    /// <summary>A property, as in NGUI: the host sets typed text through set_text.</summary>
+    public string text { get { return mText; } set { mText = value ?? ""; } }
     public Color gradientTop = Color.white, gradientBottom = Color.white;
     public int fontSize = 20;
 }
@@ -211,8 +213,31 @@ public class UIButton : UIButtonColor
 
 public class UIToggle : UIWidgetContainer
 {
-    public bool value;
+    static readonly List<UIToggle> toggles = new List<UIToggle>();
+    public static UIToggle current;
+    /// <summary>Toggles of one group (other than 0) are radio buttons: turning one on turns the others off.</summary>
+    public int group;
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    [SerializeField] bool mValue;
+
+    void Awake() { toggles.Add(this); }
+    void OnDestroy() { toggles.Remove(this); }
+
+    public bool value
+    {
+        get { return mValue; }
+        set
+        {
+            if (mValue == value) return;
+            mValue = value;
+            if (value && group != 0)
+                foreach (UIToggle t in toggles.ToArray()) if (t != this && t.group == group) t.value = false;
+            UIToggle before = current;
+            current = this;
+            EventDelegate.Execute(onChange);
+            current = before;
+        }
+    }
 }
 
 public class UIInput : MonoBehaviour

@@ -21,7 +21,6 @@ wait 1
 click UI Root/MainGuidance/BeginGuidanceView
 click UI Root/MainGuidance/BeginGuidanceView
 click UI Root/MainGuidance/BeginGuidanceView
-click UI Root/MainGuidance/BeginGuidanceView
 wait 1
 ";
 
