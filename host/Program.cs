@@ -74,7 +74,8 @@ public static class Program
             case "call": Call(arg); break;
             case "add":
                 int last = arg.LastIndexOf(' ');
-                Add(arg.Substring(0, last), arg.Substring(last + 1));
+                if (last > 0 && Component(arg.Substring(last + 1)) != null) Add(arg.Substring(0, last), Component(arg.Substring(last + 1)));
+                else Add(arg, null);
                 break;
             case "key": Engine.PressKey(arg == "home" ? KeyCode.Home : KeyCode.Escape); break;
             case "quit": Engine.Quit(); return;
@@ -116,12 +117,16 @@ public static class Program
         Engine.Guard(() => m.Invoke(c, values));
     }
 
-    static void Add(string path, string typeName)
+    static Type Component(string name)
     {
-        Type t = game.GetType(typeName) ?? typeof(Engine).Assembly.GetType(typeName);
-        if (t == null) throw new ArgumentException("no component " + typeName);
-        GameObject go = Engine.FindPath(path);
-        if (go == null)
+        Type t = game.GetType(name) ?? typeof(Engine).Assembly.GetType(name) ?? typeof(Engine).Assembly.GetType("UnityEngine." + name);
+        return t != null && typeof(Component).IsAssignableFrom(t) ? t : null;
+    }
+
+    /// <summary>Puts a component (or, with none, just the objects of the path) into the scene, with the placeholder rule.</summary>
+    static void Add(string path, Type t)
+    {
+        Engine.Guard(() => Engine.Build(() =>
         {
             Transform parent = null;
             foreach (string part in path.Split('/'))
@@ -130,9 +135,8 @@ public static class Program
                 if (next == null) { next = new GameObject(part); if (parent != null) next.transform.SetParent(parent, false); }
                 parent = next.transform;
             }
-            go = parent.gameObject;
-        }
-        Engine.Guard(() => go.AddComponent(t));
+            if (t != null) parent.gameObject.AddComponent(t);
+        }));
     }
 
     /// <summary>The active hierarchy, with components, labels' text and sprites' names.</summary>

@@ -2,6 +2,7 @@
 // seeks along it, moving its camera, and calls each event's method by name (with its argument)
 // on its target as the percent passes the event.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class CameraPathPoint : MonoBehaviour
@@ -43,7 +44,13 @@ public class CameraPathEventList : CameraPathPointList
 
 public class CameraPath : MonoBehaviour
 {
-    public CameraPathEventList eventList;
+    [SerializeField] CameraPathEventList mEventList;
+    /// <summary>The path's events, kept in a list component beside it.</summary>
+    public CameraPathEventList eventList
+    {
+        get { return mEventList != null ? mEventList : (mEventList = GetComponents<CameraPathEventList>().FirstOrDefault() ?? gameObject.AddComponent<CameraPathEventList>()); }
+        set { mEventList = value; }
+    }
     public int realNumberOfPoints { get { return eventList == null ? 0 : eventList.realNumberOfPoints; } }
     public float DeNormalisePercentage(float normalisedPercent) { return normalisedPercent; }
 
@@ -92,7 +99,7 @@ public class CameraPathAnimator : MonoBehaviour
         Move();
         if (percentage >= 1f) isPlaying = false;
         CameraPath path = Path;
-        if (path == null || path.eventList == null) return;
+        if (path == null) return;
         foreach (CameraPathEvent e in path.eventList.points.ToArray())
             if (e.percent > before && e.percent <= percentage) e.Fire();
     }

@@ -59,9 +59,10 @@ namespace UnityEngine
             bool old = buildingPlaceholder;
             suspend++;
             buildingPlaceholder = true;
+            int before = objects.Count;
             try { builder(); }
             finally { buildingPlaceholder = old; suspend--; }
-            if (suspend == 0) ActivatePending();
+            if (suspend == 0) ActivatePending(objects.Skip(before).ToArray());
         }
 
         /// <summary>Builds a prefab: an asset outside the scene whose missing parts are placeholders.</summary>
@@ -240,9 +241,9 @@ namespace UnityEngine
             }
         }
 
-        static void ActivatePending()
+        static void ActivatePending(GameObject[] built)
         {
-            foreach (GameObject go in objects.ToArray())
+            foreach (GameObject go in built)
                 if (!go.m_destroyed && go.placeholder)
                     foreach (Component c in go.components.ToArray()) FillPlaceholders(c);
             foreach (GameObject go in objects.ToArray())
