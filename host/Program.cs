@@ -96,6 +96,8 @@ public static class Program
     {
         GameObject go = Find(path);
         if (!go.activeInHierarchy) throw new ArgumentException(path + " is not active");
+        Collider[] colliders = go.GetComponents<Collider>();
+        if (colliders.Length > 0 && !colliders.Any(c => c.enabled)) throw new ArgumentException(path + " takes no touch (its collider is off)");
         Engine.Guard(() => go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver));
     }
 
@@ -289,6 +291,15 @@ public static class Program
         Obj("GameEffectXing", uiRoot.transform, typeof(GameEffectXing));
     }
 
+    /// <summary>A tween that the code plays, calling the owner's handler when it ends (wired in the editor).</summary>
+    static T Tween<T>(MonoBehaviour owner, string name, string handler) where T : UITweener
+    {
+        T t = Comp<T>(name, owner.transform);
+        t.enabled = false;
+        t.onFinished.Add(new EventDelegate(owner, handler));
+        return t;
+    }
+
     /// <summary>A tab of a panel: one of its radio group, calling the panel's handler when it changes.</summary>
     static UIToggle Toggle(string name, MonoBehaviour panel, string handler)
     {
@@ -336,7 +347,11 @@ public static class Program
         Many<ItemView>(Obj("ItemViewManager", uiRoot.transform, typeof(ItemViewManager)).transform, "item", 5);
         Obj("ItemUseView", uiRoot.transform, typeof(ItemUseView));
         Obj("FallManager", uiRoot.transform, typeof(FallManager));
-        Obj("GoalPanel", uiRoot.transform, typeof(GoalPanel));
+        Comp<GoalPanel>("GoalPanel", uiRoot.transform, g =>
+        {
+            g.m_tweenPosition = Tween<TweenPosition>(g, "m_tweenPosition", "onFinished");
+            Many<GoalItem>(g.transform, "goal", 5);
+        });
         GamePanel panel = Comp<GamePanel>("GamePanel", uiRoot.transform, p =>
         {
             p.lineX = -400; p.lineY = 300; p.lineW = 100; p.lineH = -100;
@@ -371,7 +386,7 @@ public static class Program
             { "Knocking", typeof(KnockingView) }, { "MonsterHP", typeof(MonsterHP) }, { "Shield", typeof(ShieldView) }, { "Tips", typeof(TipsView) },
         };
         foreach (KeyValuePair<string, Type> c in controls)
-            Engine.RegisterPrefab("UIControl/Control-" + c.Key, p => Engine.BuildAsset("Control-" + c.Key, Tiers, c.Value));
+            Engine.RegisterPrefab("UIControl/Control-" + c.Key, p => Engine.BuildAsset("Control-" + c.Key, Wire, c.Value));
         Engine.RegisterPrefab("Spine/pet/", p => Spine(p, typeof(PetView)));
         Engine.RegisterPrefab("Spine/monster/", p => Spine(p, typeof(MonsterView)));
         Engine.RegisterPrefab("Scene/", ScenePrefab);
@@ -388,9 +403,11 @@ public static class Program
         });
     }
 
-    /// <summary>The label scales and pulse speeds per combo tier that the HP and knocking views hold.</summary>
-    static void Tiers(GameObject go)
+    /// <summary>What the control prefabs hold: the label scales and pulse speeds per combo tier, the tips' fade.</summary>
+    static void Wire(GameObject go)
     {
+        TipsView tips = go.GetComponents<TipsView>().FirstOrDefault();
+        if (tips != null) tips.m_tweenAlpha = Tween<TweenAlpha>(tips, "m_tweenAlpha", "TweenAlphaDone");
         float[] scales = { 1f, 1.1f, 1.2f, 1.3f, 1.4f, 1.5f };
         MonsterHP hp = go.GetComponents<MonsterHP>().FirstOrDefault();
         if (hp != null) hp.m_scaleMultiple = scales;

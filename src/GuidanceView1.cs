@@ -145,7 +145,7 @@ public class GuidanceView1 : GuidanceView
             Element element=GameControler.Instance.gamePanel.GetElement(data[0], data[1]);
             cans.Add(element);
         }
-        ItemUseView.Instance.InitEleAttack(cans, true);
+        ItemUseView.Instance.InitEleAttack(cans, false);
 
         for (int i = 1; i < cans.Count;i++ )
         {

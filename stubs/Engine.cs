@@ -182,6 +182,7 @@ namespace UnityEngine
             go.components.Add(c);
             MonoBehaviour b = c as MonoBehaviour;
             if (b != null && !go.isAsset) behaviours.Add(b);
+            if (go.placeholder && c is IPlaceholderDisabled) b.m_enabled = false;
             if (go.placeholder && suspend == 0) FillPlaceholders(c);
             if (b != null && suspend == 0) RefreshActivation(go);
             return c;
@@ -589,4 +590,7 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
+
+    /// <summary>A component that a placeholder holds switched off until the code switches it on (a tween the code plays).</summary>
+    public interface IPlaceholderDisabled { }
 }

@@ -378,7 +378,7 @@ public class SpringPanel : MonoBehaviour
     }
 }
 
-public abstract class UITweener : MonoBehaviour
+public abstract class UITweener : MonoBehaviour, IPlaceholderDisabled
 {
     public enum Style { Once, Loop, PingPong }
     public static UITweener current;

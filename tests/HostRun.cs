@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 
 /// <summary>
@@ -62,5 +63,85 @@ wait 1
         string[] lines = Output.Split('\n');
         int start = Array.LastIndexOf(lines, lines.LastOrDefault(l => l.TrimEnd() == "> tree " + path));
         return start < 0 ? new string[0] : lines.Skip(start + 1).TakeWhile(l => !l.StartsWith("> ")).ToArray();
+    }
+}
+
+/// <summary>A host kept running: commands are sent one batch at a time and their output read back.</summary>
+public class HostSession : IDisposable
+{
+    readonly Process p;
+    readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
+    int marks;
+    public readonly string Data;
+
+    public HostSession(string data = null)
+    {
+        Data = data ?? Path.Combine(Path.GetTempPath(), "game-host-" + Guid.NewGuid().ToString("N"));
+        ProcessStartInfo psi = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+        foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--data", Data, "--seed", "1" }) psi.ArgumentList.Add(a);
+        p = Process.Start(psi);
+        p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+        p.BeginOutputReadLine();
+    }
+
+    /// <summary>Runs the commands and returns what they printed.</summary>
+    public string Do(string commands)
+    {
+        string mark = "__mark" + (++marks);
+        int start;
+        lock (output) start = output.Length;
+        p.StandardInput.WriteLine(commands.Trim() + "\ntree " + mark);
+        p.StandardInput.Flush();
+        for (int i = 0; i < 12000; i++)
+        {
+            lock (output)
+            {
+                string s = output.ToString(start, output.Length - start);
+                int end = s.IndexOf("> tree " + mark);
+                if (end >= 0) return s.Substring(0, end);
+            }
+            System.Threading.Thread.Sleep(10);
+        }
+        throw new TimeoutException(commands);
+    }
+
+    /// <summary>The commands that draw a line of three or more on the board in the output of 'tree UI Root/GamePanel', or null.</summary>
+    public static string Line(string tree, int length = 3, int avoid = 0)
+    {
+        Dictionary<(int, int), int> colour = new Dictionary<(int, int), int>();
+        foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(tree, @"ele_(\d+)_(\d+) \[\w+, UISprite 'element_(ball_(\d+)|rainbow)[^']*'"))
+            colour[(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value))] = m.Groups[3].Value == "rainbow" ? -1 : int.Parse(m.Groups[4].Value);
+        foreach (var start in colour.Keys.Where(k => colour[k] > 0 && colour[k] != avoid))
+        {
+            List<(int, int)> path = new List<(int, int)> { start };
+            if (Grow(path, colour, colour[start], length))
+                return "press UI Root/GamePanel/ele_" + path[0].Item1 + "_" + path[0].Item2 + "\n"
+                    + string.Concat(path.Skip(1).Select(c => "over UI Root/GamePanel/ele_" + c.Item1 + "_" + c.Item2 + "\n"))
+                    + "release UI Root/GamePanel/ele_" + path[0].Item1 + "_" + path[0].Item2 + "\n";
+        }
+        return null;
+    }
+
+    static bool Grow(List<(int, int)> path, Dictionary<(int, int), int> colour, int c, int length)
+    {
+        if (path.Count == length) return true;
+        var last = path[path.Count - 1];
+        for (int dr = -1; dr <= 1; dr++)
+            for (int dc = -1; dc <= 1; dc++)
+            {
+                var next = (last.Item1 + dr, last.Item2 + dc);
+                int k;
+                if (path.Contains(next) || !colour.TryGetValue(next, out k) || (k != c && k != -1)) continue;
+                path.Add(next);
+                if (Grow(path, colour, c, length)) return true;
+                path.RemoveAt(path.Count - 1);
+            }
+        return false;
+    }
+
+    public void Dispose()
+    {
+        try { p.StandardInput.WriteLine("quit"); p.StandardInput.Close(); p.WaitForExit(20000); } catch (Exception) { }
+        if (!p.HasExited) p.Kill();
     }
 }
