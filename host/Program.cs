@@ -268,6 +268,9 @@ public static class Program
         shop.packPanel = Cells<UIShopPackCell, UIShopPackPanel>("packPanel", shop.transform, 4);
         shop.itemPanel = Cells<UIShopItemCell, UIShopItemPanel>("itemPanel", shop.transform, 4);
         shop.gemPanel = Cells<UIShopGemCell, UIShopGemPanel>("gemPanel", shop.transform, 4);
+        UIExchangeCodeResultPanel result = controler.transform.Find("ExchangeResult").GetComponent<UIExchangeCodeResultPanel>();
+        result.m_grid1 = Sprites("m_grid1", result.transform, 4);
+        result.m_grid2 = Sprites("m_grid2", result.transform, 6);
         UIPetPanel pets = controler.transform.Find("Pet").GetComponent<UIPetPanel>();
         pets.colors = Many<UIPetColor>(pets.transform, "color", 5, (c, i) => c.color = i + 1);
 
@@ -304,6 +307,14 @@ public static class Program
     static UIToggle Toggle(string name, MonoBehaviour panel, string handler)
     {
         return Comp<UIToggle>(name, panel.transform, t => { t.group = panel.GetInstanceID(); t.onChange.Add(new EventDelegate(panel, handler)); });
+    }
+
+    /// <summary>A grid of icons, each with its count label.</summary>
+    static UIGrid Sprites(string name, Transform parent, int n)
+    {
+        UIGrid grid = Comp<UIGrid>(name, parent);
+        for (int i = 0; i < n; i++) Comp<UILabel>("num", Comp<UISprite>("icon" + i, grid.transform).transform);
+        return grid;
     }
 
     /// <summary>A list of cells under a panel, top to bottom, hidden until the panel fills them.</summary>

@@ -47,6 +47,7 @@ public class UIExchangeCodePanel : UIBase {
     }
 
     private void exchangeCodeReturn(int errorCode, int gold, int rare, int gem, int star, List<int[]> items) {
+        UILoadingView.Instance.Close();
         // Only a zero error code opens the result screen.
         if(errorCode == 0)
         {

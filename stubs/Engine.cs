@@ -218,13 +218,15 @@ namespace UnityEngine
                     if (IsSerialized(f)) yield return f;
         }
 
-        /// <summary>A null serialized field of an Object type becomes a placeholder child named after it.</summary>
+        /// <summary>A null serialized field of an Object type becomes a placeholder child named after it; a null array or list, an empty one.</summary>
         static void FillPlaceholders(Component c)
         {
             if (c.GetType().Assembly == typeof(Engine).Assembly || c.m_gameObject.placeholderDepth > 5) return;
             foreach (FieldInfo f in Fields(c.GetType()))
             {
                 Type t = f.FieldType;
+                if (f.GetValue(c) == null && Serializable(t) && t.IsArray) { f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0)); continue; }
+                if (f.GetValue(c) == null && Serializable(t) && t.IsGenericType) { f.SetValue(c, Activator.CreateInstance(t)); continue; }
                 if (!typeof(Object).IsAssignableFrom(t) || (f.GetValue(c) as Object) != null) continue;
                 object value = null;
                 if (t == typeof(Object)) value = BuildAsset(f.Name);

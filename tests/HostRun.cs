@@ -111,10 +111,11 @@ public class HostSession : IDisposable
         Dictionary<(int, int), int> colour = new Dictionary<(int, int), int>();
         foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(tree, @"ele_(\d+)_(\d+) \[\w+, UISprite 'element_(ball_(\d+)|rainbow)[^']*'"))
             colour[(int.Parse(m.Groups[1].Value), int.Parse(m.Groups[2].Value))] = m.Groups[3].Value == "rainbow" ? -1 : int.Parse(m.Groups[4].Value);
+        HashSet<string> walls = new HashSet<string>(System.Text.RegularExpressions.Regex.Matches(tree, @"([hv]Wall_\d+_\d+) \[").Select(m => m.Groups[1].Value));
         foreach (var start in colour.Keys.Where(k => colour[k] > 0 && colour[k] != avoid))
         {
             List<(int, int)> path = new List<(int, int)> { start };
-            if (Grow(path, colour, colour[start], length))
+            if (Grow(path, colour, colour[start], length, walls))
                 return "press UI Root/GamePanel/ele_" + path[0].Item1 + "_" + path[0].Item2 + "\n"
                     + string.Concat(path.Skip(1).Select(c => "over UI Root/GamePanel/ele_" + c.Item1 + "_" + c.Item2 + "\n"))
                     + "release UI Root/GamePanel/ele_" + path[0].Item1 + "_" + path[0].Item2 + "\n";
@@ -122,7 +123,18 @@ public class HostSession : IDisposable
         return null;
     }
 
-    static bool Grow(List<(int, int)> path, Dictionary<(int, int), int> colour, int c, int length)
+    /// <summary>Whether a wall stands by a step (kept clear of any wall at either cell's edges).</summary>
+    static bool Walled((int, int) a, (int, int) b, HashSet<string> walls)
+    {
+        foreach (var cell in new[] { a, b })
+        {
+            if (a.Item2 != b.Item2 && walls.Contains("vWall_" + cell.Item1 + "_" + Math.Max(a.Item2, b.Item2))) return true;
+            if (a.Item1 != b.Item1 && (walls.Contains("hWall_" + Math.Min(a.Item1, b.Item1) + "_" + cell.Item2) || walls.Contains("hWall_" + Math.Max(a.Item1, b.Item1) + "_" + cell.Item2))) return true;
+        }
+        return false;
+    }
+
+    static bool Grow(List<(int, int)> path, Dictionary<(int, int), int> colour, int c, int length, HashSet<string> walls)
     {
         if (path.Count == length) return true;
         var last = path[path.Count - 1];
@@ -131,9 +143,9 @@ public class HostSession : IDisposable
             {
                 var next = (last.Item1 + dr, last.Item2 + dc);
                 int k;
-                if (path.Contains(next) || !colour.TryGetValue(next, out k) || (k != c && k != -1)) continue;
+                if (path.Contains(next) || !colour.TryGetValue(next, out k) || (k != c && k != -1) || Walled(last, next, walls)) continue;
                 path.Add(next);
-                if (Grow(path, colour, c, length)) return true;
+                if (Grow(path, colour, c, length, walls)) return true;
                 path.RemoveAt(path.Count - 1);
             }
         return false;

@@ -1,0 +1,200 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+public class LevelTests
+{
+    const string Start1 = "touch MapControler/m_mapPoints/point_1\nwait 1\ncall UI Root/UIControler/Start UIStartPanel.onStart\nwait 6\n";
+    const string Guided1 = @"
+press UI Root/GamePanel/ele_2_4
+over UI Root/GamePanel/ele_2_5
+over UI Root/GamePanel/ele_2_6
+release UI Root/GamePanel/ele_2_4
+wait 5
+press UI Root/GamePanel/ele_3_3
+over UI Root/GamePanel/ele_3_4
+over UI Root/GamePanel/ele_2_5
+over UI Root/GamePanel/ele_2_6
+release UI Root/GamePanel/ele_3_3
+wait 8
+";
+    /// <summary>Level 1 won by its two guided lines and closed: the player back on the map with point 2 open.</summary>
+    const string WinLevel1 = HostRun.ToMap + Start1 + Guided1 + "call UI Root/Camera/succPanel SuccPanel.onClose\nwait 3\n";
+
+    static string Draw(params string[] cells)
+    {
+        string s = "press UI Root/GamePanel/ele_" + cells[0] + "\n";
+        foreach (string c in cells.Skip(1)) s += "over UI Root/GamePanel/ele_" + c + "\n";
+        return s + "release UI Root/GamePanel/ele_" + cells[0] + "\nwait 5\ntree UI Root/GameUI/lblStep\n";
+    }
+
+    [Fact]
+    public void ChoosingALevelShowsItsPanelAndALockedPointItsHint()
+    {
+        HostRun r = HostRun.Run(HostRun.ToMap + @"
+touch MapControler/m_mapPoints/point_1
+wait 1
+tree UI Root/UIControler/Start
+key escape
+frames 2
+add Tests/Open TestOpen
+call Tests/Open TestOpen.click
+wait 1
+click UI Root/MainGuidance/BeginGuidanceView
+click UI Root/MainGuidance/BeginGuidanceView
+click UI Root/MainGuidance/BeginGuidanceView
+wait 1
+touch MapControler/m_mapPoints/point_3
+frames 3
+tree UI Root/UITopPanel/UIHintView
+");
+        string[] start = r.Tree("UI Root/UIControler/Start");
+        Assert.Contains(start, l => l.Contains("nameLabel [UILabel \"1\"]"));
+        Assert.Contains(start, l => l.Contains("goal0 [UISprite '1', UILabel \"6\"]"));
+        Assert.Contains(start, l => l.Contains("stepLabel [UILabel \"15\"]"));
+        Assert.Contains(start, l => l.Contains("energyLabel [UILabel \"x5\"]"));
+        Assert.Contains(r.Tree("UI Root/UITopPanel/UIHintView"), l => l.Contains("累计获得2颗星星解锁该关卡"));
+    }
+
+    [Fact]
+    public void ChoosingAPetChangesTheTeamTheSaveAndThePetsOfTheLevel()
+    {
+        HostRun r = HostRun.Run(HostRun.ToMap + @"
+touch MapControler/m_mapPoints/point_1
+wait 1
+call UI Root/UIControler/Start/petGrids/choose3 UIStartPetChoose.btnDown
+frames 2
+call UI Root/UIControler/Start UIStartPanel.onStart
+wait 6
+tree UI Root/AttackManager
+");
+        JSONObject save = r.Save();
+        int selected = r.Player("selectPet3"), level = 0;
+        JSONObject pet = save["myPets"].list.First(p => { int id = 0; p.GetField(ref id, "id"); return id == selected; });
+        pet.GetField(ref level, "petLevelId");
+        Assert.Equal(601, level);
+        Assert.Contains(r.Tree("UI Root/AttackManager"), l => l.Contains("pet_3_1_6 [PetView"));
+    }
+
+    [Fact]
+    public void TheGuidedLinesWinLevelOneAndOpenTheNextPoint()
+    {
+        HostRun r = HostRun.Run(HostRun.ToMap + Start1 + Draw("3_3", "3_4", "2_5") + Guided1 + @"
+tree UI Root/Camera/succPanel
+call UI Root/Camera/succPanel SuccPanel.onClose
+wait 3
+tree MapControler/m_mapPoints
+");
+        Assert.Contains("! UI Root/GamePanel/ele_3_3 takes no touch (its collider is off)", r.Output);
+        Assert.Contains(r.Tree("UI Root/GameUI/lblStep"), l => l.Contains("\"15\""));
+        Assert.Contains(r.Tree("UI Root/Camera/succPanel"), l => l.Contains("m_spoils [UISprite '10000']"));
+        Assert.Contains(r.Tree("MapControler/m_mapPoints"), l => l.Contains("point_2 [MapLevelPoint"));
+        Assert.Equal(2, r.Player("mapPoint"));
+        Assert.Equal(1, r.Player("star"));
+        Assert.Equal(1, r.Player("starTotal"));
+        Assert.Equal(30, r.Player("energy"));
+        JSONObject point = r.Save()["mapPoints"][0];
+        bool won = false;
+        point.GetField(ref won, "isWined");
+        Assert.True(won);
+    }
+
+    [Fact]
+    public void LinesNeedThreeOfOneColourNoWallBetweenAndTakeTheRainbow()
+    {
+        HostRun r = HostRun.Run(WinLevel1 + Start1 + Draw("0_3", "0_4", "0_5") + Draw("0_4", "0_5") + Draw("2_8", "3_8", "4_8"));
+        string[] steps = r.Output.Split('\n').Where(l => l.StartsWith("lblStep")).ToArray();
+        Assert.Equal(new[] { "\"20\"", "\"20\"", "\"19\"" }, steps.Select(l => l.Substring(l.IndexOf('"'), 4)).ToArray());
+    }
+
+    [Fact]
+    public void WhenTheStepsRunOutTheLevelIsLostOrRestarted()
+    {
+        using (HostSession s = new HostSession())
+        {
+            s.Do(WinLevel1 + Start1);
+            string camera = "";
+            for (int i = 0; i < 30 && !camera.Contains("stepDonePanel ["); i++)
+            {
+                string tree = s.Do("tree UI Root/GamePanel");
+                s.Do((HostSession.Line(tree, 3, 3) ?? HostSession.Line(tree)) + "wait 5");
+                camera = s.Do("tree UI Root/Camera");
+            }
+            Assert.Contains("stepDonePanel [", camera);
+            string paid = s.Do("call UI Root/Camera/stepDonePanel StepDonePanel.gonoGame\nframes 3\ntree UI Root/AppTipPanel(Clone)\ntree UI Root/GameUI/lblStep\nkey escape\nframes 2");
+            Assert.Contains("本次支付失败", paid);
+            Assert.Contains("lblStep [UILabel \"0\"]", paid);
+            string failed = s.Do("call UI Root/Camera/stepDonePanel StepDonePanel.endGame\nframes 3\ntree UI Root/Camera/failPanel");
+            Assert.Contains("failPanel [FailPanel]", failed);
+            Assert.Contains("OnFailed 第1关2星关卡", failed);
+            s.Do("call UI Root/Camera/failPanel FailPanel.onClose\nwait 3");
+        }
+    }
+
+    [Fact]
+    public void ItemsComeFromTheBagOrAreOfferedForSaleUnpaid()
+    {
+        HostRun r = HostRun.Run(WinLevel1 + @"
+call UI Root/UIControler/Main/btnExchangeCode UISysBtn.onClick
+frames 3
+call UI Root/UIControler/ExchangeCode/codeLabel UILabel.set_text STARGIFT
+call UI Root/UIControler/ExchangeCode UIExchangeCodePanel.onExchange
+wait 7
+key escape
+frames 2
+" + Start1 + @"
+tree UI Root/ItemViewManager/ItemView_2001
+click UI Root/ItemViewManager/ItemView_2001
+frames 3
+click UI Root/GamePanel/ele_3_3
+wait 4
+tree UI Root/ItemViewManager/ItemView_2001
+click UI Root/ItemViewManager/ItemView_2002
+frames 3
+tree UI Root/Camera/buyItemView
+call UI Root/Camera/buyItemView BuyItemView.onBuyItem
+frames 4
+");
+        Assert.Contains(r.Output.Split('\n'), l => l.Contains("numLabel [UILabel \"2\"]"));
+        Assert.Contains(r.Tree("UI Root/ItemViewManager/ItemView_2001"), l => l.Contains("numLabel [UILabel \"1\"]"));
+        Assert.Contains("TalkingData OnUse 使用背包道具:锤子 1", r.Output);
+        Assert.Contains(r.Tree("UI Root/Camera/buyItemView"), l => l.Contains("m_lblName [UILabel \"魔法棒\"]"));
+        Assert.Contains("GameAPI doPay(7)", r.Output);
+        int hammers = 0, magic = 0;
+        foreach (JSONObject b in r.Save()["bagItems"].list)
+        {
+            int id = 0, n = 0;
+            b.GetField(ref id, "itemId");
+            b.GetField(ref n, "itemNum");
+            if (id == 2001) hammers = n;
+            if (id == 2002) magic = n;
+        }
+        Assert.Equal(1, hammers);
+        Assert.Equal(0, magic);
+    }
+
+    [Fact]
+    public void PauseRestartsAndGivesUpAndWithoutEnergyTheEnergyShopOpens()
+    {
+        string restart = "key escape\nframes 3\ncall UI Root/Camera/pausePanel PausePanel.onRestart\nwait 6\n";
+        HostRun r = HostRun.Run(WinLevel1 + Start1 + string.Concat(Enumerable.Repeat(restart, 6)) + @"
+tree UI Root/Camera/pausePanel
+call UI Root/Camera/pausePanel PausePanel.onGiveup
+frames 3
+tree UI Root/Camera/failPanel
+call UI Root/Camera/failPanel FailPanel.onClose
+wait 3
+touch MapControler/m_mapPoints/point_1
+wait 1
+call UI Root/UIControler/Start UIStartPanel.onStart
+frames 3
+tree UI Root/UIControler/BuyEnergy
+");
+        Assert.Equal(6, r.Output.Split('\n').Count(l => l == "TalkingData OnBegin 第1关2星关卡"));
+        Assert.Contains(r.Tree("UI Root/Camera/pausePanel"), l => l.Contains("pausePanel [PausePanel]"));
+        Assert.Contains("OnFailed 第1关2星关卡 玩家放弃", r.Output);
+        Assert.Contains(r.Tree("UI Root/UIControler/BuyEnergy"), l => l.Contains("energyLabel [UILabel \"0/30\"]"));
+        Assert.Equal(0, r.Player("energy"));
+    }
+}
