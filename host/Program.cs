@@ -271,6 +271,7 @@ public static class Program
         UIExchangeCodeResultPanel result = controler.transform.Find("ExchangeResult").GetComponent<UIExchangeCodeResultPanel>();
         result.m_grid1 = Sprites("m_grid1", result.transform, 4);
         result.m_grid2 = Sprites("m_grid2", result.transform, 6);
+        Eggs(controler.transform.Find("BuyPet").GetComponent<UIEggPanel>());
         UIPetPanel pets = controler.transform.Find("Pet").GetComponent<UIPetPanel>();
         pets.colors = Many<UIPetColor>(pets.transform, "color", 5, (c, i) => c.color = i + 1);
 
@@ -294,10 +295,10 @@ public static class Program
         Obj("GameEffectXing", uiRoot.transform, typeof(GameEffectXing));
     }
 
-    /// <summary>A tween that the code plays, calling the owner's handler when it ends (wired in the editor).</summary>
+    /// <summary>A tween on the owner that the code plays, calling the owner's handler when it ends (wired in the editor).</summary>
     static T Tween<T>(MonoBehaviour owner, string name, string handler) where T : UITweener
     {
-        T t = Comp<T>(name, owner.transform);
+        T t = owner.gameObject.AddComponent<T>();
         t.enabled = false;
         t.onFinished.Add(new EventDelegate(owner, handler));
         return t;
@@ -328,6 +329,45 @@ public static class Program
             cell.gameObject.SetActive(false);
         }
         return panel;
+    }
+
+    /// <summary>The egg screen: the egg, its halo and the hidden reward cards, their tweens ending in the panel's handlers.</summary>
+    static void Eggs(UIEggPanel panel)
+    {
+        panel.bagPanel = Obj("bagPanel", panel.transform);
+        panel.bagPanel.SetActive(false);
+        panel.shopPanel = Obj("shopPanel", panel.transform);
+        panel.shopPanel.SetActive(false);
+        panel.eggScene = Comp<UIEgg>("eggScene", panel.transform, egg =>
+        {
+            egg.eggPanel = panel;
+            egg.tpOpen = Tween<TweenPosition>(egg, "tpOpen", "onOpened");
+            egg.tpOpen.onFinished.Clear();
+            egg.tpOpen.to = new Vector3(0, 50);
+            egg.halo = Comp<UIEggHalo>("halo", egg.transform, halo =>
+            {
+                halo.eggPanel = panel;
+                halo.eventPos = -5;
+                halo.tp = Tween<TweenPosition>(halo, "tp", "onStopMove");
+                halo.tp.to = new Vector3(0, 0, -10);
+            });
+        });
+        panel.eggPetPanelPrefab = Comp<UIEggPetPanel>("eggPetPanel", panel.transform, p =>
+        {
+            p.tpMove = Tween<TweenPosition>(p, "tpMove", "onPetMoveFinished");
+            p.tpMove.onFinished[0] = new EventDelegate(panel, "onPetMoveFinished");
+            p.tpMove2 = Tween<TweenPosition>(p, "tpMove2", "onPetIntoBag");
+            p.tpMove2.onFinished[0] = new EventDelegate(panel, "onPetIntoBag");
+        }).gameObject;
+        panel.eggPetPanelPrefab.SetActive(false);
+        panel.eggItemPanelPrefab = Comp<UIEggItemPanel>("eggItemPanel", panel.transform, p =>
+        {
+            p.tpMove = Tween<TweenPosition>(p, "tpMove", "onItemMoveFinished");
+            p.tpMove.onFinished[0] = new EventDelegate(panel, "onItemMoveFinished");
+            p.tpMove2 = Tween<TweenPosition>(p, "tpMove2", "onItemIntoBag");
+            p.tpMove2.onFinished[0] = new EventDelegate(panel, "onItemIntoBag");
+        }).gameObject;
+        panel.eggItemPanelPrefab.SetActive(false);
     }
 
     /// <summary>A map point prefab: MapLevelPoint with its star renderers.</summary>
@@ -377,9 +417,15 @@ public static class Program
         GameControler gc = camera.AddComponent<GameControler>();
         gc.gamePanel = panel;
         gc.gameUI = ui;
+        gc.pausePanel = Comp<PausePanel>("pausePanel", camera.transform);
+        gc.buyItemView = Comp<BuyItemView>("buyItemView", camera.transform);
+        gc.petSkillPanel = Comp<PetSkillPanel>("petSkillPanel", camera.transform);
         gc.succPanel = Comp<SuccPanel>("succPanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.spoilItems = Many<SpoilsView>(p.transform, "spoil", 6); });
         gc.failPanel = Comp<FailPanel>("failPanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.spoilItems = Many<SpoilsView>(p.transform, "spoil", 6); });
         gc.stepDonePanel = Comp<StepDonePanel>("stepDonePanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.goalItems = Many<GoalItem2>(p.transform, "goal", 5); });
+        MaskBgPanel mask = Comp<MaskBgPanel>("MaskBg", camera.transform);
+        mask.gameObject.SetActive(false);
+        foreach (BFUIPanel p in uiRoot.GetComponentsInChildren<BFUIPanel>(true)) p.MaskBg = mask;
         gc.DefaultLevel = 1;
     }
 

@@ -218,7 +218,8 @@ namespace UnityEngine
                     if (IsSerialized(f)) yield return f;
         }
 
-        /// <summary>A null serialized field of an Object type becomes a placeholder child named after it; a null array or list, an empty one.</summary>
+        /// <summary>A null serialized field of an Object type becomes a placeholder child named after it (so does a
+        /// null entry of an array that the code sized); a null array or list, an empty one.</summary>
         static void FillPlaceholders(Component c)
         {
             if (c.GetType().Assembly == typeof(Engine).Assembly || c.m_gameObject.placeholderDepth > 5) return;
@@ -226,22 +227,36 @@ namespace UnityEngine
             {
                 Type t = f.FieldType;
                 if (f.GetValue(c) == null && Serializable(t) && t.IsArray) { f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0)); continue; }
+                if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+                {
+                    Array a = (Array)f.GetValue(c);
+                    for (int i = 0; i < a.Length; i++)
+                        if ((a.GetValue(i) as Object) == null) a.SetValue(Placeholder(c, t.GetElementType(), f.Name + i), i);
+                    continue;
+                }
                 if (f.GetValue(c) == null && Serializable(t) && t.IsGenericType) { f.SetValue(c, Activator.CreateInstance(t)); continue; }
                 if (!typeof(Object).IsAssignableFrom(t) || (f.GetValue(c) as Object) != null) continue;
-                object value = null;
-                if (t == typeof(Object)) value = BuildAsset(f.Name);
-                else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
-                {
-                    if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && !CanAdd(t)) continue;
-                    GameObject child = PlaceholderChild(c.m_gameObject, f.Name);
-                    if (t == typeof(GameObject)) value = child;
-                    else if (t == typeof(Transform)) value = child.transform;
-                    else value = child.GetComponent(t);
-                }
-                else if (!t.IsAbstract) value = Activator.CreateInstance(t, true);
-                if (value is Object && !(value is Component) && !(value is GameObject)) ((Object)value).m_name = f.Name;
-                f.SetValue(c, value);
+                object value = Placeholder(c, t, f.Name);
+                if (value != null) f.SetValue(c, value);
             }
+        }
+
+        /// <summary>A placeholder of a type for a component's field: a child, an asset or a blank object.</summary>
+        static object Placeholder(Component c, Type t, string name)
+        {
+            object value = null;
+            if (t == typeof(Object)) value = BuildAsset(name);
+            else if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                if (typeof(Component).IsAssignableFrom(t) && t != typeof(Transform) && !CanAdd(t)) return null;
+                GameObject child = PlaceholderChild(c.m_gameObject, name);
+                if (t == typeof(GameObject)) value = child;
+                else if (t == typeof(Transform)) value = child.transform;
+                else value = child.GetComponent(t);
+            }
+            else if (!t.IsAbstract) value = Activator.CreateInstance(t, true);
+            if (value is Object && !(value is Component) && !(value is GameObject)) ((Object)value).m_name = name;
+            return value;
         }
 
         static void ActivatePending(GameObject[] built)
