@@ -237,7 +237,7 @@ public static class Program
         GameObject uiRoot = Obj("UI Root", null);
         Camera uiCamera = Comp<Camera>("Camera", uiRoot.transform);
         uiCamera.gameObject.AddComponent<UICamera>();
-        GameObject controler = Obj("UIControler", uiRoot.transform, typeof(UIControler));
+        GameObject controler = Obj("UIControler", uiRoot.transform);
         foreach (string[] p in Panels)
         {
             UIBase panel = (UIBase)Obj(p[0], controler.transform, game.GetType(p[1])).GetComponent(game.GetType(p[1]));
@@ -274,6 +274,12 @@ public static class Program
         Eggs(controler.transform.Find("BuyPet").GetComponent<UIEggPanel>());
         UIPetPanel pets = controler.transform.Find("Pet").GetComponent<UIPetPanel>();
         pets.colors = Many<UIPetColor>(pets.transform, "color", 5, (c, i) => c.color = i + 1);
+        for (int i = 1; i <= 5; i++) Many<UIPet>(Comp<UIPetPage>("page" + i, pets.transform).transform, "pet", 3);
+        StarExchangePanel star = controler.transform.Find("Star").GetComponent<StarExchangePanel>();
+        star.petPanel = Cells<StarExPetCell, StarExPetPanel>("petPanel", star.transform, 3);
+        star.piecePanel = Cells<StarExPieceCell, StarExPiecePanel>("piecePanel", star.transform, 3);
+        // Added last, so the panels' own Start has run when it hides them (as in the scene's order).
+        controler.AddComponent<UIControler>();
 
         MapCamera mapCamera = Comp<MapCamera>("MapCamera", null, c =>
         {

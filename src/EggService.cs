@@ -122,8 +122,9 @@ public class EggService :IService{
 			string[] key_val = curEggItem.reword.Split(Constants.SP_1);
 			int rewardItemId = int.Parse(key_val[0]);
 			int num = int.Parse(key_val[1]);
-			return GameService.Instance.ItemService.addItem(rewardItemId,num);
-			
+			if(!GameService.Instance.ItemService.addItem(rewardItemId,num)){
+				return false;
+			}
 		}else if(curEggItem.rewardType == 2){
 			int petInstanceId = int.Parse(curEggItem.reword);
 			PetInstance pi = PetInstanceData.get(petInstanceId);

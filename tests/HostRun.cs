@@ -57,11 +57,12 @@ wait 1
         return v;
     }
 
-    /// <summary>The lines that the last 'tree' of a path printed.</summary>
-    public string[] Tree(string path)
+    /// <summary>The lines that the last 'tree' of a path printed (or the n-th one).</summary>
+    public string[] Tree(string path, int n = -1)
     {
         string[] lines = Output.Split('\n');
-        int start = Array.LastIndexOf(lines, lines.LastOrDefault(l => l.TrimEnd() == "> tree " + path));
+        int[] at = Enumerable.Range(0, lines.Length).Where(i => lines[i].TrimEnd() == "> tree " + path).ToArray();
+        int start = at.Length == 0 ? -1 : n < 0 ? at[at.Length - 1] : at[n];
         return start < 0 ? new string[0] : lines.Skip(start + 1).TakeWhile(l => !l.StartsWith("> ")).ToArray();
     }
 }

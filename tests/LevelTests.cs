@@ -5,23 +5,6 @@ using Xunit;
 
 public class LevelTests
 {
-    const string Start1 = "touch MapControler/m_mapPoints/point_1\nwait 1\ncall UI Root/UIControler/Start UIStartPanel.onStart\nwait 6\n";
-    const string Guided1 = @"
-press UI Root/GamePanel/ele_2_4
-over UI Root/GamePanel/ele_2_5
-over UI Root/GamePanel/ele_2_6
-release UI Root/GamePanel/ele_2_4
-wait 5
-press UI Root/GamePanel/ele_3_3
-over UI Root/GamePanel/ele_3_4
-over UI Root/GamePanel/ele_2_5
-over UI Root/GamePanel/ele_2_6
-release UI Root/GamePanel/ele_3_3
-wait 8
-";
-    /// <summary>Level 1 won by its two guided lines and closed: the player back on the map with point 2 open.</summary>
-    const string WinLevel1 = HostRun.ToMap + Start1 + Guided1 + "call UI Root/Camera/succPanel SuccPanel.onClose\nwait 3\n";
-
     static string Draw(params string[] cells)
     {
         string s = "press UI Root/GamePanel/ele_" + cells[0] + "\n";
@@ -80,7 +63,7 @@ tree UI Root/AttackManager
     [Fact]
     public void TheGuidedLinesWinLevelOneAndOpenTheNextPoint()
     {
-        HostRun r = HostRun.Run(HostRun.ToMap + Start1 + Draw("3_3", "3_4", "2_5") + Guided1 + @"
+        HostRun r = HostRun.Run(HostRun.ToMap + Flows.Start1 + Draw("3_3", "3_4", "2_5") + Flows.Guided1 + @"
 tree UI Root/Camera/succPanel
 call UI Root/Camera/succPanel SuccPanel.onClose
 wait 3
@@ -103,7 +86,7 @@ tree MapControler/m_mapPoints
     [Fact]
     public void LinesNeedThreeOfOneColourNoWallBetweenAndTakeTheRainbow()
     {
-        HostRun r = HostRun.Run(WinLevel1 + Start1 + Draw("0_3", "0_4", "0_5") + Draw("0_4", "0_5") + Draw("2_8", "3_8", "4_8"));
+        HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Start1 + Draw("0_3", "0_4", "0_5") + Draw("0_4", "0_5") + Draw("2_8", "3_8", "4_8"));
         string[] steps = r.Output.Split('\n').Where(l => l.StartsWith("lblStep")).ToArray();
         Assert.Equal(new[] { "\"20\"", "\"20\"", "\"19\"" }, steps.Select(l => l.Substring(l.IndexOf('"'), 4)).ToArray());
     }
@@ -113,7 +96,7 @@ tree MapControler/m_mapPoints
     {
         using (HostSession s = new HostSession())
         {
-            s.Do(WinLevel1 + Start1);
+            s.Do(Flows.WinLevel1 + Flows.Start1);
             string camera = "";
             for (int i = 0; i < 30 && !camera.Contains("stepDonePanel ["); i++)
             {
@@ -135,7 +118,7 @@ tree MapControler/m_mapPoints
     [Fact]
     public void ItemsComeFromTheBagOrAreOfferedForSaleUnpaid()
     {
-        HostRun r = HostRun.Run(WinLevel1 + @"
+        HostRun r = HostRun.Run(Flows.WinLevel1 + @"
 call UI Root/UIControler/Main/btnExchangeCode UISysBtn.onClick
 frames 3
 call UI Root/UIControler/ExchangeCode/codeLabel UILabel.set_text STARGIFT
@@ -143,7 +126,7 @@ call UI Root/UIControler/ExchangeCode UIExchangeCodePanel.onExchange
 wait 7
 key escape
 frames 2
-" + Start1 + @"
+" + Flows.Start1 + @"
 tree UI Root/ItemViewManager/ItemView_2001
 click UI Root/ItemViewManager/ItemView_2001
 frames 3
@@ -178,7 +161,7 @@ frames 4
     public void PauseRestartsAndGivesUpAndWithoutEnergyTheEnergyShopOpens()
     {
         string restart = "key escape\nframes 3\ncall UI Root/Camera/pausePanel PausePanel.onRestart\nwait 6\n";
-        HostRun r = HostRun.Run(WinLevel1 + Start1 + string.Concat(Enumerable.Repeat(restart, 6)) + @"
+        HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Start1 + string.Concat(Enumerable.Repeat(restart, 6)) + @"
 tree UI Root/Camera/pausePanel
 call UI Root/Camera/pausePanel PausePanel.onGiveup
 frames 3

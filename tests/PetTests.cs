@@ -1,0 +1,169 @@
+using System;
+using System.Linq;
+using Data;
+using Xunit;
+
+public class PetTests
+{
+    static int Bag(JSONObject save, int itemId)
+    {
+        foreach (JSONObject b in save["bagItems"].list)
+        {
+            int id = 0, n = 0;
+            b.GetField(ref id, "itemId");
+            b.GetField(ref n, "itemNum");
+            if (id == itemId) return n;
+        }
+        return 0;
+    }
+
+    static JSONObject Pet(JSONObject save, Func<int, bool> level)
+    {
+        return save["myPets"].list.FirstOrDefault(p => { int l = 0; p.GetField(ref l, "petLevelId"); return level(l); });
+    }
+
+    [Fact]
+    public void PetsLevelAndStarUpAndAShortfallOffersGemsOrEggs()
+    {
+        const string page = "UI Root/UIControler/Pet/page3/";
+        HostRun r = HostRun.Run(Flows.ToPoint3 + Flows.Code("TREASURE") + @"
+call UI Root/UIControler/Main/btnPet UISysBtn.onClick
+wait 1
+call " + page + @"pet0 UIPet.onLevelUpClick
+wait 1
+call UI Root/UIControler/PetLevelUp UIPetLevelUpPanel.onLevelUpClick
+wait 1
+call UI Root/UIControler/PetLevelUp UIPetLevelUpPanel.onStarUpClick
+wait 1
+call UI Root/UIControler/PetStarUp UIPetStarUpPanel.onStarUpClick
+wait 1
+tree UI Root/UIControler/MsgBox/text
+call UI Root/UIControler/MsgBox UIMsgBoxPanel.onCancel
+wait 1
+key escape
+wait 1
+call " + page + @"pet1 UIPet.onStarUpClick
+wait 1
+call UI Root/UIControler/PetStarUp UIPetStarUpPanel.onStarUpClick
+wait 1
+tree " + page + "pet1\n");
+        Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("升星材料不足，还差2个"));
+        JSONObject save = r.Save();
+        Assert.NotNull(Pet(save, l => l == 302));
+        int star = 0;
+        Pet(save, l => l == 901).GetField(ref star, "petStarId");
+        Assert.Equal(91, star);
+        Assert.Equal(0, Bag(save, 1009));
+        Assert.Equal(200 + 2000 - 100 - 200, r.Player("gold"));
+        Assert.Equal(50 + 200 - 10, r.Player("rare"));
+    }
+
+    [Fact]
+    public void BelowPointThreeThePetAndEggScreensAreShut()
+    {
+        HostRun r = HostRun.Run(HostRun.ToMap + "call UI Root/UIControler/Main/btnPet UISysBtn.onClick\nframes 3\ntree UI Root/UITopPanel/UIHintView\n");
+        Assert.Contains(r.Tree("UI Root/UITopPanel/UIHintView"), l => l.Contains("系统尚未开启"));
+    }
+
+    [Fact]
+    public void EggsCostGoldOrGemsAndGiveWhatTheyDraw()
+    {
+        HostRun r = HostRun.Run(Flows.ToPoint3 + @"
+call UI Root/UIControler/Main/btnEgg UISysBtn.onClick
+wait 1
+call UI Root/UIControler/BuyPet UIEggPanel.goldBuyClick
+frames 3
+tree UI Root/UIControler/MsgBox/text
+call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
+wait 8
+call UI Root/UIControler/BuyPet UIEggPanel.gemBuyClick
+frames 3
+tree UI Root/UIControler/MsgBox/text
+");
+        Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text", 0), l => l.Contains("金币不足，是否花费10宝石补足？"));
+        Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("宝石不足"));
+        JSONObject save = r.Save();
+        Assert.Equal(1, save["log"]["eggLogs"].Count);
+        Assert.Equal(10, r.Player("gem"));
+        Assert.Equal(0, r.Player("gold"));
+    }
+
+    [Fact]
+    public void StarsAreSpentOnPiecesAndPetsButTheTotalStays()
+    {
+        HostRun r = HostRun.Run(Flows.ToPoint3 + @"
+call UI Root/UIControler/Main/btnStar UISysBtn.onClick
+wait 2
+tree UI Root/UIControler/Star/petPanel/cell1
+call UI Root/UIControler/Star/petPanel/cell0 StarExPetCell.onExchange
+frames 3
+tree UI Root/UIControler/MsgBox/text
+call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
+frames 3
+call UI Root/UIControler/Star/piecePanel/cell0 StarExPieceCell.onExchange
+frames 3
+call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
+wait 2
+");
+        Assert.Contains(r.Tree("UI Root/UIControler/Star/petPanel/cell1"), l => l.Contains("m_lock"));
+        Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("星星不足"));
+        Assert.Equal(1, r.Player("star"));
+        Assert.Equal(2, r.Player("starTotal"));
+        Assert.Equal(1, Bag(r.Save(), 1001));
+    }
+
+    [Fact]
+    public void TheEggLessonGivesPetNineOnceAndDoesNotComeBack()
+    {
+        HostRun first = HostRun.Run(Flows.ToPoint3);
+        JSONObject player = first.Save()["player"];
+        string done = null;
+        player.GetField(ref done, "guidanceDone");
+        Assert.Equal("0_3", done);
+        Assert.NotNull(Pet(first.Save(), l => l == 901));
+
+        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 2\ntree UI Root/MainGuidance\n", first.Data);
+        Assert.DoesNotContain(again.Tree("UI Root/MainGuidance"), l => l.Contains("TweenScale") || l.Contains("guidanceBg"));
+        Assert.Equal(200, again.Player("gold"));
+    }
+}
+
+[Collection("in-process")]
+public class EggRuleTests
+{
+    public EggRuleTests()
+    {
+        InProcess.Start();
+        if (MainGuidance.Instance == null)
+            UnityEngine.Engine.Build(() =>
+            {
+                new UnityEngine.GameObject("MapControler").AddComponent<MapControler>();
+                new UnityEngine.GameObject("MainGuidance").AddComponent<MainGuidance>();
+            });
+        InProcess.Run(0.1f);
+    }
+
+    [Fact]
+    public void TheDrawFollowsTheWeightsAndAnOwnedPetBecomesItsPieces()
+    {
+        UnityEngine.Random.generator = new System.Random(7);
+        int pets = 0, draws = 2000;
+        PetAddNewEvent added = p => pets++;
+        PetToPiecesEvent pieces = p => pets++;
+        GameService.Instance.petAddNewEvent += added;
+        GameService.Instance.petToPiecesEvent += pieces;
+        for (int i = 0; i < draws; i++)
+        {
+            Account.player.gold = ConfigData.BUY_PET_PRICE;
+            Assert.True(GameService.Instance.EggService.goldEgg());
+        }
+        GameService.Instance.petAddNewEvent -= added;
+        GameService.Instance.petToPiecesEvent -= pieces;
+        Assert.InRange(pets, draws * 0.25, draws * 0.35);
+        Assert.Equal(0, Account.player.gold);
+
+        int before = GameService.Instance.ItemService.findByItemId(1003) == null ? 0 : GameService.Instance.ItemService.findByItemId(1003).itemNum;
+        GameService.Instance.PetService.addPetInstance(PetInstanceData.get(3));
+        Assert.Equal(before + 5, GameService.Instance.ItemService.findByItemId(1003).itemNum);
+    }
+}
