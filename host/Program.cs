@@ -13,6 +13,8 @@ using UnityEngine;
 public static class Program
 {
     const float Step = 1f / 30f;
+    /// <summary>The map lesson that MainGuidance.guidancePoint puts in place of the player's point (a scene setting), or -1.</summary>
+    static int lesson = -1;
     static readonly Assembly game = typeof(App).Assembly;
 
     public static int Main(string[] args)
@@ -26,6 +28,7 @@ public static class Program
             else if (args[i] == "--seed") UnityEngine.Random.generator = new System.Random(int.Parse(args[++i]));
             else if (args[i] == "--update") Servers.UpdateFolder = Path.GetFullPath(args[++i]);
             else if (args[i] == "--offline") offline = true;
+            else if (args[i] == "--lesson") lesson = int.Parse(args[++i]);
             else script = args[i];
         }
         if (data != null) Engine.persistentDataPath = Path.GetFullPath(data);
@@ -68,8 +71,8 @@ public static class Program
             case "over": Send(arg, "OnDragOver", null); break;
             case "release": Send(arg, "OnPress", false); break;
             case "touch":
-                GameObject go = Find(arg);
-                Engine.Guard(() => EasyTouch.Tap(go, Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : new Vector2()));
+                GameObject go = arg == null ? null : Find(arg);
+                Engine.Guard(() => EasyTouch.Tap(go, go != null && Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : new Vector2()));
                 break;
             case "call": Call(arg); break;
             case "add":
@@ -272,8 +275,13 @@ public static class Program
         result.m_grid1 = Sprites("m_grid1", result.transform, 4);
         result.m_grid2 = Sprites("m_grid2", result.transform, 6);
         Eggs(controler.transform.Find("BuyPet").GetComponent<UIEggPanel>());
+        main.goldText = Comp<UILabelNum>("goldText", main.transform);
+        main.rareText = Comp<UILabelNum>("rareText", main.transform);
+        main.gemText = Comp<UILabelNum>("gemText", main.transform);
+        UITopPanel top = Comp<UITopPanel>("UITopPanel", uiRoot.transform);
+        top.m_itemSpecialObjects = new[] { main.gemText.gameObject, main.goldText.gameObject, main.rareText.gameObject };
         UIPetPanel pets = controler.transform.Find("Pet").GetComponent<UIPetPanel>();
-        pets.colors = Many<UIPetColor>(pets.transform, "color", 5, (c, i) => c.color = i + 1);
+        pets.colors = Many<UIPetColor>(pets.transform, "color", 5, (c, i) => { c.color = i + 1; c.petPanel = pets; });
         for (int i = 1; i <= 5; i++) Many<UIPet>(Comp<UIPetPage>("page" + i, pets.transform).transform, "pet", 3);
         StarExchangePanel star = controler.transform.Find("Star").GetComponent<StarExchangePanel>();
         star.petPanel = Cells<StarExPetCell, StarExPetPanel>("petPanel", star.transform, 3);
@@ -296,8 +304,7 @@ public static class Program
             for (int i = 1; i <= Data.ConfigData.MAX_POINT; i++)
                 Obj("point" + i, m.transform).transform.localPosition = new Vector3(0, i * 2f, 0);
         });
-        Obj("MainGuidance", uiRoot.transform, typeof(MainGuidance));
-        Obj("UITopPanel", uiRoot.transform, typeof(UITopPanel));
+        Comp<MainGuidance>("MainGuidance", uiRoot.transform, g => g.guidancePoint = lesson);
         Obj("GameEffectXing", uiRoot.transform, typeof(GameEffectXing));
     }
 
@@ -469,6 +476,13 @@ public static class Program
     /// <summary>What the control prefabs hold: the label scales and pulse speeds per combo tier, the tips' fade.</summary>
     static void Wire(GameObject go)
     {
+        MainGuidanceView lessonView = go.GetComponents<MainGuidanceView>().FirstOrDefault();
+        if (lessonView != null)
+        {
+            lessonView.m_items = Enumerable.Range(0, 2).Select(i => Engine.BuildAsset("item" + i, typeof(UISprite)).GetComponent<UISprite>()).ToArray();
+            lessonView.m_txtNums = lessonView.m_items.Select(i => { UILabel l = Engine.BuildAsset("num", typeof(UILabel)).GetComponent<UILabel>(); l.transform.SetParent(i.transform, false); return l; }).ToArray();
+            foreach (UISprite i in lessonView.m_items) i.transform.SetParent(go.transform, false);
+        }
         TipsView tips = go.GetComponents<TipsView>().FirstOrDefault();
         if (tips != null) tips.m_tweenAlpha = Tween<TweenAlpha>(tips, "m_tweenAlpha", "TweenAlphaDone");
         float[] scales = { 1f, 1.1f, 1.2f, 1.3f, 1.4f, 1.5f };

@@ -167,3 +167,85 @@ public class EggRuleTests
         Assert.Equal(before + 5, GameService.Instance.ItemService.findByItemId(1003).itemNum);
     }
 }
+
+public class LessonTests
+{
+    const string Boot = "frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 3\n";
+
+    static string Done(HostRun r)
+    {
+        string done = null;
+        r.Save()["player"].GetField(ref done, "guidanceDone");
+        return done;
+    }
+
+    [Fact]
+    public void TheLaterLessonsGiveTheirGiftsWalkTheirStepsAndAreRecorded()
+    {
+        HostRun r = HostRun.Run(Flows.ToPoint3);
+        string data = r.Data;
+
+        r = HostRun.Run(Boot + @"
+touch
+wait 2
+call UI Root/UIControler/Main/btnEgg UISysBtn.onClick
+wait 2
+call UI Root/UIControler/BuyPet UIEggPanel.gemBuyClick
+wait 8
+call UI Root/UIControler UIControler.gotoMain
+wait 2
+", data, "--lesson", "5");
+        Assert.Contains("onPetAddNew:2001", r.Output);
+        Assert.Equal(20, r.Player("gem"));
+        Assert.Equal("0_3_5", Done(r));
+
+        r = HostRun.Run(Boot + @"
+touch
+wait 3
+call UI Root/UIControler/Main/btnPet UISysBtn.onClick
+wait 2
+call UI Root/UIControler/Pet/page5/pet1 UIPet.onStarUpClick
+wait 2
+call UI Root/UIControler/PetStarUp UIPetStarUpPanel.onStarUpClick
+wait 2
+call UI Root/UIControler UIControler.closeCurrent
+wait 1
+call UI Root/UIControler UIControler.closeCurrent
+wait 2
+", data, "--lesson", "10");
+        Assert.Contains("TalkingData OnUse 使用背包道具:黄色宠物碎片 2", r.Output);
+        Assert.Equal("0_3_5_10", Done(r));
+
+        r = HostRun.Run(Boot + @"
+touch
+wait 3
+call UI Root/UIControler/Main/btnPet UISysBtn.onClick
+wait 2
+call UI Root/UIControler/Pet/color4 UIPetColor.onClick
+wait 2
+call UI Root/UIControler/Pet/page5/pet1 UIPet.onLevelUpClick
+wait 2
+call UI Root/UIControler/PetLevelUp UIPetLevelUpPanel.onLevelUpClick
+wait 2
+call UI Root/UIControler UIControler.closeCurrent
+wait 1
+call UI Root/UIControler UIControler.closeCurrent
+wait 2
+", data, "--lesson", "11");
+        Assert.Equal("0_3_5_10_11", Done(r));
+
+        r = HostRun.Run(Boot + Flows.Code("STARGIFT") + @"
+call UI Root/UIControler/Main/btnStar UISysBtn.onClick
+wait 2
+call UI Root/UIControler/Star/petPanel/cell0 StarExPetCell.onExchange
+wait 1
+call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
+wait 2
+", data, "--lesson", "12");
+        Assert.Equal("0_3_5_10_11_12", Done(r));
+        JSONObject save = r.Save();
+        int[] levels = save["myPets"].list.Select(p => { int l = 0; p.GetField(ref l, "petLevelId"); return l; }).ToArray();
+        Assert.Contains(2002, levels);
+        Assert.Contains(501, levels);
+    }
+}
