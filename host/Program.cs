@@ -113,7 +113,9 @@ public static class Program
         GameObject go = Find(string.Join(" ", w, 0, Math.Max(k, 1)));
         string[] cm = w[k].Split('.');
         string[] args = w.Skip(k + 1).ToArray();
-        Component c = go.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == cm[0]);
+        if (args.Length > 1 && ComponentNamed(go, cm[0]) != null && ComponentNamed(go, cm[0]).GetType().GetMethods().Any(x => x.Name == cm[1] && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(string)))
+            args = new[] { string.Join(" ", args) };
+        Component c = ComponentNamed(go, cm[0]);
         if (c == null) throw new ArgumentException(go.name + " has no " + cm[0]);
         MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .FirstOrDefault(x => x.Name == cm[1] && x.GetParameters().Length == args.Length);
@@ -129,6 +131,8 @@ public static class Program
     }
 
     /// <summary>Puts a component (or, with none, just the objects of the path) into the scene, with the placeholder rule.</summary>
+    static Component ComponentNamed(GameObject go, string type) { return go.GetComponents<Component>().FirstOrDefault(x => x.GetType().Name == type); }
+
     static void Add(string path, Type t)
     {
         Engine.Guard(() => Engine.Build(() =>
@@ -286,11 +290,23 @@ public static class Program
         StarExchangePanel star = controler.transform.Find("Star").GetComponent<StarExchangePanel>();
         star.petPanel = Cells<StarExPetCell, StarExPetPanel>("petPanel", star.transform, 3);
         star.piecePanel = Cells<StarExPieceCell, StarExPiecePanel>("piecePanel", star.transform, 3);
+        UIBagPanel bag = controler.transform.Find("Bag").GetComponent<UIBagPanel>();
+        bag.tips = Comp<UIBagTip>("tips", bag.transform);
+        bag.cellContainer = Obj("cellContainer", bag.transform);
+        for (int i = 0; i < 16; i++)
+            Comp<UIBagCell>("cell" + i, bag.cellContainer.transform, c => { c.tip = bag.tips; c.transform.localPosition = new Vector3(i % 4 * 100, -(i / 4) * 100); });
+        UISignInPanel sign = controler.transform.Find("Sign").GetComponent<UISignInPanel>();
+        Many<UISignInItem>(sign.transform, "item", 2);
+        Many<UISignInBox>(sign.transform, "box", 2);
+        UISettingPanel setting = controler.transform.Find("Setting").GetComponent<UISettingPanel>();
+        setting.heads = Obj("heads", setting.transform);
+        Many<UISettingHead>(setting.heads.transform, "head", 4);
         // Added last, so the panels' own Start has run when it hides them (as in the scene's order).
         controler.AddComponent<UIControler>();
 
         MapCamera mapCamera = Comp<MapCamera>("MapCamera", null, c =>
         {
+            c.mapMusic = Engine.BuildAsset("mapMusic", go => go.GetComponent<MusicManager>().musicName = "map", typeof(MusicManager));
             c.realCamera = Comp<Camera>("Camera", c.transform);
             c.realCamera.gameObject.AddComponent<AudioListener>();
         });

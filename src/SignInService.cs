@@ -116,22 +116,22 @@ public class SignInService : IService
     }
 
     /// <summary>
-    /// Up to FIRST_MONTH_COUNT days it indexes the first-month table at signInDay+1; after that it
-    /// cycles by modulo through the other-month table.
+    /// For the first FIRST_MONTH_COUNT days it indexes the first-month table at signInDay+1; after
+    /// that it cycles through the other-month days 1 to OTHER_MONTH_COUNT.
     /// </summary>
     public int getToday()
     {
         int today = 0;
-        if (Account.player.signInDay <= SigninData.FIRST_MONTH_COUNT)
+        if (Account.player.signInDay < SigninData.FIRST_MONTH_COUNT)
         {
             today = Account.player.signInDay + 1;
         }
         else
         {
-            // With FIRST_MONTH_COUNT 30 and OTHER_MONTH_COUNT 30, signInDay 31 gives index 2 and
-            // signInDay 59 gives 0.
+            // With FIRST_MONTH_COUNT 30 and OTHER_MONTH_COUNT 30, signInDay 30 gives day 1 and
+            // signInDay 59 gives day 30.
             today =
-                (Account.player.signInDay - SigninData.FIRST_MONTH_COUNT + 1) % SigninData.OTHER_MONTH_COUNT;
+                (Account.player.signInDay - SigninData.FIRST_MONTH_COUNT) % SigninData.OTHER_MONTH_COUNT + 1;
         }
         return today;
     }
@@ -140,7 +140,7 @@ public class SignInService : IService
     {
         Signin today = null;
         int todayIndex = getToday();
-        if (Account.player.signInDay <= SigninData.FIRST_MONTH_COUNT)
+        if (Account.player.signInDay < SigninData.FIRST_MONTH_COUNT)
         {
             today = SigninData.firstMonth[todayIndex];
         }

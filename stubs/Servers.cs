@@ -34,7 +34,7 @@ public static class Servers
     {
         { "WELCOME", new[] { new[] { 100, 10, 5, 0 } } },
         { "STARGIFT", new[] { new[] { 0, 0, 0, 3 }, new[] { 2001, 2 }, new[] { 2003, 1 } } },
-        { "TREASURE", new[] { new[] { 2000, 200, 200, 0 }, new[] { 1009, 2 } } },
+        { "TREASURE", new[] { new[] { 2000, 200, 200, 0 }, new[] { 1009, 2 }, new[] { 3004, 2 } } },
     };
 
     public static void Start()

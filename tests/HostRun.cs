@@ -41,13 +41,28 @@ wait 1
         return r;
     }
 
-    /// <summary>The current account's save, decoded as the game decodes it.</summary>
-    public JSONObject Save()
+    /// <summary>The current account's save file, decoded as the game decodes it (plain when the SDK set debug).</summary>
+    public string SavePath
     {
-        JSONObject app = new JSONObject(Util.decodeJSON(File.ReadAllBytes(Path.Combine(Data, "app.json"))));
-        string id = null;
-        app["guestAccount"].GetField(ref id, "accountId");
-        return new JSONObject(Util.decodeJSON(File.ReadAllBytes(Path.Combine(Data, "game", id))));
+        get
+        {
+            JSONObject app = new JSONObject(Decode(File.ReadAllBytes(Path.Combine(Data, "app.json"))));
+            string id = null;
+            app["guestAccount"].GetField(ref id, "accountId");
+            return Path.Combine(Data, "game", id);
+        }
+    }
+
+    static string Decode(byte[] b) { return b.Length > 0 && b[0] == '{' ? System.Text.Encoding.UTF8.GetString(b) : Util.decodeJSON(b); }
+
+    public JSONObject Save() { return new JSONObject(Decode(File.ReadAllBytes(SavePath))); }
+
+    /// <summary>Changes the save as if time had passed (the game reads its dates from it).</summary>
+    public void EditSave(Action<JSONObject> edit)
+    {
+        JSONObject save = Save();
+        edit(save);
+        File.WriteAllBytes(SavePath, Util.encodeJSON(save.ToString()));
     }
 
     public int Player(string field)
