@@ -181,3 +181,45 @@ tree UI Root/UIControler/BuyEnergy
         Assert.Equal(0, r.Player("energy"));
     }
 }
+
+public class GuideTests
+{
+    [Fact]
+    public void TheLevelThreeGuideGivesItsItemForTheSwapThatMakesItsLines()
+    {
+        HostRun r = HostRun.Run(Flows.ToPoint3 + @"
+touch MapControler/m_mapPoints/point_3
+wait 1
+call UI Root/UIControler/Start UIStartPanel.onStart
+wait 6
+tree UI Root/Camera/Control-Guidance3(Clone)
+click UI Root/Camera/MaskBg
+wait 2
+click UI Root/ItemViewManager/ItemView_2004
+wait 1
+click UI Root/GamePanel/ele_3_5
+wait 1
+click UI Root/GamePanel/ele_4_6
+wait 3
+press UI Root/GamePanel/ele_1_5
+over UI Root/GamePanel/ele_2_6
+over UI Root/GamePanel/ele_3_5
+over UI Root/GamePanel/ele_4_4
+over UI Root/GamePanel/ele_3_3
+release UI Root/GamePanel/ele_1_5
+wait 8
+press UI Root/GamePanel/ele_6_4
+over UI Root/GamePanel/ele_5_5
+over UI Root/GamePanel/ele_4_6
+over UI Root/GamePanel/ele_3_7
+over UI Root/GamePanel/ele_2_8
+release UI Root/GamePanel/ele_6_4
+wait 8
+tree UI Root/Camera/succPanel
+");
+        Assert.Contains(r.Tree("UI Root/Camera/Control-Guidance3(Clone)"), l => l.Contains("m_item [UISprite '2004']"));
+        Assert.Contains("TalkingData OnUse 使用临时道具:交换 1", r.Output);
+        Assert.Contains("TalkingData OnCompleted 第3关1星关卡", r.Output);
+        Assert.Contains(r.Tree("UI Root/Camera/succPanel"), l => l.Contains("txtLevel [UILabel \"3\"]"));
+    }
+}
