@@ -117,6 +117,7 @@ public static class Program
             args = new[] { string.Join(" ", args) };
         Component c = ComponentNamed(go, cm[0]);
         if (c == null) throw new ArgumentException(go.name + " has no " + cm[0]);
+        if (c is PlatformObserver && cm[1] == "doPayResult") throw new ArgumentException("a pay result comes only from the platform's billing");
         MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
             .FirstOrDefault(x => x.Name == cm[1] && x.GetParameters().Length == args.Length);
         if (m == null) throw new ArgumentException(cm[0] + " has no public " + cm[1] + " with " + args.Length + " arguments");

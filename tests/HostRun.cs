@@ -65,6 +65,19 @@ wait 1
         File.WriteAllBytes(SavePath, Util.encodeJSON(save.ToString()));
     }
 
+    /// <summary>How many of an item the bag holds.</summary>
+    public int Bag(int itemId)
+    {
+        foreach (JSONObject b in Save()["bagItems"].list)
+        {
+            int id = 0, n = 0;
+            b.GetField(ref id, "itemId");
+            b.GetField(ref n, "itemNum");
+            if (id == itemId) return n;
+        }
+        return 0;
+    }
+
     public int Player(string field)
     {
         int v = 0;

@@ -144,17 +144,8 @@ frames 4
         Assert.Contains("TalkingData OnUse 使用背包道具:锤子 1", r.Output);
         Assert.Contains(r.Tree("UI Root/Camera/buyItemView"), l => l.Contains("m_lblName [UILabel \"魔法棒\"]"));
         Assert.Contains("GameAPI doPay(7)", r.Output);
-        int hammers = 0, magic = 0;
-        foreach (JSONObject b in r.Save()["bagItems"].list)
-        {
-            int id = 0, n = 0;
-            b.GetField(ref id, "itemId");
-            b.GetField(ref n, "itemNum");
-            if (id == 2001) hammers = n;
-            if (id == 2002) magic = n;
-        }
-        Assert.Equal(1, hammers);
-        Assert.Equal(0, magic);
+        Assert.Equal(1, r.Bag(2001));
+        Assert.Equal(0, r.Bag(2002));
     }
 
     [Fact]

@@ -5,18 +5,6 @@ using Xunit;
 
 public class PetTests
 {
-    static int Bag(JSONObject save, int itemId)
-    {
-        foreach (JSONObject b in save["bagItems"].list)
-        {
-            int id = 0, n = 0;
-            b.GetField(ref id, "itemId");
-            b.GetField(ref n, "itemNum");
-            if (id == itemId) return n;
-        }
-        return 0;
-    }
-
     static JSONObject Pet(JSONObject save, Func<int, bool> level)
     {
         return save["myPets"].list.FirstOrDefault(p => { int l = 0; p.GetField(ref l, "petLevelId"); return level(l); });
@@ -53,7 +41,7 @@ tree " + page + "pet1\n");
         int star = 0;
         Pet(save, l => l == 901).GetField(ref star, "petStarId");
         Assert.Equal(91, star);
-        Assert.Equal(0, Bag(save, 1009));
+        Assert.Equal(0, r.Bag(1009));
         Assert.Equal(200 + 2000 - 100 - 200, r.Player("gold"));
         Assert.Equal(50 + 200 - 10, r.Player("rare"));
     }
@@ -109,7 +97,7 @@ wait 2
         Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("星星不足"));
         Assert.Equal(1, r.Player("star"));
         Assert.Equal(2, r.Player("starTotal"));
-        Assert.Equal(1, Bag(r.Save(), 1001));
+        Assert.Equal(1, r.Bag(1001));
     }
 
     [Fact]

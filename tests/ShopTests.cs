@@ -5,18 +5,6 @@ using Xunit;
 
 public class ShopTests
 {
-    static int Bag(HostRun r, int itemId)
-    {
-        foreach (JSONObject b in r.Save()["bagItems"].list)
-        {
-            int id = 0, n = 0;
-            b.GetField(ref id, "itemId");
-            b.GetField(ref n, "itemNum");
-            if (id == itemId) return n;
-        }
-        return 0;
-    }
-
     [Fact]
     public void TheShopSellsForGemsAndWithTooFewOffersTheGemTab()
     {
@@ -41,11 +29,11 @@ call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
 frames 3
 tree UI Root/UIControler/Shop/gemPanel
 ");
-        Assert.Equal(2, Bag(r, 2001));
+        Assert.Equal(2, r.Bag(2001));
         Assert.Equal(0, r.Player("gem"));
         Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("宝石不够哦~ 是否充值？"));
         Assert.Contains(r.Tree("UI Root/UIControler/Shop/gemPanel"), l => l.Contains("gemNumLabel [UILabel \"60\"]"));
-        Assert.Equal(0, Bag(r, 3004));
+        Assert.Equal(0, r.Bag(3004));
     }
 
     [Fact]
@@ -66,7 +54,7 @@ tree UI Root/UIControler/Bag/cellContainer/cell1
         Assert.True(pieces >= 0 && potion > pieces);
         Assert.Contains(r.Tree("UI Root/UIControler/Bag/cellContainer/cell1"), l => l.Contains("numLabel [UILabel \"1\"]"));
         Assert.Equal(35, r.Player("energy"));
-        Assert.Equal(1, Bag(r, 3004));
+        Assert.Equal(1, r.Bag(3004));
     }
 
     [Fact]
