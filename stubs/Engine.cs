@@ -252,7 +252,7 @@ namespace UnityEngine
                 GameObject child = PlaceholderChild(c.m_gameObject, name);
                 if (t == typeof(GameObject)) value = child;
                 else if (t == typeof(Transform)) value = child.transform;
-                else value = child.GetComponent(t);
+                else FillPlaceholders((Component)(value = child.GetComponent(t)));
             }
             else if (!t.IsAbstract) value = Activator.CreateInstance(t, true);
             if (value is Object && !(value is Component) && !(value is GameObject)) ((Object)value).m_name = name;
