@@ -237,3 +237,34 @@ wait 2
         Assert.Contains(501, levels);
     }
 }
+
+[Collection("in-process")]
+public class PetRuleTests
+{
+    public PetRuleTests() { InProcess.Start(); }
+
+    [Fact]
+    public void LevelAndStarUpAreRefusedWithoutTheirCostsAndAtTheTop()
+    {
+        PetService pets = GameService.Instance.PetService;
+        MyPet pet = pets.getMyPet(1);
+        pet.petLevelId = 101;
+        pet.petStarId = 10;
+        Account.player.gold = 0;
+        Account.player.rare = 100;
+        Assert.False(pets.petLevelUp(pet));
+        Account.player.gold = 1000;
+        Account.player.rare = 0;
+        Assert.False(pets.petLevelUp(pet));
+        pet.petLevelId = 103;
+        Account.player.rare = 100;
+        Assert.False(pets.petLevelUp(pet));
+        Assert.False(pets.petStarUp(pet));
+        pet.petStarId = 12;
+        GameService.Instance.ItemService.addItem(1001, 10);
+        Assert.False(pets.petStarUp(pet));
+        Assert.Equal(1000, Account.player.gold);
+        Assert.Equal(103, pet.petLevelId);
+        Assert.Equal(12, pet.petStarId);
+    }
+}
