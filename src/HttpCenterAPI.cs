@@ -8,15 +8,14 @@ public static class HttpCenterAPI
 {
 	public static void getGameServerInfo ()
 	{
-		WWW www = new WWW (Constants.CENTER_SERVER_URL + "?packinfo=" + Constants.VERSION + "_" + Constants.SDK_GROUP + "_" + Constants.CHANNEL);
-		WWWPoller.wait (www, () => {
-			if (!string.IsNullOrEmpty (www.error)) {
-				Debug.Log ("center: " + www.error);
+		new HttpRequest (Constants.CENTER_SERVER_URL + "?packinfo=" + Constants.VERSION + "_" + Constants.SDK_GROUP + "_" + Constants.CHANNEL, r => {
+			if (!string.IsNullOrEmpty (r.www.error)) {
+				Debug.Log ("center: " + r.www.error);
 				return;
 			}
-			JSONObject jo = new JSONObject (www.text);
+			JSONObject jo = new JSONObject (r.www.text);
 			jo.GetField (ref Constants.GAME_SERVER_URL, "url", null);
 			Debug.Log ("game server: " + Constants.GAME_SERVER_URL);
-		});
+		}).go ();
 	}
 }
