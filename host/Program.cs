@@ -55,7 +55,17 @@ public static class Program
         return 0;
     }
 
-    static void Frames(int n) { for (int i = 0; i < n && !Engine.quitRequested; i++) Engine.Frame(Step); }
+    /// <summary>Runs n frames; on the clock, each takes at least its step of real time, as on a phone.</summary>
+    static void Frames(int n, bool clock = false)
+    {
+        for (int i = 0; i < n && !Engine.quitRequested; i++)
+        {
+            long start = System.Diagnostics.Stopwatch.GetTimestamp();
+            Engine.Frame(Step);
+            TimeSpan left = TimeSpan.FromSeconds(Step) - System.Diagnostics.Stopwatch.GetElapsedTime(start);
+            if (clock && left > TimeSpan.Zero) System.Threading.Thread.Sleep(left);
+        }
+    }
 
     static void Run(string line)
     {
@@ -64,7 +74,7 @@ public static class Program
         switch (cmd)
         {
             case "frames": Frames(int.Parse(arg)); return;
-            case "wait": Frames((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / Step)); return;
+            case "wait": Frames((int)Math.Ceiling(float.Parse(arg, CultureInfo.InvariantCulture) / Step), true); return;
             case "tree": Tree(arg); return;
             case "click": Send(arg, "OnClick", null); break;
             case "press": Send(arg, "OnPress", true); break;
@@ -75,6 +85,12 @@ public static class Program
                 Engine.Guard(() => EasyTouch.Tap(go, go != null && Camera.main != null ? (Vector2)Camera.main.WorldToScreenPoint(go.transform.position) : new Vector2()));
                 break;
             case "call": Call(arg); break;
+            case "drag":
+                string[] d = arg.Split(' ');
+                float[] xy = d.Take(4).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                GameObject picked = d.Length > 4 ? Find(string.Join(" ", d.Skip(4))) : null;
+                Engine.Guard(() => EasyTouch.Drag(picked, new Vector2(xy[0], xy[1]), new Vector2(xy[2], xy[3]), 10, () => Frames(1)));
+                break;
             case "add":
                 int last = arg.LastIndexOf(' ');
                 if (last > 0 && Component(arg.Substring(last + 1)) != null) Add(arg.Substring(0, last), Component(arg.Substring(last + 1)));
@@ -113,13 +129,15 @@ public static class Program
         GameObject go = Find(string.Join(" ", w, 0, Math.Max(k, 1)));
         string[] cm = w[k].Split('.');
         string[] args = w.Skip(k + 1).ToArray();
-        if (args.Length > 1 && ComponentNamed(go, cm[0]) != null && ComponentNamed(go, cm[0]).GetType().GetMethods().Any(x => x.Name == cm[1] && x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(string)))
-            args = new[] { string.Join(" ", args) };
+        if (!go.activeInHierarchy) throw new ArgumentException(go.name + " is not active");
         Component c = ComponentNamed(go, cm[0]);
         if (c == null) throw new ArgumentException(go.name + " has no " + cm[0]);
+        // Text with spaces goes to a method that takes one string, when none takes that many arguments.
+        MethodInfo[] named = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(x => x.Name == cm[1]).ToArray();
+        if (args.Length > 1 && !named.Any(x => x.GetParameters().Length == args.Length) && named.Any(x => x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(string)))
+            args = new[] { string.Join(" ", args) };
         if (c is PlatformObserver && cm[1] == "doPayResult") throw new ArgumentException("a pay result comes only from the platform's billing");
-        MethodInfo m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            .FirstOrDefault(x => x.Name == cm[1] && x.GetParameters().Length == args.Length);
+        MethodInfo m = named.FirstOrDefault(x => x.GetParameters().Length == args.Length);
         if (m == null) throw new ArgumentException(cm[0] + " has no public " + cm[1] + " with " + args.Length + " arguments");
         object[] values = m.GetParameters().Select((p, i) => System.Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         Engine.Guard(() => m.Invoke(c, values));
@@ -257,7 +275,7 @@ public static class Program
         for (int i = 0; i < buttons.Length; i++)
         {
             int id = i + 1;
-            typeof(UIMainPanel).GetField(buttons[i]).SetValue(main, Comp<UISysBtn>(buttons[i], main.transform, b => b.uiId = id));
+            typeof(UIMainPanel).GetField(buttons[i]).SetValue(main, Comp<UISysBtn>(buttons[i], main.transform, b => { b.uiId = id; Button(b.gameObject, b, "onClick"); }));
         }
         UIStartPanel start = controler.transform.Find("Start").GetComponent<UIStartPanel>();
         start.stars = Many<UIStartStar>(start.transform, "star", 3);
@@ -287,9 +305,20 @@ public static class Program
         top.m_itemSpecialObjects = new[] { main.gemText.gameObject, main.goldText.gameObject, main.rareText.gameObject };
         UIPetPanel pets = controler.transform.Find("Pet").GetComponent<UIPetPanel>();
         pets.colors = Many<UIPetColor>(pets.transform, "color", 5, (c, i) => { c.color = i + 1; c.petPanel = pets; });
-        for (int i = 1; i <= 5; i++) Many<UIPet>(Comp<UIPetPage>("page" + i, pets.transform).transform, "pet", 3);
+        foreach (UIPetColor c in pets.colors) Button(c.gameObject, c, "onClick");
+        pets.m_close = Button(Obj("m_close", pets.transform), pets, "onSystemBtnBackClick");
+        for (int i = 1; i <= 5; i++)
+            Many<UIPet>(Comp<UIPetPage>("page" + i, pets.transform).transform, "pet", 3, (p, k) =>
+            {
+                p.buttonLevelUp = Button(Obj("buttonLevelUp", p.transform), p, "onLevelUpClick");
+                p.buttonStarUp = Button(Obj("buttonStarUp", p.transform), p, "onStarUpClick");
+            });
+        UIBase petStarUp = controler.transform.Find("PetStarUp").GetComponent<UIBase>(), petLevelUp = controler.transform.Find("PetLevelUp").GetComponent<UIBase>();
+        UIMsgBoxPanel msgBox = controler.transform.Find("MsgBox").GetComponent<UIMsgBoxPanel>();
+        msgBox.ok = Button(Obj("ok", msgBox.transform), msgBox, "onOK");
+        msgBox.cancel = Button(Obj("cancel", msgBox.transform), msgBox, "onCancel");
         StarExchangePanel star = controler.transform.Find("Star").GetComponent<StarExchangePanel>();
-        star.petPanel = Cells<StarExPetCell, StarExPetPanel>("petPanel", star.transform, 3);
+        star.petPanel = Cells<StarExPetCell, StarExPetPanel>("petPanel", star.transform, 3, c => c.exchangeButton = Button(Obj("exchange", c.transform), c, "onExchange").GetComponent<UIButton>());
         star.piecePanel = Cells<StarExPieceCell, StarExPiecePanel>("piecePanel", star.transform, 3);
         UIBagPanel bag = controler.transform.Find("Bag").GetComponent<UIBagPanel>();
         bag.tips = Comp<UIBagTip>("tips", bag.transform);
@@ -314,6 +343,7 @@ public static class Program
         Comp<MapControler>("MapControler", null, m =>
         {
             m.mapCamera = mapCamera;
+            m.m_mapPoints = Obj("m_mapPoints", null);
             m.point_open1 = PointPrefab("point_open1", 1);
             m.point_open2 = PointPrefab("point_open2", 3);
             m.point_close1 = PointPrefab("point_close1", 1);
@@ -321,7 +351,28 @@ public static class Program
             for (int i = 1; i <= Data.ConfigData.MAX_POINT; i++)
                 Obj("point" + i, m.transform).transform.localPosition = new Vector3(0, i * 2f, 0);
         });
-        Comp<MainGuidance>("MainGuidance", uiRoot.transform, g => g.guidancePoint = lesson);
+        // The lessons' targets: the panels' own buttons.
+        UIEggPanel egg = controler.transform.Find("BuyPet").GetComponent<UIEggPanel>();
+        Comp<MainGuidance>("MainGuidance", uiRoot.transform, g =>
+        {
+            g.guidancePoint = lesson;
+            g.guidance_SysEgg = main.btnEgg.gameObject;
+            g.guidance_SysPet = main.btnPet.gameObject;
+            g.guidance_SysStar = main.btnStar.gameObject;
+            g.guidance_buyGold = egg.goldBtn.gameObject;
+            g.guidance_buyGem = egg.gemBtn.gameObject;
+            g.guidance_SysEggClose = Button(Obj("btnClose", egg.transform), egg, "onSystemBtnBackClick");
+            g.guidance_petStarUp1 = pets.transform.Find("page5/pet1/buttonStarUp").gameObject;
+            g.guidance_petLevelUp1 = pets.transform.Find("page5/pet1/buttonLevelUp").gameObject;
+            g.guidance_petStarUp2 = Button(Obj("btnStarUp", petStarUp.transform), petStarUp, "onStarUpClick");
+            g.guidance_petLevelUp2 = Button(Obj("btnLevelUp", petLevelUp.transform), petLevelUp, "onLevelUpClick");
+            g.guidance_PetStarClose = Button(Obj("btnClose", petStarUp.transform), petStarUp, "onSystemBtnBackClick");
+            g.guidance_PetLevelClose = Button(Obj("btnClose", petLevelUp.transform), petLevelUp, "onSystemBtnBackClick");
+            g.guidance_PetClose = pets.m_close;
+            g.guidance_UIPetColorYellow = pets.colors[4].gameObject;
+            g.guidance_starGetPet = star.petPanel.transform.Find("cell0").gameObject;
+            g.guidance_MsgBoxOK = msgBox.ok;
+        });
         Obj("GameEffectXing", uiRoot.transform, typeof(GameEffectXing));
     }
 
@@ -332,6 +383,13 @@ public static class Program
         t.enabled = false;
         t.onFinished.Add(new EventDelegate(owner, handler));
         return t;
+    }
+
+    /// <summary>Makes an object a button that calls its owner's handler on a click (wired in the editor).</summary>
+    static GameObject Button(GameObject go, MonoBehaviour owner, string handler)
+    {
+        go.AddComponent<UIButton>().onClick.Add(new EventDelegate(owner, handler));
+        return go;
     }
 
     /// <summary>A tab of a panel: one of its radio group, calling the panel's handler when it changes.</summary>
@@ -349,12 +407,12 @@ public static class Program
     }
 
     /// <summary>A list of cells under a panel, top to bottom, hidden until the panel fills them.</summary>
-    static P Cells<C, P>(string name, Transform parent, int n) where C : Component where P : Component
+    static P Cells<C, P>(string name, Transform parent, int n, Action<C> init = null) where C : Component where P : Component
     {
         P panel = Comp<P>(name, parent);
         for (int i = 0; i < n; i++)
         {
-            C cell = Comp<C>("cell" + i, panel.transform);
+            C cell = Comp<C>("cell" + i, panel.transform, init);
             cell.transform.localPosition = new Vector3(0, -100 * i);
             cell.gameObject.SetActive(false);
         }
@@ -364,6 +422,8 @@ public static class Program
     /// <summary>The egg screen: the egg, its halo and the hidden reward cards, their tweens ending in the panel's handlers.</summary>
     static void Eggs(UIEggPanel panel)
     {
+        panel.goldBtn = Button(Obj("goldBtn", panel.transform), panel, "goldBuyClick").GetComponent<UIButton>();
+        panel.gemBtn = Button(Obj("gemBtn", panel.transform), panel, "gemBuyClick").GetComponent<UIButton>();
         panel.bagPanel = Obj("bagPanel", panel.transform);
         panel.bagPanel.SetActive(false);
         panel.shopPanel = Obj("shopPanel", panel.transform);
@@ -447,9 +507,9 @@ public static class Program
         GameControler gc = camera.AddComponent<GameControler>();
         gc.gamePanel = panel;
         gc.gameUI = ui;
-        gc.pausePanel = Comp<PausePanel>("pausePanel", camera.transform);
-        gc.buyItemView = Comp<BuyItemView>("buyItemView", camera.transform);
-        gc.petSkillPanel = Comp<PetSkillPanel>("petSkillPanel", camera.transform);
+        gc.pausePanel = Comp<PausePanel>("pausePanel", camera.transform, p => p.gameObject.SetActive(false));
+        gc.buyItemView = Comp<BuyItemView>("buyItemView", camera.transform, p => p.gameObject.SetActive(false));
+        gc.petSkillPanel = Comp<PetSkillPanel>("petSkillPanel", camera.transform, p => Many<PetInfoView>(p.transform, "petInfo", 5, (v, i) => v.colorInfo = i + 1));
         gc.succPanel = Comp<SuccPanel>("succPanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.spoilItems = Many<SpoilsView>(p.transform, "spoil", 6); });
         gc.failPanel = Comp<FailPanel>("failPanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.spoilItems = Many<SpoilsView>(p.transform, "spoil", 6); });
         gc.stepDonePanel = Comp<StepDonePanel>("stepDonePanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.goalItems = Many<GoalItem2>(p.transform, "goal", 5); });

@@ -1,4 +1,4 @@
-// Stand-in for EasyTouch 3.x: its static gesture events, raised by the host's touch command with a
+// Stand-in for EasyTouch 3.x: its static gesture events, raised by the host's touch and drag commands with a
 // Gesture whose pickObject is the touched object.
 using UnityEngine;
 
@@ -41,14 +41,27 @@ public class EasyTouch : MonoBehaviour
         if (On_TouchUp != null) On_TouchUp(g);
     }
 
-    /// <summary>A drag by delta screen pixels: start, move, end.</summary>
-    public static void Drag(Vector2 from, Vector2 delta)
+    /// <summary>A finger moved from one screen point to another in steps, a frame between them: touch start and
+    /// down, then over an object the drag events and over nothing the swipe events, with the direction so far, then up.</summary>
+    public static void Drag(GameObject pickObject, Vector2 from, Vector2 to, int steps, System.Action frame)
     {
-        SwipeType s = delta.y > 0 ? SwipeType.Up : delta.y < 0 ? SwipeType.Down : delta.x > 0 ? SwipeType.Right : SwipeType.Left;
-        Gesture start = new Gesture { position = from, swipe = s };
-        Gesture end = new Gesture { position = new Vector2(from.x + delta.x, from.y + delta.y), swipe = s };
-        if (On_DragStart != null) On_DragStart(start);
-        if (On_Drag != null) On_Drag(end);
-        if (On_DragEnd != null) On_DragEnd(end);
+        Gesture g = new Gesture { pickObject = pickObject, position = from };
+        if (On_TouchStart != null) On_TouchStart(g);
+        if (On_TouchDown != null) On_TouchDown(g);
+        if (pickObject != null) { if (On_DragStart != null) On_DragStart(g); }
+        else if (On_SwipeStart != null) On_SwipeStart(g);
+        for (int i = 1; i <= steps; i++)
+        {
+            frame();
+            float k = (float)i / steps;
+            Vector2 d = new Vector2((to.x - from.x) * k, (to.y - from.y) * k);
+            g = new Gesture { pickObject = pickObject, position = new Vector2(from.x + d.x, from.y + d.y) };
+            g.swipe = Mathf.Abs(d.y) >= Mathf.Abs(d.x) ? (d.y > 0 ? SwipeType.Up : SwipeType.Down) : d.x > 0 ? SwipeType.Right : SwipeType.Left;
+            if (pickObject != null) { if (On_Drag != null) On_Drag(g); }
+            else if (On_Swipe != null) On_Swipe(g);
+        }
+        if (pickObject != null) { if (On_DragEnd != null) On_DragEnd(g); }
+        else if (On_SwipeEnd != null) On_SwipeEnd(g);
+        if (On_TouchUp != null) On_TouchUp(g);
     }
 }

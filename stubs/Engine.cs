@@ -478,6 +478,7 @@ namespace UnityEngine
         public static void Quit()
         {
             foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.m_destroyed && b.gameObject.activeInHierarchy) Send(b, "OnApplicationQuit", null);
+            foreach (GameObject go in Roots()) DestroyNow(go);
             quitRequested = true;
         }
 

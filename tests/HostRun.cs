@@ -18,11 +18,11 @@ public class HostRun
     public const string ToMap = @"
 frames 5
 call Bootstrap Bootstrap.onStartGameBtnClick
-wait 1
+frames 30
 click UI Root/MainGuidance/BeginGuidanceView
 click UI Root/MainGuidance/BeginGuidanceView
 click UI Root/MainGuidance/BeginGuidanceView
-wait 1
+frames 30
 ";
 
     public static HostRun Run(string commands, string data = null, params string[] options)

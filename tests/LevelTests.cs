@@ -9,26 +9,26 @@ public class LevelTests
     {
         string s = "press UI Root/GamePanel/ele_" + cells[0] + "\n";
         foreach (string c in cells.Skip(1)) s += "over UI Root/GamePanel/ele_" + c + "\n";
-        return s + "release UI Root/GamePanel/ele_" + cells[0] + "\nwait 5\ntree UI Root/GameUI/lblStep\n";
+        return s + "release UI Root/GamePanel/ele_" + cells[0] + "\nframes 150\ntree UI Root/GameUI/lblStep\n";
     }
 
     [Fact]
     public void ChoosingALevelShowsItsPanelAndALockedPointItsHint()
     {
         HostRun r = HostRun.Run(HostRun.ToMap + @"
-touch MapControler/m_mapPoints/point_1
-wait 1
+touch m_mapPoints/point_1
+frames 30
 tree UI Root/UIControler/Start
 key escape
 frames 2
 add Tests/Open TestOpen
 call Tests/Open TestOpen.click
-wait 1
+frames 30
 click UI Root/MainGuidance/BeginGuidanceView
 click UI Root/MainGuidance/BeginGuidanceView
 click UI Root/MainGuidance/BeginGuidanceView
-wait 1
-touch MapControler/m_mapPoints/point_3
+frames 30
+touch m_mapPoints/point_3
 frames 3
 tree UI Root/UITopPanel/UIHintView
 ");
@@ -44,12 +44,12 @@ tree UI Root/UITopPanel/UIHintView
     public void ChoosingAPetChangesTheTeamTheSaveAndThePetsOfTheLevel()
     {
         HostRun r = HostRun.Run(HostRun.ToMap + @"
-touch MapControler/m_mapPoints/point_1
-wait 1
+touch m_mapPoints/point_1
+frames 30
 call UI Root/UIControler/Start/petGrids/choose3 UIStartPetChoose.btnDown
 frames 2
 call UI Root/UIControler/Start UIStartPanel.onStart
-wait 6
+frames 180
 tree UI Root/AttackManager
 ");
         JSONObject save = r.Save();
@@ -66,13 +66,13 @@ tree UI Root/AttackManager
         HostRun r = HostRun.Run(HostRun.ToMap + Flows.Start1 + Draw("3_3", "3_4", "2_5") + Flows.Guided1 + @"
 tree UI Root/Camera/succPanel
 call UI Root/Camera/succPanel SuccPanel.onClose
-wait 3
-tree MapControler/m_mapPoints
+frames 90
+tree m_mapPoints
 ");
         Assert.Contains("! UI Root/GamePanel/ele_3_3 takes no touch (its collider is off)", r.Output);
         Assert.Contains(r.Tree("UI Root/GameUI/lblStep"), l => l.Contains("\"15\""));
         Assert.Contains(r.Tree("UI Root/Camera/succPanel"), l => l.Contains("m_spoils [UISprite '10000']"));
-        Assert.Contains(r.Tree("MapControler/m_mapPoints"), l => l.Contains("point_2 [MapLevelPoint"));
+        Assert.Contains(r.Tree("m_mapPoints"), l => l.Contains("point_2 [MapLevelPoint"));
         Assert.Equal(2, r.Player("mapPoint"));
         Assert.Equal(1, r.Player("star"));
         Assert.Equal(1, r.Player("starTotal"));
@@ -101,7 +101,7 @@ tree MapControler/m_mapPoints
             for (int i = 0; i < 30 && !camera.Contains("stepDonePanel ["); i++)
             {
                 string tree = s.Do("tree UI Root/GamePanel");
-                s.Do((HostSession.Line(tree, 3, 3) ?? HostSession.Line(tree)) + "wait 5");
+                s.Do((HostSession.Line(tree, 3, 3) ?? HostSession.Line(tree)) + "frames 150");
                 camera = s.Do("tree UI Root/Camera");
             }
             Assert.Contains("stepDonePanel [", camera);
@@ -111,7 +111,7 @@ tree MapControler/m_mapPoints
             string failed = s.Do("call UI Root/Camera/stepDonePanel StepDonePanel.endGame\nframes 3\ntree UI Root/Camera/failPanel");
             Assert.Contains("failPanel [FailPanel]", failed);
             Assert.Contains("OnFailed 第1关2星关卡", failed);
-            s.Do("call UI Root/Camera/failPanel FailPanel.onClose\nwait 3");
+            s.Do("call UI Root/Camera/failPanel FailPanel.onClose\nframes 90");
         }
     }
 
@@ -123,7 +123,7 @@ call UI Root/UIControler/Main/btnExchangeCode UISysBtn.onClick
 frames 3
 call UI Root/UIControler/ExchangeCode/codeLabel UILabel.set_text STARGIFT
 call UI Root/UIControler/ExchangeCode UIExchangeCodePanel.onExchange
-wait 7
+frames 210
 key escape
 frames 2
 " + Flows.Start1 + @"
@@ -131,7 +131,7 @@ tree UI Root/ItemViewManager/ItemView_2001
 click UI Root/ItemViewManager/ItemView_2001
 frames 3
 click UI Root/GamePanel/ele_3_3
-wait 4
+frames 120
 tree UI Root/ItemViewManager/ItemView_2001
 click UI Root/ItemViewManager/ItemView_2002
 frames 3
@@ -151,16 +151,16 @@ frames 4
     [Fact]
     public void PauseRestartsAndGivesUpAndWithoutEnergyTheEnergyShopOpens()
     {
-        string restart = "key escape\nframes 3\ncall UI Root/Camera/pausePanel PausePanel.onRestart\nwait 6\n";
+        string restart = "key escape\nframes 3\ncall UI Root/Camera/pausePanel PausePanel.onRestart\nframes 180\n";
         HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Start1 + string.Concat(Enumerable.Repeat(restart, 6)) + @"
 tree UI Root/Camera/pausePanel
 call UI Root/Camera/pausePanel PausePanel.onGiveup
 frames 3
 tree UI Root/Camera/failPanel
 call UI Root/Camera/failPanel FailPanel.onClose
-wait 3
-touch MapControler/m_mapPoints/point_1
-wait 1
+frames 90
+touch m_mapPoints/point_1
+frames 30
 call UI Root/UIControler/Start UIStartPanel.onStart
 frames 3
 tree UI Root/UIControler/BuyEnergy
@@ -179,33 +179,33 @@ public class GuideTests
     public void TheLevelThreeGuideGivesItsItemForTheSwapThatMakesItsLines()
     {
         HostRun r = HostRun.Run(Flows.ToPoint3 + @"
-touch MapControler/m_mapPoints/point_3
-wait 1
+touch m_mapPoints/point_3
+frames 30
 call UI Root/UIControler/Start UIStartPanel.onStart
-wait 6
+frames 180
 tree UI Root/Camera/Control-Guidance3(Clone)
 click UI Root/Camera/MaskBg
-wait 2
+frames 60
 click UI Root/ItemViewManager/ItemView_2004
-wait 1
+frames 30
 click UI Root/GamePanel/ele_3_5
-wait 1
+frames 30
 click UI Root/GamePanel/ele_4_6
-wait 3
+frames 90
 press UI Root/GamePanel/ele_1_5
 over UI Root/GamePanel/ele_2_6
 over UI Root/GamePanel/ele_3_5
 over UI Root/GamePanel/ele_4_4
 over UI Root/GamePanel/ele_3_3
 release UI Root/GamePanel/ele_1_5
-wait 8
+frames 240
 press UI Root/GamePanel/ele_6_4
 over UI Root/GamePanel/ele_5_5
 over UI Root/GamePanel/ele_4_6
 over UI Root/GamePanel/ele_3_7
 over UI Root/GamePanel/ele_2_8
 release UI Root/GamePanel/ele_6_4
-wait 8
+frames 240
 tree UI Root/Camera/succPanel
 ");
         Assert.Contains(r.Tree("UI Root/Camera/Control-Guidance3(Clone)"), l => l.Contains("m_item [UISprite '2004']"));

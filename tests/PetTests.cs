@@ -16,24 +16,24 @@ public class PetTests
         const string page = "UI Root/UIControler/Pet/page3/";
         HostRun r = HostRun.Run(Flows.ToPoint3 + Flows.Code("TREASURE") + @"
 call UI Root/UIControler/Main/btnPet UISysBtn.onClick
-wait 1
+frames 30
 call " + page + @"pet0 UIPet.onLevelUpClick
-wait 1
+frames 30
 call UI Root/UIControler/PetLevelUp UIPetLevelUpPanel.onLevelUpClick
-wait 1
+frames 30
 call UI Root/UIControler/PetLevelUp UIPetLevelUpPanel.onStarUpClick
-wait 1
+frames 30
 call UI Root/UIControler/PetStarUp UIPetStarUpPanel.onStarUpClick
-wait 1
+frames 30
 tree UI Root/UIControler/MsgBox/text
 call UI Root/UIControler/MsgBox UIMsgBoxPanel.onCancel
-wait 1
+frames 30
 key escape
-wait 1
+frames 30
 call " + page + @"pet1 UIPet.onStarUpClick
-wait 1
+frames 30
 call UI Root/UIControler/PetStarUp UIPetStarUpPanel.onStarUpClick
-wait 1
+frames 30
 tree " + page + "pet1\n");
         Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("升星材料不足，还差2个"));
         JSONObject save = r.Save();
@@ -58,12 +58,12 @@ tree " + page + "pet1\n");
     {
         HostRun r = HostRun.Run(Flows.ToPoint3 + @"
 call UI Root/UIControler/Main/btnEgg UISysBtn.onClick
-wait 1
+frames 30
 call UI Root/UIControler/BuyPet UIEggPanel.goldBuyClick
 frames 3
 tree UI Root/UIControler/MsgBox/text
 call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
-wait 8
+frames 240
 call UI Root/UIControler/BuyPet UIEggPanel.gemBuyClick
 frames 3
 tree UI Root/UIControler/MsgBox/text
@@ -81,7 +81,7 @@ tree UI Root/UIControler/MsgBox/text
     {
         HostRun r = HostRun.Run(Flows.ToPoint3 + @"
 call UI Root/UIControler/Main/btnStar UISysBtn.onClick
-wait 2
+frames 60
 tree UI Root/UIControler/Star/petPanel/cell1
 call UI Root/UIControler/Star/petPanel/cell0 StarExPetCell.onExchange
 frames 3
@@ -91,7 +91,7 @@ frames 3
 call UI Root/UIControler/Star/piecePanel/cell0 StarExPieceCell.onExchange
 frames 3
 call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
-wait 2
+frames 60
 ");
         Assert.Contains(r.Tree("UI Root/UIControler/Star/petPanel/cell1"), l => l.Contains("m_lock"));
         Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("星星不足"));
@@ -110,7 +110,7 @@ wait 2
         Assert.Equal("0_3", done);
         Assert.NotNull(Pet(first.Save(), l => l == 901));
 
-        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 2\ntree UI Root/MainGuidance\n", first.Data);
+        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 60\ntree UI Root/MainGuidance\n", first.Data);
         Assert.DoesNotContain(again.Tree("UI Root/MainGuidance"), l => l.Contains("TweenScale") || l.Contains("guidanceBg"));
         Assert.Equal(200, again.Player("gold"));
     }
@@ -158,7 +158,7 @@ public class EggRuleTests
 
 public class LessonTests
 {
-    const string Boot = "frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 3\n";
+    const string Boot = "frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 90\n";
 
     static string Done(HostRun r)
     {
@@ -175,13 +175,13 @@ public class LessonTests
 
         r = HostRun.Run(Boot + @"
 touch
-wait 2
-call UI Root/UIControler/Main/btnEgg UISysBtn.onClick
-wait 2
-call UI Root/UIControler/BuyPet UIEggPanel.gemBuyClick
-wait 8
-call UI Root/UIControler UIControler.gotoMain
-wait 2
+frames 60
+click UI Root/MainGuidance/btnEgg
+frames 60
+click UI Root/MainGuidance/gemBtn
+frames 240
+click UI Root/MainGuidance/btnClose
+frames 60
 ", data, "--lesson", "5");
         Assert.Contains("onPetAddNew:2001", r.Output);
         Assert.Equal(20, r.Player("gem"));
@@ -189,46 +189,47 @@ wait 2
 
         r = HostRun.Run(Boot + @"
 touch
-wait 3
-call UI Root/UIControler/Main/btnPet UISysBtn.onClick
-wait 2
-call UI Root/UIControler/Pet/page5/pet1 UIPet.onStarUpClick
-wait 2
-call UI Root/UIControler/PetStarUp UIPetStarUpPanel.onStarUpClick
-wait 2
-call UI Root/UIControler UIControler.closeCurrent
-wait 1
-call UI Root/UIControler UIControler.closeCurrent
-wait 2
+frames 90
+click UI Root/MainGuidance/btnPet
+frames 60
+click UI Root/MainGuidance/buttonStarUp
+frames 60
+click UI Root/MainGuidance/btnStarUp
+frames 60
+click UI Root/MainGuidance/btnClose
+frames 30
+click UI Root/MainGuidance/m_close
+frames 60
 ", data, "--lesson", "10");
         Assert.Contains("TalkingData OnUse 使用背包道具:黄色宠物碎片 2", r.Output);
         Assert.Equal("0_3_5_10", Done(r));
 
         r = HostRun.Run(Boot + @"
 touch
-wait 3
-call UI Root/UIControler/Main/btnPet UISysBtn.onClick
-wait 2
-call UI Root/UIControler/Pet/color4 UIPetColor.onClick
-wait 2
-call UI Root/UIControler/Pet/page5/pet1 UIPet.onLevelUpClick
-wait 2
-call UI Root/UIControler/PetLevelUp UIPetLevelUpPanel.onLevelUpClick
-wait 2
-call UI Root/UIControler UIControler.closeCurrent
-wait 1
-call UI Root/UIControler UIControler.closeCurrent
-wait 2
+frames 90
+click UI Root/MainGuidance/btnPet
+frames 60
+click UI Root/MainGuidance/color4
+frames 60
+click UI Root/MainGuidance/buttonLevelUp
+frames 60
+click UI Root/MainGuidance/btnLevelUp
+frames 60
+click UI Root/MainGuidance/btnClose
+frames 30
+click UI Root/MainGuidance/m_close
+frames 60
 ", data, "--lesson", "11");
         Assert.Equal("0_3_5_10_11", Done(r));
 
         r = HostRun.Run(Boot + Flows.Code("STARGIFT") + @"
-call UI Root/UIControler/Main/btnStar UISysBtn.onClick
-wait 2
-call UI Root/UIControler/Star/petPanel/cell0 StarExPetCell.onExchange
-wait 1
-call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
-wait 2
+frames 30
+click UI Root/MainGuidance/btnStar
+frames 60
+click UI Root/MainGuidance/cell0/exchange
+frames 60
+click UI Root/MainGuidance/ok
+frames 60
 ", data, "--lesson", "12");
         Assert.Equal("0_3_5_10_11_12", Done(r));
         JSONObject save = r.Save();

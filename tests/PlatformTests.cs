@@ -15,7 +15,7 @@ call UI Root/UIControler UIControler.gotoBuyGem
 frames 3
 call UI Root/UIControler/Shop/gemPanel/cell1 UIShopGemCell.onClickBtn
 frames 3
-tree " + Tip + "\nkey escape\nwait 0.5\n");
+tree " + Tip + "\nkey escape\nframes 15\n");
         Assert.Contains("GameAPI doPay(2)", r.Output);
         Assert.Contains(r.Tree(Tip), l => l.Contains("本次支付失败"));
         Assert.Equal(20, r.Player("gem"));
@@ -79,11 +79,11 @@ call PlatformObserver PlatformObserver.setShowExchangeCode false
 tree UI Root
 call UI Root LoginPanel.onMoreBtnClick
 call Bootstrap Bootstrap.onStartGameBtnClick
-wait 1
+frames 30
 click UI Root/MainGuidance/BeginGuidanceView
 click UI Root/MainGuidance/BeginGuidanceView
 click UI Root/MainGuidance/BeginGuidanceView
-wait 1
+frames 30
 call PlatformObserver PlatformObserver.doAudioSwith false
 call UI Root/UIControler UIControler.gotoBuyGem
 frames 2
@@ -104,10 +104,10 @@ tree UI Root/UIControler/Main
     public void AnalyticsRecordsTheAccountAndTheLevel()
     {
         HostRun r = HostRun.Run(HostRun.ToMap + @"
-touch MapControler/m_mapPoints/point_1
-wait 1
+touch m_mapPoints/point_1
+frames 30
 call UI Root/UIControler/Start UIStartPanel.onStart
-wait 2
+frames 60
 ");
         Assert.Contains("TalkingData SetAccountType", r.Output);
         Assert.Contains("TalkingData OnBegin 第1关1星关卡", r.Output);

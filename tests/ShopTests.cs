@@ -10,7 +10,7 @@ public class ShopTests
     {
         HostRun r = HostRun.Run(HostRun.ToMap + @"
 call UI Root/UIControler/Main/btnShop UISysBtn.onClick
-wait 1
+frames 30
 call UI Root/UIControler/Shop UIShopPanel.showItemPanel
 frames 2
 call UI Root/UIControler/Shop/itemPanel/cell0 UIShopItemCell.onClick
@@ -19,7 +19,7 @@ call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onIncrease
 call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onIncrease
 call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onReduce
 call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onBuy
-wait 2
+frames 60
 call UI Root/UIControler/Shop/itemPanel/cell2 UIShopItemCell.onClick
 frames 3
 call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onBuy
@@ -41,12 +41,12 @@ tree UI Root/UIControler/Shop/gemPanel
     {
         HostRun r = HostRun.Run(HostRun.ToMap + Flows.Code("TREASURE") + @"
 call UI Root/UIControler/Main/btnBag UISysBtn.onClick
-wait 2
+frames 60
 tree UI Root/UIControler/Bag/cellContainer
 call UI Root/UIControler/Bag/cellContainer/cell1 UIBagCell.onClick
-wait 1
+frames 30
 call UI Root/UIControler/Bag/tips UIBagTip.onUseClick
-wait 2
+frames 60
 tree UI Root/UIControler/Bag/cellContainer/cell1
 ");
         string[] cells = r.Tree("UI Root/UIControler/Bag/cellContainer");
@@ -66,12 +66,12 @@ frames 3
 call UI Root/Camera/pausePanel PausePanel.onGiveup
 frames 3
 call UI Root/Camera/failPanel FailPanel.onClose
-wait 3
+frames 90
 call UI Root/UIControler/Main/btnEnergy UIBtnEnergy.onClick
-wait 1
+frames 30
 tree UI Root/UIControler/BuyEnergy/energyLabel
 call UI Root/UIControler/BuyEnergy UIBuyEnergyPanel.buy5
-wait 1
+frames 30
 tree UI Root/UIControler/BuyEnergy/energyLabel
 call UI Root/UIControler/BuyEnergy UIBuyEnergyPanel.buyFull
 frames 3
@@ -89,11 +89,26 @@ tree UI Root/UIControler/MsgBox/text
     }
 
     [Fact]
+    public void WaitKeepsPaceWithTheClockSoEnergyComesBackWhileFramesDoNot()
+    {
+        HostRun r = HostRun.Run(HostRun.ToMap);
+        // 6 seconds short of the table's ENERGY_RECOVER_SEC (300).
+        r.EditSave(s =>
+        {
+            s["player"].SetField("energy", 12);
+            s["player"].SetField("energyCDStartTime", new JSONObject(JSONObject.Type.STRING) { str = Util.d2s(DateTime.Now.AddSeconds(6 - 300)) });
+        });
+        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 300\ntree UI Root/UIControler/Main/btnEnergy\nwait 7\ntree UI Root/UIControler/Main/btnEnergy\n", r.Data);
+        Assert.Contains(again.Tree("UI Root/UIControler/Main/btnEnergy", 0), l => l.Contains("energyText [UILabel \"12/30\"]"));
+        Assert.Contains(again.Tree("UI Root/UIControler/Main/btnEnergy"), l => l.Contains("energyText [UILabel \"13/30\"]"));
+    }
+
+    [Fact]
     public void SignInWaitsADayAfterRegisteringGivesTheDaysGiftsAndOnlyOnceADay()
     {
         HostRun r = HostRun.Run(HostRun.ToMap);
         r.EditSave(s => s["player"].SetField("regTime", new JSONObject(JSONObject.Type.STRING) { str = Util.d2s(DateTime.Now.AddDays(-2)) }));
-        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 2\ntree UI Root/UIControler/Sign\ncall UI Root/UIControler/Sign UISignInPanel.onClickSignIn\nwait 2\ncall UI Root/UIControler/Sign UISignInPanel.onClickSignIn\nwait 2\n", r.Data);
+        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 60\ntree UI Root/UIControler/Sign\ncall UI Root/UIControler/Sign UISignInPanel.onClickSignIn\nframes 60\ncall UI Root/UIControler/Sign UISignInPanel.onClickSignIn\nframes 60\n", r.Data);
         Assert.Contains(again.Tree("UI Root/UIControler/Sign"), l => l.Contains("signMsg [UILabel \"今日签到获得\"]"));
         Assert.Equal(1, again.Player("signInDay"));
         Assert.Equal(600, again.Player("gold"));
@@ -105,7 +120,7 @@ tree UI Root/UIControler/MsgBox/text
     {
         HostRun r = HostRun.Run(HostRun.ToMap + @"
 call UI Root/UIControler/Main/btnSetting UISysBtn.onClick
-wait 1
+frames 30
 call UI Root/UIControler/Setting/nicknameLabel UILabel.set_text fuck
 call UI Root/UIControler/Setting UISettingPanel.onChangeNickname
 frames 2
@@ -116,7 +131,7 @@ call UI Root/UIControler/Setting UISettingPanel.onChangeMusic
 call UI Root/UIControler/Setting UISettingPanel.onChangeAudio
 call UI Root/UIControler/Setting UISettingPanel.onChangeHead
 call UI Root/UIControler/Setting/heads/head2 UISettingHead.onClick
-wait 1
+frames 30
 ");
         Assert.Contains(r.Tree("UI Root/UITopPanel/UIHintView"), l => l.Contains("包含非法字符！"));
         Assert.Contains("Stop music", r.Output);
@@ -143,9 +158,9 @@ wait 1
     [Fact]
     public void TheSaveIsEncodedWrittenOnQuitAndLoadedOnTheNextStart()
     {
-        HostRun r = HostRun.Run(HostRun.ToMap + "call UI Root/UIControler/Main/btnSetting UISysBtn.onClick\nwait 1\ncall UI Root/UIControler/Setting/nicknameLabel UILabel.set_text 阿宝\ncall UI Root/UIControler/Setting UISettingPanel.onChangeNickname\n");
+        HostRun r = HostRun.Run(HostRun.ToMap + "call UI Root/UIControler/Main/btnSetting UISysBtn.onClick\nframes 30\ncall UI Root/UIControler/Setting/nicknameLabel UILabel.set_text 阿宝\ncall UI Root/UIControler/Setting UISettingPanel.onChangeNickname\n");
         Assert.NotEqual('{', (char)System.IO.File.ReadAllBytes(r.SavePath)[0]);
-        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 2\ncall UI Root/UIControler/Main/btnSetting UISysBtn.onClick\nwait 1\ntree UI Root/UIControler/Setting/nicknameLabel\n", r.Data);
+        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 60\ncall UI Root/UIControler/Main/btnSetting UISysBtn.onClick\nframes 30\ntree UI Root/UIControler/Setting/nicknameLabel\n", r.Data);
         Assert.Contains(again.Tree("UI Root/UIControler/Setting/nicknameLabel"), l => l.Contains("阿宝"));
     }
 }

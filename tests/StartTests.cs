@@ -11,10 +11,11 @@ public class StartTests
         JSONObject save = first.Save();
         Assert.Equal(1, first.Player("mapPoint"));
         Assert.Equal(30, first.Player("energy"));
+        Assert.Contains("TalkingData OnEnd", first.Output.Substring(first.Output.IndexOf("> quit")));
         string id = null;
         save["player"].GetField(ref id, "accountId");
 
-        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 4\ntree UI Root/UIControler/Main\n", first.Data);
+        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 120\ntree UI Root/UIControler/Main\n", first.Data);
         string id2 = null;
         again.Save()["player"].GetField(ref id2, "accountId");
         Assert.Equal(id, id2);
@@ -25,10 +26,10 @@ public class StartTests
     public void StartingLevelOneBuildsTheLevelScene()
     {
         HostRun r = HostRun.Run(HostRun.ToMap + @"
-touch MapControler/m_mapPoints/point_1
-wait 1
+touch m_mapPoints/point_1
+frames 30
 call UI Root/UIControler/Start UIStartPanel.onStart
-wait 4
+frames 120
 tree UI Root/GamePanel
 tree UI Root/GameUI
 tree SceneManager

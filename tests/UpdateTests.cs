@@ -27,7 +27,7 @@ public class UpdateTests
         Directory.CreateDirectory(Path.Combine(folder, "data"));
         File.WriteAllBytes(Path.Combine(folder, "data", "Config.bytes"), Config(8, "777"));
 
-        HostRun first = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 1\n", null, "--update", folder);
+        HostRun first = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 30\n", null, "--update", folder);
         Assert.Contains("download: http://update.game.example/files/data/Config.bytes", first.Output);
         Assert.Equal(777, first.Player("gold"));
 
@@ -48,7 +48,7 @@ public class UpdateTests
     [Fact]
     public void WithNoNetworkTheGameStartsAsBefore()
     {
-        HostRun r = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nwait 1\n", null, "--offline");
+        HostRun r = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 30\n", null, "--offline");
         Assert.DoesNotContain("update.php", r.Output);
         Assert.Equal(500, r.Player("gold"));
     }
