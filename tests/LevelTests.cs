@@ -41,6 +41,25 @@ tree UI Root/UITopPanel/UIHintView
     }
 
     [Fact]
+    public void TappingAPetShowsEachColoursAttackAndADrawnLineItsCharge()
+    {
+        HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Start1 + @"
+click UI Root/AttackManager/pet_3_1_3
+frames 3
+tree UI Root/Camera/petSkillPanel
+click UI Root/AttackManager/pet_3_1_3
+press UI Root/GamePanel/ele_2_4
+over UI Root/GamePanel/ele_2_5
+over UI Root/GamePanel/ele_2_6
+tree UI Root/Camera/petSkillPanel
+");
+        string[] open = r.Tree("UI Root/Camera/petSkillPanel", 0), line = r.Tree("UI Root/Camera/petSkillPanel");
+        Assert.Equal(5, open.Count(l => l.Contains("[PetInfoView]")));
+        Assert.Contains(open, l => l.Contains("txtAttack [UILabel \"15\"]"));
+        Assert.Equal(new[] { "petInfo2 [PetInfoView]", "skillItem [UISprite 'element_13']" }, line.Skip(1).Take(2).Select(l => l.Trim()));
+    }
+
+    [Fact]
     public void ChoosingAPetChangesTheTeamTheSaveAndThePetsOfTheLevel()
     {
         HostRun r = HostRun.Run(HostRun.ToMap + @"

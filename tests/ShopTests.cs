@@ -150,8 +150,10 @@ frames 30
     [Fact]
     public void GmCommandsWorkOnlyInDebugAndOtherCodesGoToTheServer()
     {
-        HostRun r = HostRun.Run(HostRun.ToMap + Flows.Code("@wx-addgold 100") + "call PlatformObserver PlatformObserver.setDebug true\n" + Flows.Code("@wx-addgold 100"));
+        HostRun r = HostRun.Run(HostRun.ToMap + Flows.Code("@wx-addgold 100") + "call PlatformObserver PlatformObserver.setDebug true\n" + Flows.Code("@wx-addgold 100")
+            + Flows.Code("@wx-opengate") + Flows.Code("@wx-closegate") + "tree m_mapPoints\n");
         Assert.Equal(600, r.Player("gold"));
+        Assert.Single(r.Tree("m_mapPoints"), l => l.Contains("point_1 ["));
         Assert.Equal('{', (char)System.IO.File.ReadAllBytes(r.SavePath)[0]);
     }
 

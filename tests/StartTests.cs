@@ -33,6 +33,7 @@ frames 120
 tree UI Root/GamePanel
 tree UI Root/GameUI
 tree SceneManager
+tree UI Root/Camera
 ");
         string[] board = r.Tree("UI Root/GamePanel");
         Assert.Equal(63, board.Count(l => l.Contains("[ElementHandle")));
@@ -40,5 +41,25 @@ tree SceneManager
         Assert.Contains(r.Tree("UI Root/GameUI"), l => l.Contains("lblStep [UILabel \"15\"]"));
         Assert.Equal(2, r.Tree("SceneManager").Count(l => l.Contains("[MonsterView")));
         Assert.Equal(25, r.Player("energy"));
+        Assert.DoesNotContain(r.Tree("UI Root/Camera"), l => l.Contains("pausePanel") || l.Contains("buyItemView"));
+    }
+
+    [Fact]
+    public void ADragRaisesTheSwipeOrOverAPointTheDragAndIsNoTap()
+    {
+        HostRun r = HostRun.Run(HostRun.ToMap + @"
+add Dev/Touch TestEasyTouch
+drag 100 100 100 400
+drag 100 400 100 100 m_mapPoints/point_1
+frames 3
+tree UI Root/UIControler
+touch m_mapPoints/point_1
+frames 3
+tree UI Root/UIControler
+");
+        Assert.Contains("... onDragStart", r.Output);
+        Assert.Equal(10, r.Output.Split('\n').Count(l => l.EndsWith("... onDrag")));
+        Assert.DoesNotContain(r.Tree("UI Root/UIControler", 0), l => l.Contains("<Start>"));
+        Assert.Contains(r.Tree("UI Root/UIControler"), l => l.Contains("<Start>"));
     }
 }
