@@ -34,7 +34,11 @@ public static class Program
         if (data != null) Engine.persistentDataPath = Path.GetFullPath(data);
         Directory.CreateDirectory(Engine.persistentDataPath);
         if (offline) Engine.reachability = NetworkReachability.NotReachable;
-        else Servers.Start();
+        else
+        {
+            Servers.StateFile = Path.Combine(Engine.persistentDataPath, "servers.json");
+            Servers.Start();
+        }
         Register();
         Engine.LoadLevel("boot");
         Engine.Frame(Step);
@@ -288,12 +292,12 @@ public static class Program
             for (int k = 0; k < 3; k++) Comp<UIStartPetChooseCell>("cell" + k, choose.transform).transform.localPosition = new Vector3(0, -k * 100);
         }
         UIShopPanel shop = controler.transform.Find("Shop").GetComponent<UIShopPanel>();
-        shop.packToggle = Toggle("packToggle", shop, "onTabChange");
-        shop.itemToggle = Toggle("itemToggle", shop, "onTabChange");
-        shop.gemToggle = Toggle("gemToggle", shop, "onTabChange");
         shop.packPanel = Cells<UIShopPackCell, UIShopPackPanel>("packPanel", shop.transform, 4);
         shop.itemPanel = Cells<UIShopItemCell, UIShopItemPanel>("itemPanel", shop.transform, 4);
         shop.gemPanel = Cells<UIShopGemCell, UIShopGemPanel>("gemPanel", shop.transform, 4);
+        shop.packToggle = Toggle("packToggle", shop, "onTabChange", shop.packPanel.gameObject);
+        shop.itemToggle = Toggle("itemToggle", shop, "onTabChange", shop.itemPanel.gameObject);
+        shop.gemToggle = Toggle("gemToggle", shop, "onTabChange", shop.gemPanel.gameObject);
         UIExchangeCodeResultPanel result = controler.transform.Find("ExchangeResult").GetComponent<UIExchangeCodeResultPanel>();
         result.m_grid1 = Sprites("m_grid1", result.transform, 4);
         result.m_grid2 = Sprites("m_grid2", result.transform, 6);
@@ -329,6 +333,8 @@ public static class Program
         Many<UISignInItem>(sign.transform, "item", 2);
         Many<UISignInBox>(sign.transform, "box", 2);
         UISettingPanel setting = controler.transform.Find("Setting").GetComponent<UISettingPanel>();
+        setting.nicknameLabel = Comp<UILabel>("nicknameLabel", setting.transform);
+        setting.m_nicknameInput = Comp<UIInput>("m_nicknameInput", setting.transform, i => i.label = setting.nicknameLabel);
         setting.heads = Obj("heads", setting.transform);
         Many<UISettingHead>(setting.heads.transform, "head", 4);
         // Added last, so the panels' own Start has run when it hides them (as in the scene's order).
@@ -392,10 +398,17 @@ public static class Program
         return go;
     }
 
-    /// <summary>A tab of a panel: one of its radio group, calling the panel's handler when it changes.</summary>
-    static UIToggle Toggle(string name, MonoBehaviour panel, string handler)
+    /// <summary>A tab of a panel: one of its radio group, calling the panel's handler when it changes, then showing
+    /// its page while it is on (NGUI's UIToggledObjects).</summary>
+    static UIToggle Toggle(string name, MonoBehaviour panel, string handler, GameObject page)
     {
-        return Comp<UIToggle>(name, panel.transform, t => { t.group = panel.GetInstanceID(); t.onChange.Add(new EventDelegate(panel, handler)); });
+        page.SetActive(false);
+        return Comp<UIToggle>(name, panel.transform, t =>
+        {
+            t.group = panel.GetInstanceID();
+            t.onChange.Add(new EventDelegate(panel, handler));
+            t.onChange.Add(new EventDelegate(() => page.SetActive(t.value)));
+        });
     }
 
     /// <summary>A grid of icons, each with its count label.</summary>

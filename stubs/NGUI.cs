@@ -229,20 +229,26 @@ public class UIToggle : UIWidgetContainer
         set
         {
             if (mValue == value) return;
-            mValue = value;
             if (value && group != 0)
                 foreach (UIToggle t in toggles.ToArray()) if (t != this && t.group == group) t.value = false;
+            mValue = value;
             UIToggle before = current;
             current = this;
             EventDelegate.Execute(onChange);
             current = before;
         }
     }
+
+    /// <summary>A click turns the toggle over; one of a group stays on until another is turned on.</summary>
+    void OnClick() { if (group == 0 || !mValue) value = !mValue; }
 }
 
 public class UIInput : MonoBehaviour
 {
-    public string value = "";
+    public UILabel label;
+    string mValue = "";
+    /// <summary>The typed text, which the input's label shows.</summary>
+    public string value { get { return mValue; } set { mValue = value ?? ""; if (label != null) label.text = mValue; } }
 }
 
 public class UIProgressBar : UIWidgetContainer

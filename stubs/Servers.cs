@@ -3,7 +3,8 @@
 // the API server (bfapi/: guest accounts, uploaded saves, exchange codes that are used up, and
 // Unicom WO billing, which answers unpaid unless a test's own call has set it to pay) and the
 // socket server on port 8002 that TestNet logs in to. Servers.Start points the game's
-// *.game.example hosts at them through the setting GAME_HOSTS that the WWW stand-in reads.
+// *.game.example hosts at them through the setting GAME_HOSTS that the WWW stand-in reads, after
+// the user's own entries. Accounts, uploaded saves and used codes are kept in StateFile.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,12 +23,31 @@ public static class Servers
     public static string UpdateFolder;
     /// <summary>For a test only: WO payments succeed from now on.</summary>
     public static bool PayWO;
+    /// <summary>The file that keeps what the servers remember between runs, or null.</summary>
+    public static string StateFile;
 
     static readonly Dictionary<string, string> keys = new Dictionary<string, string>();
     static readonly Dictionary<string, string> saves = new Dictionary<string, string>();
     static readonly HashSet<string> usedCodes = new HashSet<string>();
     static readonly Dictionary<string, int> trades = new Dictionary<string, int>();
     static int nextTrade;
+
+    class State { public Dictionary<string, string> keys, saves; public HashSet<string> usedCodes; }
+
+    static void Load()
+    {
+        if (StateFile == null || !File.Exists(StateFile)) return;
+        State st = Newtonsoft.Json.JsonConvert.DeserializeObject<State>(File.ReadAllText(StateFile));
+        foreach (KeyValuePair<string, string> kv in st.keys) keys[kv.Key] = kv.Value;
+        foreach (KeyValuePair<string, string> kv in st.saves) saves[kv.Key] = kv.Value;
+        usedCodes.UnionWith(st.usedCodes);
+    }
+
+    /// <summary>Writes what the servers remember (called under the lock of keys).</summary>
+    static void Keep()
+    {
+        if (StateFile != null) File.WriteAllText(StateFile, Newtonsoft.Json.JsonConvert.SerializeObject(new State { keys = keys, saves = saves, usedCodes = usedCodes }));
+    }
 
     /// <summary>The exchange codes: gold, rare, gem, star and items (item id, count).</summary>
     public static readonly Dictionary<string, int[][]> Codes = new Dictionary<string, int[][]>
@@ -39,11 +59,13 @@ public static class Servers
 
     public static void Start()
     {
+        Load();
         Update = new HttpServer(UpdateAnswer);
         Center = new HttpServer(r => Json(new Dictionary<string, object> { { "url", "http://127.0.0.1:" + Api.Port + "/bfapi/" } }));
         Api = new HttpServer(ApiAnswer);
         Socket = SocketServer.TryStart(8002);
-        Environment.SetEnvironmentVariable("GAME_HOSTS", "update.game.example=127.0.0.1:" + Update.Port
+        string user = Environment.GetEnvironmentVariable("GAME_HOSTS");
+        Environment.SetEnvironmentVariable("GAME_HOSTS", (string.IsNullOrEmpty(user) ? "" : user + ",") + "update.game.example=127.0.0.1:" + Update.Port
             + ",center.game.example=127.0.0.1:" + Center.Port + ",api.game.example=127.0.0.1:" + Api.Port);
     }
 
@@ -106,7 +128,7 @@ public static class Servers
                     break;
                 case "uploadJsonData":
                     a["isOk"] = login != 0;
-                    if (login != 0) saves[id] = s("json");
+                    if (login != 0) { saves[id] = s("json"); Keep(); }
                     a["errcode"] = login == 0 ? 1 : 0;
                     break;
                 case "exchangeCode":
@@ -117,6 +139,7 @@ public static class Servers
                     else if (!usedCodes.Add(id + "/" + code)) a["errcode"] = 2;
                     else
                     {
+                        Keep();
                         a["errcode"] = 0;
                         a["gold"] = reward[0][0]; a["rare"] = reward[0][1]; a["gem"] = reward[0][2]; a["star"] = reward[0][3];
                         a["items"] = reward.Skip(1).ToArray();
@@ -150,7 +173,7 @@ public static class Servers
         {
             string known;
             if (string.IsNullOrEmpty(id)) return 0;
-            if (!keys.TryGetValue(id, out known)) { keys[id] = key; return 2; }
+            if (!keys.TryGetValue(id, out known)) { keys[id] = key; Keep(); return 2; }
             return known == key ? 1 : 0;
         }
     }

@@ -108,7 +108,7 @@ namespace UnityEngine
         public byte[] bytes { get; private set; }
         public string text { get { return bytes == null ? "" : System.Text.Encoding.UTF8.GetString(bytes); } }
         public bool isDone { get { return task == null || task.IsCompleted; } }
-        public AssetBundle assetBundle { get { return error == null && bytes != null ? new AssetBundle() : null; } }
+        public AssetBundle assetBundle { get { return error == null && bytes != null ? new AssetBundle { m_name = System.IO.Path.GetFileNameWithoutExtension(url) } : null; } }
 
         public WWW(string url) : this(url, null) { }
         public WWW(string url, byte[] postData)
@@ -181,7 +181,9 @@ namespace UnityEngine
 
     public class AssetBundle : Object
     {
-        public Object mainAsset { get { return null; } }
+        Object main;
+        /// <summary>The bundle's main prefab: a blank placeholder, as missing art is.</summary>
+        public Object mainAsset { get { return main ?? (main = Engine.BuildAsset(m_name)); } }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 

@@ -11,8 +11,9 @@ public class ShopTests
         HostRun r = HostRun.Run(HostRun.ToMap + @"
 call UI Root/UIControler/Main/btnShop UISysBtn.onClick
 frames 30
-call UI Root/UIControler/Shop UIShopPanel.showItemPanel
+click UI Root/UIControler/Shop/itemToggle
 frames 2
+tree UI Root/UIControler/Shop
 call UI Root/UIControler/Shop/itemPanel/cell0 UIShopItemCell.onClick
 frames 3
 call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onIncrease
@@ -29,6 +30,8 @@ call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
 frames 3
 tree UI Root/UIControler/Shop/gemPanel
 ");
+        Assert.DoesNotContain(r.Tree("UI Root/UIControler/Shop"), l => l.Contains("packPanel"));
+        Assert.Contains(r.Tree("UI Root/UIControler/Shop"), l => l.Contains("itemPanel"));
         Assert.Equal(2, r.Bag(2001));
         Assert.Equal(0, r.Player("gem"));
         Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("宝石不够哦~ 是否充值？"));
@@ -125,6 +128,7 @@ call UI Root/UIControler/Setting/nicknameLabel UILabel.set_text fuck
 call UI Root/UIControler/Setting UISettingPanel.onChangeNickname
 frames 2
 tree UI Root/UITopPanel/UIHintView
+tree UI Root/UIControler/Setting/nicknameLabel
 call UI Root/UIControler/Setting/nicknameLabel UILabel.set_text 小明
 call UI Root/UIControler/Setting UISettingPanel.onChangeNickname
 call UI Root/UIControler/Setting UISettingPanel.onChangeMusic
@@ -134,6 +138,7 @@ call UI Root/UIControler/Setting/heads/head2 UISettingHead.onClick
 frames 30
 ");
         Assert.Contains(r.Tree("UI Root/UITopPanel/UIHintView"), l => l.Contains("包含非法字符！"));
+        Assert.Contains(r.Tree("UI Root/UIControler/Setting/nicknameLabel"), l => l.Contains("nicknameLabel [UILabel \"\"]"));
         Assert.Contains("Stop music", r.Output);
         JSONObject player = r.Save()["player"];
         string name = null;

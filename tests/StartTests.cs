@@ -4,9 +4,9 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void BootReachesTheMapWithANewSavedAccountAndTheSameOneAfterARestart()
+    public void BootReachesTheMapWithANewSavedAccountAndTheSameOneAfterARestartThatTheServerKnows()
     {
-        HostRun first = HostRun.Run(HostRun.ToMap + "tree UI Root/UIControler\n");
+        HostRun first = HostRun.Run(HostRun.ToMap + "tree UI Root/UIControler\n" + Flows.Code("WELCOME"));
         Assert.Contains(first.Tree("UI Root/UIControler"), l => l.Contains("Main [UIMainPanel <Main>"));
         JSONObject save = first.Save();
         Assert.Equal(1, first.Player("mapPoint"));
@@ -15,11 +15,12 @@ public class StartTests
         string id = null;
         save["player"].GetField(ref id, "accountId");
 
-        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 120\ntree UI Root/UIControler/Main\n", first.Data);
+        HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 120\n" + Flows.Code("WELCOME") + "tree UI Root/UIControler/Main\n", first.Data);
         string id2 = null;
         again.Save()["player"].GetField(ref id2, "accountId");
         Assert.Equal(id, id2);
-        Assert.Contains(again.Tree("UI Root/UIControler/Main"), l => l.Contains("goldText") && l.Contains("\"500\""));
+        Assert.Contains("login ret state:1", again.Output);
+        Assert.Contains(again.Tree("UI Root/UIControler/Main"), l => l.Contains("goldText") && l.Contains("\"600\""));
     }
 
     [Fact]
