@@ -293,7 +293,7 @@ public static class Program
         }
         UIShopPanel shop = controler.transform.Find("Shop").GetComponent<UIShopPanel>();
         shop.packPanel = Cells<UIShopPackCell, UIShopPackPanel>("packPanel", shop.transform, 4);
-        shop.itemPanel = Cells<UIShopItemCell, UIShopItemPanel>("itemPanel", shop.transform, 4);
+        shop.itemPanel = Cells<UIShopItemCell, UIShopItemPanel>("itemPanel", shop.transform, 8);
         shop.gemPanel = Cells<UIShopGemCell, UIShopGemPanel>("gemPanel", shop.transform, 4);
         shop.packToggle = Toggle("packToggle", shop, "onTabChange", shop.packPanel.gameObject);
         shop.itemToggle = Toggle("itemToggle", shop, "onTabChange", shop.itemPanel.gameObject);

@@ -120,9 +120,11 @@ public class UIBagTip : MonoBehaviour {
     }
 
     public void onUseClick() {
-        GameService.Instance.ItemService.useItem(cell.bagItem.id, 1);
-        // Checked after use because using the last one can empty or drop the bag item.
-        if (cell.bagItem == null || cell.bagItem.itemNum <= 0) {
+        BagItem used = cell.bagItem;
+        GameService.Instance.ItemService.useItem(used.id, 1);
+        // Checked after use because using the last one empties the stack, and the bag then shows
+        // the next stack in this cell.
+        if (used.itemNum <= 0) {
             hide();
         }
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Data;
 using Xunit;
 
@@ -24,5 +25,16 @@ public class DataTests
         }
         Assert.True(SigninData.FIRST_MONTH_COUNT > 0 && SigninData.OTHER_MONTH_COUNT > 0);
         Assert.NotNull(SceneData.get(LevelData.get(1).scene_id));
+    }
+
+    [Fact]
+    public void EveryItemOfTheLevelsIsInSomeLevelsBarAndSoldForGemsOnlyOfferedWithADiscount()
+    {
+        for (int item = 2001; item <= 2007; item++)
+        {
+            Assert.Contains(LevelParamData.datas.Values, l => l.itemParam.Split(',').Contains(item.ToString()));
+            Assert.Contains(ShopData.items, s => s.itemID == item);
+        }
+        Assert.All(ShopData.datas.Values, s => Assert.True(s.discount == 0 ? s.nowPrice == s.originalPrice : s.nowPrice < s.originalPrice, s.name));
     }
 }

@@ -17,8 +17,19 @@ release UI Root/GamePanel/ele_3_3
 frames 240
 ";
 
-    /// <summary>Level 1 won by its two guided lines and closed: the player back on the map with point 2 open.</summary>
-    public const string WinLevel1 = HostRun.ToMap + Start1 + Guided1 + "call UI Root/Camera/succPanel SuccPanel.onClose\nframes 90\n";
+    /// <summary>After them, the guide's tip of the greens still to clear closed, and a line of the last three.</summary>
+    public const string Finish1 = @"
+click UI Root/Camera/MaskBg
+frames 30
+press UI Root/GamePanel/ele_6_1
+over UI Root/GamePanel/ele_6_2
+over UI Root/GamePanel/ele_5_3
+release UI Root/GamePanel/ele_6_1
+frames 240
+";
+
+    /// <summary>Level 1 won by its two guided lines and one more and closed: the player back on the map with point 2 open.</summary>
+    public const string WinLevel1 = HostRun.ToMap + Start1 + Guided1 + Finish1 + "call UI Root/Camera/succPanel SuccPanel.onClose\nframes 90\n";
 
     /// <summary>Then level 2 won by its guided line, and the egg lesson that point 3 starts: pet 9 from a gold egg, each
     /// step by a click on the button that the lesson lifts above its mask.</summary>

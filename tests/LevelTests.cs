@@ -34,7 +34,7 @@ tree UI Root/UITopPanel/UIHintView
 ");
         string[] start = r.Tree("UI Root/UIControler/Start");
         Assert.Contains(start, l => l.Contains("nameLabel [UILabel \"1\"]"));
-        Assert.Contains(start, l => l.Contains("goal0 [UISprite '1', UILabel \"6\"]"));
+        Assert.Contains(start, l => l.Contains("goal0 [UISprite '1', UILabel \"10\"]"));
         Assert.Contains(start, l => l.Contains("stepLabel [UILabel \"15\"]"));
         Assert.Contains(start, l => l.Contains("energyLabel [UILabel \"x5\"]"));
         Assert.Contains(r.Tree("UI Root/UITopPanel/UIHintView"), l => l.Contains("累计获得2颗星星解锁该关卡"));
@@ -80,9 +80,9 @@ tree UI Root/AttackManager
     }
 
     [Fact]
-    public void TheGuidedLinesWinLevelOneAndOpenTheNextPoint()
+    public void TheGuidedLinesLeaveThreeGreensWhoseLineWinsLevelOneAndOpensTheNextPoint()
     {
-        HostRun r = HostRun.Run(HostRun.ToMap + Flows.Start1 + Draw("3_3", "3_4", "2_5") + Flows.Guided1 + @"
+        HostRun r = HostRun.Run(HostRun.ToMap + Flows.Start1 + Draw("3_3", "3_4", "2_5") + Flows.Guided1 + "tree UI Root/Camera/Control-Guidance2(Clone)\n" + Flows.Finish1 + @"
 tree UI Root/Camera/succPanel
 call UI Root/Camera/succPanel SuccPanel.onClose
 frames 90
@@ -90,6 +90,7 @@ tree m_mapPoints
 ");
         Assert.Contains("! UI Root/GamePanel/ele_3_3 takes no touch (its collider is off)", r.Output);
         Assert.Contains(r.Tree("UI Root/GameUI/lblStep"), l => l.Contains("\"15\""));
+        Assert.Contains(r.Tree("UI Root/Camera/Control-Guidance2(Clone)"), l => l.Contains("m_lblMsg [UILabel \"消除3个四叶草，才可以过关哟！~\"]"));
         Assert.Contains(r.Tree("UI Root/Camera/succPanel"), l => l.Contains("m_spoils [UISprite '10000']"));
         Assert.Contains(r.Tree("m_mapPoints"), l => l.Contains("point_2 [MapLevelPoint"));
         Assert.Equal(2, r.Player("mapPoint"));
@@ -165,6 +166,30 @@ frames 4
         Assert.Contains("GameAPI doPay(7)", r.Output);
         Assert.Equal(1, r.Bag(2001));
         Assert.Equal(0, r.Bag(2002));
+    }
+
+    [Fact]
+    public void PlusFiveStepsIsBoughtForGemsAndAddsItsStepsInTheLevel()
+    {
+        HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Code("TREASURE") + @"
+call UI Root/UIControler/Main/btnShop UISysBtn.onClick
+frames 30
+click UI Root/UIControler/Shop/itemToggle
+frames 3
+call UI Root/UIControler/Shop/itemPanel/cell7 UIShopItemCell.onClick
+frames 3
+call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onBuy
+frames 60
+key escape
+frames 60
+" + Flows.Start1 + @"
+click UI Root/ItemViewManager/ItemView_2007
+frames 60
+tree UI Root/GameUI/lblStep
+");
+        Assert.Contains(r.Tree("UI Root/GameUI/lblStep"), l => l.Contains("\"25\""));
+        Assert.Equal(0, r.Bag(2007));
+        Assert.Equal(20 + 200 - 25, r.Player("gem"));
     }
 
     [Fact]

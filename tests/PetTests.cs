@@ -42,7 +42,7 @@ tree " + page + "pet1\n");
         Pet(save, l => l == 901).GetField(ref star, "petStarId");
         Assert.Equal(91, star);
         Assert.Equal(0, r.Bag(1009));
-        Assert.Equal(200 + 2000 - 100 - 200, r.Player("gold"));
+        Assert.Equal(250 + 2000 - 100 - 200, r.Player("gold"));
         Assert.Equal(50 + 200 - 10, r.Player("rare"));
     }
 
@@ -68,11 +68,11 @@ call UI Root/UIControler/BuyPet UIEggPanel.gemBuyClick
 frames 3
 tree UI Root/UIControler/MsgBox/text
 ");
-        Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text", 0), l => l.Contains("金币不足，是否花费10宝石补足？"));
+        Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text", 0), l => l.Contains("金币不足，是否花费5宝石补足？"));
         Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("宝石不足"));
         JSONObject save = r.Save();
         Assert.Equal(1, save["log"]["eggLogs"].Count);
-        Assert.Equal(10, r.Player("gem"));
+        Assert.Equal(15, r.Player("gem"));
         Assert.Equal(0, r.Player("gold"));
     }
 
@@ -112,7 +112,7 @@ frames 60
 
         HostRun again = HostRun.Run("frames 5\ncall Bootstrap Bootstrap.onStartGameBtnClick\nframes 60\ntree UI Root/MainGuidance\n", first.Data);
         Assert.DoesNotContain(again.Tree("UI Root/MainGuidance"), l => l.Contains("TweenScale") || l.Contains("guidanceBg"));
-        Assert.Equal(200, again.Player("gold"));
+        Assert.Equal(250, again.Player("gold"));
     }
 }
 

@@ -31,6 +31,7 @@ frames 3
 tree UI Root/UIControler/Shop/gemPanel
 ");
         Assert.DoesNotContain(r.Tree("UI Root/UIControler/Shop"), l => l.Contains("packPanel"));
+        Assert.DoesNotContain(r.Tree("UI Root/UIControler/Shop"), l => l.Contains("offLabel"));
         Assert.Contains(r.Tree("UI Root/UIControler/Shop"), l => l.Contains("itemPanel"));
         Assert.Equal(2, r.Bag(2001));
         Assert.Equal(0, r.Player("gem"));
@@ -40,9 +41,17 @@ tree UI Root/UIControler/Shop/gemPanel
     }
 
     [Fact]
-    public void TheBagListsItemsInOrderAndUsesThem()
+    public void TheBagListsItemsInOrderAndUsesThemAndItsTipGoesWithAStack()
     {
         HostRun r = HostRun.Run(HostRun.ToMap + Flows.Code("TREASURE") + @"
+call UI Root/UIControler/Main/btnShop UISysBtn.onClick
+frames 30
+call UI Root/UIControler/Shop/packPanel/cell0 UIShopPackCell.onClick
+frames 3
+call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onBuy
+frames 60
+key escape
+frames 60
 call UI Root/UIControler/Main/btnBag UISysBtn.onClick
 frames 60
 tree UI Root/UIControler/Bag/cellContainer
@@ -51,13 +60,18 @@ frames 30
 call UI Root/UIControler/Bag/tips UIBagTip.onUseClick
 frames 60
 tree UI Root/UIControler/Bag/cellContainer/cell1
+call UI Root/UIControler/Bag/tips UIBagTip.onUseClick
+frames 30
+tree UI Root/UIControler/Bag
 ");
         string[] cells = r.Tree("UI Root/UIControler/Bag/cellContainer");
         int pieces = Array.FindIndex(cells, l => l.Contains("'1009'")), potion = Array.FindIndex(cells, l => l.Contains("'3004'"));
         Assert.True(pieces >= 0 && potion > pieces);
         Assert.Contains(r.Tree("UI Root/UIControler/Bag/cellContainer/cell1"), l => l.Contains("numLabel [UILabel \"1\"]"));
-        Assert.Equal(35, r.Player("energy"));
-        Assert.Equal(1, r.Bag(3004));
+        Assert.DoesNotContain(r.Tree("UI Root/UIControler/Bag"), l => l.Contains("tips"));
+        Assert.Equal(40, r.Player("energy"));
+        Assert.Equal(1, r.Bag(3009));
+        Assert.Equal(0, r.Bag(3004));
     }
 
     [Fact]
