@@ -56,6 +56,13 @@ click UI Root/MainGuidance/btnClose
 frames 60
 ";
 
+    /// <summary>A cell of a shop tab bought from the main screen (with the cell's handler), the shop closed again.</summary>
+    public static string Buy(string tab, string cellClick)
+    {
+        return "call UI Root/UIControler/Main/btnShop UISysBtn.onClick\nframes 30\nclick UI Root/UIControler/Shop/" + tab + "\nframes 3\ncall UI Root/UIControler/Shop/"
+            + cellClick + "\nframes 3\ncall UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onBuy\nframes 60\nkey escape\nframes 60\n";
+    }
+
     /// <summary>An exchange code typed and sent from the main screen, its result panel left to close.</summary>
     public static string Code(string code)
     {

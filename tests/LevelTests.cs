@@ -171,18 +171,7 @@ frames 4
     [Fact]
     public void PlusFiveStepsIsBoughtForGemsAndAddsItsStepsInTheLevel()
     {
-        HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Code("TREASURE") + @"
-call UI Root/UIControler/Main/btnShop UISysBtn.onClick
-frames 30
-click UI Root/UIControler/Shop/itemToggle
-frames 3
-call UI Root/UIControler/Shop/itemPanel/cell7 UIShopItemCell.onClick
-frames 3
-call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onBuy
-frames 60
-key escape
-frames 60
-" + Flows.Start1 + @"
+        HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Code("TREASURE") + Flows.Buy("itemToggle", "itemPanel/cell7 UIShopItemCell.onClick") + Flows.Start1 + @"
 click UI Root/ItemViewManager/ItemView_2007
 frames 60
 tree UI Root/GameUI/lblStep

@@ -43,15 +43,7 @@ tree UI Root/UIControler/Shop/gemPanel
     [Fact]
     public void TheBagListsItemsInOrderAndUsesThemAndItsTipGoesWithAStack()
     {
-        HostRun r = HostRun.Run(HostRun.ToMap + Flows.Code("TREASURE") + @"
-call UI Root/UIControler/Main/btnShop UISysBtn.onClick
-frames 30
-call UI Root/UIControler/Shop/packPanel/cell0 UIShopPackCell.onClick
-frames 3
-call UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onBuy
-frames 60
-key escape
-frames 60
+        HostRun r = HostRun.Run(HostRun.ToMap + Flows.Code("TREASURE") + Flows.Buy("packToggle", "packPanel/cell0 UIShopPackCell.onClick") + @"
 call UI Root/UIControler/Main/btnBag UISysBtn.onClick
 frames 60
 tree UI Root/UIControler/Bag/cellContainer
