@@ -138,15 +138,7 @@ tree m_mapPoints
     [Fact]
     public void ItemsComeFromTheBagOrAreOfferedForSaleUnpaid()
     {
-        HostRun r = HostRun.Run(Flows.WinLevel1 + @"
-call UI Root/UIControler/Main/btnExchangeCode UISysBtn.onClick
-frames 3
-call UI Root/UIControler/ExchangeCode/codeLabel UILabel.set_text STARGIFT
-call UI Root/UIControler/ExchangeCode UIExchangeCodePanel.onExchange
-frames 210
-key escape
-frames 2
-" + Flows.Start1 + @"
+        HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Code("STARGIFT") + Flows.Start1 + @"
 tree UI Root/ItemViewManager/ItemView_2001
 click UI Root/ItemViewManager/ItemView_2001
 frames 3
