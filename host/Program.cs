@@ -239,6 +239,10 @@ public static class Program
     {
         GameObject uiRoot = Obj("UI Root", null);
         LoginPanel login = uiRoot.AddComponent<LoginPanel>();
+        login.aboutPanel = Button(Obj("aboutPanel", uiRoot.transform), login, "onAboutClick");
+        login.aboutBtn = Button(Obj("aboutBtn", uiRoot.transform), login, "onAboutBtnClick");
+        login.moreBtn = Button(Obj("moreBtn", uiRoot.transform), login, "onMoreBtnClick");
+        foreach (GameObject go in new[] { login.aboutPanel, login.aboutBtn, login.moreBtn }) go.SetActive(false);
         GameObject observer = Obj("AppObserver", null, typeof(App));
         observer.SetActive(false);
         Comp<Bootstrap>("Bootstrap", null, b =>
@@ -295,6 +299,15 @@ public static class Program
         shop.packPanel = Cells<UIShopPackCell, UIShopPackPanel>("packPanel", shop.transform, 4);
         shop.itemPanel = Cells<UIShopItemCell, UIShopItemPanel>("itemPanel", shop.transform, 8);
         shop.gemPanel = Cells<UIShopGemCell, UIShopGemPanel>("gemPanel", shop.transform, 4);
+        shop.buyPanel = Comp<UIShopBuyPanel>("buyPanel", shop.transform, b =>
+        {
+            b.view = Obj("view", b.transform);
+            b.itemSprite = Comp<UISprite>("itemSprite", b.view.transform);
+            b.numLabel = Comp<UILabel>("numLabel", b.view.transform);
+            b.nameLabel = Comp<UILabel>("nameLabel", b.view.transform);
+            b.priceLabel = Comp<UILabel>("priceLabel", b.view.transform);
+            b.btnBuy = Button(Obj("btnBuy", b.view.transform), b, "onBuy").GetComponent<UIButton>();
+        });
         shop.packToggle = Toggle("packToggle", shop, "onTabChange", shop.packPanel.gameObject);
         shop.itemToggle = Toggle("itemToggle", shop, "onTabChange", shop.itemPanel.gameObject);
         shop.gemToggle = Toggle("gemToggle", shop, "onTabChange", shop.gemPanel.gameObject);
@@ -345,6 +358,9 @@ public static class Program
             c.mapMusic = Engine.BuildAsset("mapMusic", go => go.GetComponent<MusicManager>().musicName = "map", typeof(MusicManager));
             c.realCamera = Comp<Camera>("Camera", c.transform);
             c.realCamera.gameObject.AddComponent<AudioListener>();
+            // The camera's range is its place at the first and the last point (a point's z + 8.6).
+            c.top = 2f + 8.6f;
+            c.bottom = Data.ConfigData.MAX_POINT * 2f + 8.6f;
         });
         Comp<MapControler>("MapControler", null, m =>
         {
@@ -355,7 +371,7 @@ public static class Program
             m.point_close1 = PointPrefab("point_close1", 1);
             m.point_close2 = PointPrefab("point_close2", 3);
             for (int i = 1; i <= Data.ConfigData.MAX_POINT; i++)
-                Obj("point" + i, m.transform).transform.localPosition = new Vector3(0, i * 2f, 0);
+                Obj("point" + i, m.transform).transform.localPosition = new Vector3(0, 0, i * 2f);
         });
         // The lessons' targets: the panels' own buttons.
         UIEggPanel egg = controler.transform.Find("BuyPet").GetComponent<UIEggPanel>();
@@ -520,7 +536,11 @@ public static class Program
         GameControler gc = camera.AddComponent<GameControler>();
         gc.gamePanel = panel;
         gc.gameUI = ui;
-        gc.pausePanel = Comp<PausePanel>("pausePanel", camera.transform, p => p.gameObject.SetActive(false));
+        gc.pausePanel = Comp<PausePanel>("pausePanel", camera.transform, p =>
+        {
+            p.m_btnRestart = Button(Obj("m_btnRestart", p.transform), p, "onRestart").GetComponent<UIButton>();
+            p.gameObject.SetActive(false);
+        });
         gc.buyItemView = Comp<BuyItemView>("buyItemView", camera.transform, p => p.gameObject.SetActive(false));
         gc.petSkillPanel = Comp<PetSkillPanel>("petSkillPanel", camera.transform, p => Many<PetInfoView>(p.transform, "petInfo", 5, (v, i) => v.colorInfo = i + 1));
         gc.succPanel = Comp<SuccPanel>("succPanel", camera.transform, p => { p.startItems = Many<UISprite>(p.transform, "star", 3); p.spoilItems = Many<SpoilsView>(p.transform, "spoil", 6); });

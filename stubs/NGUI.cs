@@ -187,10 +187,10 @@ public class UIButton : UIButtonColor
     bool mEnabled = true;
     string mNormal;
 
-    /// <summary>A disabled button's collider is off, so it gets no clicks.</summary>
+    /// <summary>A disabled button's collider is off, so it gets no clicks; a button whose component is off counts as disabled.</summary>
     public bool isEnabled
     {
-        get { return mEnabled; }
+        get { return mEnabled && enabled; }
         set
         {
             mEnabled = value;
@@ -208,7 +208,7 @@ public class UIButton : UIButtonColor
             if (s != null) s.spriteName = value;
         }
     }
-    void OnClick() { if (mEnabled) EventDelegate.Execute(onClick); }
+    void OnClick() { if (isEnabled) EventDelegate.Execute(onClick); }
 }
 
 public class UIToggle : UIWidgetContainer

@@ -60,7 +60,7 @@ frames 60
     public static string Buy(string tab, string cellClick)
     {
         return "call UI Root/UIControler/Main/btnShop UISysBtn.onClick\nframes 30\nclick UI Root/UIControler/Shop/" + tab + "\nframes 3\ncall UI Root/UIControler/Shop/"
-            + cellClick + "\nframes 3\ncall UI Root/UIControler/Shop/buyPanel UIShopBuyPanel.onBuy\nframes 60\nkey escape\nframes 60\n";
+            + cellClick + "\nframes 3\nclick UI Root/UIControler/Shop/buyPanel/view/btnBuy\nframes 60\nkey escape\nframes 60\n";
     }
 
     /// <summary>An exchange code typed and sent from the main screen, its result panel left to close.</summary>

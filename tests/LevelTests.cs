@@ -176,7 +176,7 @@ tree UI Root/GameUI/lblStep
     [Fact]
     public void PauseRestartsAndGivesUpAndWithoutEnergyTheEnergyShopOpens()
     {
-        string restart = "key escape\nframes 3\ncall UI Root/Camera/pausePanel PausePanel.onRestart\nframes 180\n";
+        string restart = "key escape\nframes 3\nclick UI Root/Camera/pausePanel/m_btnRestart\nframes 180\n";
         HostRun r = HostRun.Run(Flows.WinLevel1 + Flows.Start1 + string.Concat(Enumerable.Repeat(restart, 6)) + @"
 tree UI Root/Camera/pausePanel
 call UI Root/Camera/pausePanel PausePanel.onGiveup

@@ -79,15 +79,24 @@ tree UI Root/UIControler/MsgBox/text
     [Fact]
     public void StarsAreSpentOnPiecesAndPetsButTheTotalStays()
     {
-        HostRun r = HostRun.Run(Flows.ToPoint3 + @"
-call UI Root/UIControler/Main/btnStar UISysBtn.onClick
-frames 60
+        const string open = "call UI Root/UIControler/Main/btnStar UISysBtn.onClick\nframes 60\n";
+        HostRun r = HostRun.Run(Flows.ToPoint3 + open + @"
 tree UI Root/UIControler/Star/petPanel/cell1
-call UI Root/UIControler/Star/petPanel/cell0 StarExPetCell.onExchange
+click UI Root/UIControler/Star/petPanel/cell0/exchange
 frames 3
 tree UI Root/UIControler/MsgBox/text
 call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
+frames 30
+key escape
+frames 30
+" + Flows.Code("STARGIFT") + open + @"
+click UI Root/UIControler/Star/petPanel/cell0/exchange
 frames 3
+click UI Root/UIControler/MsgBox/ok
+frames 30
+click UI Root/UIControler/Star/petPanel/cell0/exchange
+frames 3
+tree UI Root/UIControler/MsgBox
 call UI Root/UIControler/Star/piecePanel/cell0 StarExPieceCell.onExchange
 frames 3
 call UI Root/UIControler/MsgBox UIMsgBoxPanel.onOK
@@ -95,9 +104,11 @@ frames 60
 ");
         Assert.Contains(r.Tree("UI Root/UIControler/Star/petPanel/cell1"), l => l.Contains("m_lock"));
         Assert.Contains(r.Tree("UI Root/UIControler/MsgBox/text"), l => l.Contains("星星不足"));
+        Assert.Empty(r.Tree("UI Root/UIControler/MsgBox"));
         Assert.Equal(1, r.Player("star"));
         Assert.Equal(2, r.Player("starTotal"));
         Assert.Equal(1, r.Bag(1001));
+        Assert.Contains(r.Save()["myPets"].list, p => { int l = 0; p.GetField(ref l, "petLevelId"); return l == 501; });
     }
 
     [Fact]

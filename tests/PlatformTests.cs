@@ -74,10 +74,12 @@ tree UI Root
     {
         HostRun r = HostRun.Run(@"
 frames 5
+tree UI Root
 call PlatformObserver PlatformObserver.showMoreAndAbout x
 call PlatformObserver PlatformObserver.setShowExchangeCode false
+click UI Root/aboutBtn
 tree UI Root
-call UI Root LoginPanel.onMoreBtnClick
+click UI Root/moreBtn
 call Bootstrap Bootstrap.onStartGameBtnClick
 frames 30
 click UI Root/MainGuidance/BeginGuidanceView
@@ -89,7 +91,8 @@ call UI Root/UIControler UIControler.gotoBuyGem
 frames 2
 tree UI Root/UIControler/Main
 ");
-        Assert.Contains(r.Tree("UI Root"), l => l.Trim() == "aboutBtn");
+        Assert.DoesNotContain(r.Tree("UI Root", 0), l => l.Contains("about") || l.Contains("more"));
+        Assert.Contains(r.Tree("UI Root", 1), l => l.Trim() == "aboutPanel [UIButton]");
         Assert.Contains("GameAPI doMoreGame", r.Output);
         Assert.DoesNotContain(r.Tree("UI Root/UIControler/Main"), l => l.Contains("btnExchangeCode"));
         JSONObject player = r.Save()["player"];
