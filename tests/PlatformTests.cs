@@ -80,12 +80,7 @@ call PlatformObserver PlatformObserver.setShowExchangeCode false
 click UI Root/aboutBtn
 tree UI Root
 click UI Root/moreBtn
-call Bootstrap Bootstrap.onStartGameBtnClick
-frames 30
-click UI Root/MainGuidance/BeginGuidanceView
-click UI Root/MainGuidance/BeginGuidanceView
-click UI Root/MainGuidance/BeginGuidanceView
-frames 30
+" + HostRun.ToMap + @"
 call PlatformObserver PlatformObserver.doAudioSwith false
 call UI Root/UIControler UIControler.gotoBuyGem
 frames 2
