@@ -57,7 +57,7 @@ public class BombParam {
 				string[] rp = params_ [i].Split ('_');
 				bp.index = i + 1;
 				bp.num = int.Parse (rp [0]);
-				bp.param = float.Parse (rp [1]);
+				bp.param = float.Parse (rp [1], System.Globalization.CultureInfo.InvariantCulture);
 				bp.initTextColor (rp [2]);
 				bombParams [j++] = bp;
 			}

@@ -178,7 +178,7 @@ public class Bootstrap : MonoBehaviour
         if (downloads.Count > 0)
         {
             UpdateFile uf = downloads.Dequeue();
-            loginPanel.setProgress((float)downloads.Count / (float)totalUpdateCount);
+            loginPanel.setProgress((float)(totalUpdateCount - downloads.Count) / (float)totalUpdateCount);
             StartCoroutine(startDownloadTask(uf));
         }
         else
@@ -197,9 +197,12 @@ public class Bootstrap : MonoBehaviour
             WWW downloadWWW = new WWW(updateFile.url);
             yield return downloadWWW;
 
-            if (string.IsNullOrEmpty(downloadWWW.error))
+            string path = Path.GetFullPath(Constants.BASE_PATH + updateFile.file);
+            // Only a file inside the data folder whose bytes match the manifest's MD5 is written.
+            if (string.IsNullOrEmpty(downloadWWW.error) && path.StartsWith(Path.GetFullPath(Constants.BASE_PATH))
+                && Util.md5(downloadWWW.bytes).ToLower().Equals(updateFile.md5.ToLower()))
             {
-                File.WriteAllBytes(Constants.BASE_PATH + updateFile.file, downloadWWW.bytes);
+                File.WriteAllBytes(path, downloadWWW.bytes);
                 if (updateFile.file.Equals("config.json"))
                 {
                     isNeedReboot = true;

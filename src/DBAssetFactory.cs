@@ -49,7 +49,7 @@ public class DBAssetFactory
 	}
 	
 	/// <summary>
-	/// Every 100 ms, queued table jobs run once and the queue is then cleared. An exception is
+	/// Every 100 ms, the queued table jobs are taken from the queue and run once. An exception is
 	/// logged and the loop keeps going.
 	/// </summary>
 	private void run()
@@ -58,11 +58,12 @@ public class DBAssetFactory
 		{
 			try
 			{
-				if (execEvents != null)
+				// The queue is taken before it runs, so a job added meanwhile waits for the next
+				// pass and a job that throws is not run again.
+				ExecDB jobs = Interlocked.Exchange(ref execEvents, null);
+				if (jobs != null)
 				{
-					execEvents();
-					// A job added while execEvents runs is dropped by this reset.
-					execEvents = null;
+					jobs();
 				}
 
 				Thread.Sleep(100);

@@ -32,7 +32,7 @@ public class EggService :IService{
 				if(pi != null){
 					GameService.Instance.PetService.addPetInstance(pi);
 					GameService.Instance.ResouceService.changeGold(-ConfigData.BUY_PET_PRICE);
-					TalkingDataTest.Instance.OnUse("引导-金币砸蛋", ConfigData.BUY_PET_PRICE_2);
+					TalkingDataTest.Instance.OnUse("引导-金币砸蛋", ConfigData.BUY_PET_PRICE);
 					MainGuidance.Instance.Next(funName);
 					MainGuidance.Instance.saveGuidance();
 					return true;
@@ -42,7 +42,7 @@ public class EggService :IService{
 		
 		if(openEgg(1)){//金币砸蛋
 			GameService.Instance.ResouceService.changeGold(-ConfigData.BUY_PET_PRICE);
-			TalkingDataTest.Instance.OnUse("金币砸蛋", ConfigData.BUY_PET_PRICE_2);
+			TalkingDataTest.Instance.OnUse("金币砸蛋", ConfigData.BUY_PET_PRICE);
 			return true;
 		}
 		return false;

@@ -43,7 +43,7 @@ public class EnergyService :IService{
 			Data.EnergyLog log = createLog();
 
 			int addVal = (int)span.TotalSeconds/Data.ConfigData.ENERGY_RECOVER_SEC*Data.ConfigData.ENERGY_RECOVER_VALUE;
-			if(Data.Account.player.energy+addVal > Data.ConfigData.MAX_ENERGY){
+			if(Data.Account.player.energy+addVal >= Data.ConfigData.MAX_ENERGY){
 				Data.Account.player.energy = Data.ConfigData.MAX_ENERGY;
 				Data.Account.player.energyCDStartTime = DateTime.MinValue;
 			}else{

@@ -49,7 +49,8 @@ public class ExchangeService :IService{
 		if(ret.items != null && ret.items.Count > 0){
 			for(int i=0; i<ret.items.Count;++i){
 				GameService.Instance.ItemService.addItem(ret.items[i][0], ret.items[i][1]);
-				tdData.Add(Data.ItemData.get(ret.items[i][0]).name, ret.items[i][1]);
+				string name = Data.ItemData.get(ret.items[i][0]).name;
+				tdData[name] = (tdData.ContainsKey(name) ? (int)tdData[name] : 0) + ret.items[i][1];
 			}
 		}
 		TalkingDataTest.Instance.OnEvent("兑换码获得", tdData);

@@ -3,11 +3,11 @@ public class JsonVersionUpdater
     public void fromVer1()
     {
         ver1ToVer2();
+        ver2ToVer3();
     }
 
     public void fromVer2()
     {
-        ver1ToVer2();
         ver2ToVer3();
     }
 

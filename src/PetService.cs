@@ -194,6 +194,10 @@ public class PetService : IService
     public MyPet addPetInstance(PetInstance pi)
     {
         MyPet pet = createPet(pi);
+        if (pet == null)
+        {
+            return null;
+        }
         if (hasPet(pet))
         {
             toPieces(pi);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Data;
 using Xunit;
@@ -25,6 +26,20 @@ public class DataTests
         }
         Assert.True(SigninData.FIRST_MONTH_COUNT > 0 && SigninData.OTHER_MONTH_COUNT > 0);
         Assert.NotNull(SceneData.get(LevelData.get(1).scene_id));
+    }
+
+    [Fact]
+    public void TextsFollowTheLanguageAndTheTablesDecimalsReadAlikeInEveryLocale()
+    {
+        Constants.LANG = 1;
+        string en = LangData.get(4);
+        Constants.LANG = 0;
+        Assert.Equal(LangData.datas[4].en, en);
+
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try { Assert.Equal(1.2f, BombParam.GetBombParam(5).Param); }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

@@ -47,6 +47,23 @@ public class GameServiceTests
     }
 
     [Fact]
+    public void TheDataThreadWritesASaveToItsOwnAccountAndRunsAFailingJobOnce()
+    {
+        string json = Account.toJSON().ToString(), file = Constants.GAME_PATH + Account.player.accountId;
+        System.IO.File.Delete(file);
+        Account.saveAccount();
+        Account.newAccount();
+        int runs = 0;
+        DBAssetFactory.execEvents += () => { runs++; throw new System.Exception("job"); };
+        DBAssetFactory.Instance.startThread();
+        System.Threading.Thread.Sleep(300);
+        DBAssetFactory.Instance.releaseAll();
+        Account.initFromJSONString(json);
+        Assert.True(System.IO.File.Exists(file));
+        Assert.Equal(1, runs);
+    }
+
+    [Fact]
     public void StartingALevelKeepsItsPointForTheLevelScene()
     {
         MapPoint point = new MapPoint { id = 2, levelId = 2, star = 1 };

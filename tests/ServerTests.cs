@@ -48,11 +48,21 @@ public class ServerTests
     {
         Answer<LoginRet>(new Login { accountId = Account.player.accountId, accountKey = Account.player.accountKey });
         AccountLog.addPayLog(new PayLog { chargeId = 1, result = 2, sdkId = 1 });
+        AccountLog.addPayLog(new PayLog { chargeId = 2, result = 2, sdkId = 1 });
+        Account.saveLog();
         Account.uploadData();
+        // Paid while the upload is on its way: not in it, so kept and still to be uploaded.
+        AccountLog.addPayLog(new PayLog { chargeId = 3, result = 2, sdkId = 1 });
+        Account.saveLog();
         InProcess.Run(0.2f);
         JSONObject kept = new JSONObject(Servers.UploadedSave(Account.player.accountId));
-        Assert.Equal(1, kept["log"]["payLogs"].Count);
-        Assert.Null(AccountLog.log["payLogs"]);
+        string first = null, second = null;
+        kept["log"]["payLogs"][0].GetField(ref first, "id");
+        kept["log"]["payLogs"][1].GetField(ref second, "id");
+        Assert.Equal(2, kept["log"]["payLogs"].Count);
+        Assert.NotEqual(first, second);
+        Assert.Equal(1, AccountLog.log["payLogs"].Count);
+        Assert.Equal(1, Account.CHANGE_FLAG);
     }
 
     [Fact]

@@ -196,6 +196,13 @@ public class DailyRuleTests
         InProcess.Run(1.1f);
         Assert.Equal(ConfigData.MAX_ENERGY, p.energy);
         Assert.Equal(DateTime.MinValue, p.energyCDStartTime);
+
+        // Exactly back to the maximum: the countdown stops there too.
+        p.energy = ConfigData.MAX_ENERGY - ConfigData.ENERGY_RECOVER_VALUE;
+        p.energyCDStartTime = DateTime.Now.AddSeconds(-ConfigData.ENERGY_RECOVER_SEC - 10);
+        InProcess.Run(1.1f);
+        Assert.Equal(ConfigData.MAX_ENERGY, p.energy);
+        Assert.Equal(DateTime.MinValue, p.energyCDStartTime);
     }
 
     [Fact]

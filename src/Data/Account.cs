@@ -12,8 +12,8 @@ namespace Data
     public class Account : AccountLog
     {
         /// <summary>
-        /// Raised by one on every saveAccount and lowered by one on each successful upload, so a
-        /// value above zero means changes exist locally.
+        /// Raised by one on every saveAccount and cleared when an upload takes its snapshot, so a
+        /// value above zero means changes exist locally that no upload holds.
         /// </summary>
         public static int CHANGE_FLAG = 0;
 
@@ -42,6 +42,10 @@ namespace Data
         /// Latest serialized snapshot waiting for the data thread; null means nothing is pending.
         /// </summary>
         private static string accountJson;
+        /// <summary>
+        /// The account whose file accountJson is written to, taken with it.
+        /// </summary>
+        private static string accountJsonId;
 
         //建立新账号
         public static void newAccount()
@@ -278,6 +282,7 @@ namespace Data
                 // Only the newest snapshot is kept; several saves before the data thread runs end
                 // in a single write.
                 accountJson = json;
+                accountJsonId = player.accountId;
             }
             //数据线程去写json字符串到本地
             DBAssetFactory.execEvents += saveAccountInDBThread;
@@ -290,7 +295,7 @@ namespace Data
             //将账号信息转化为json字符串
             JSONObject js = toJSON();
             string json = js.ToString();
-            writeJson(json);
+            writeJson(json, player.accountId);
         }
 
         /// <summary>
@@ -299,6 +304,7 @@ namespace Data
         private static void saveAccountInDBThread()
         {
             string json = null;
+            string accountId = null;
             // This check outside the lock only skips work; the read and clear inside the lock are
             // what decide.
             if (accountJson != null)
@@ -306,20 +312,21 @@ namespace Data
                 lock (locker)
                 {
                     json = accountJson;
+                    accountId = accountJsonId;
                     accountJson = null;
                 }
             }
 
             if (json != null)
             {
-                writeJson(json);
+                writeJson(json, accountId);
             }
         }
 
         /// <summary>
         /// 写入本地
         /// </summary>
-        private static void writeJson(string json)
+        private static void writeJson(string json, string accountId)
         {
             if (json != null)
             {
@@ -327,7 +334,7 @@ namespace Data
                 byte[] content = Util.encodeJSON(json);
 
                 //写入文件
-                File.WriteAllBytes(Constants.GAME_PATH + player.accountId, content);
+                File.WriteAllBytes(Constants.GAME_PATH + accountId, content);
             }
         }
 
@@ -337,15 +344,17 @@ namespace Data
         public static void uploadData()
         {
             // Sends the full account with its log; the snapshot is taken now, so changes made
-            // before the reply arrive are not in it.
-            new HttpServerAPI.UploadJsonData { json = toJSON().ToString() }.go(uploadCallback);
+            // before the reply arrive are not in it and stay pending.
+            List<JSONObject> sent = logEntries();
+            CHANGE_FLAG = 0;
+            new HttpServerAPI.UploadJsonData { json = toJSON().ToString() }.go(r => uploadCallback(r, sent));
         }
 
         /// <summary>
         /// 上传数据的回调
         /// </summary>
         /// <param name="r"></param>
-        private static void uploadCallback(HttpServerAPI.ServerAPIRet r)
+        private static void uploadCallback(HttpServerAPI.ServerAPIRet r, List<JSONObject> sent)
         {
             // The cast gives null for any other reply type, and then ret.isOk throws.
             HttpServerAPI.UploadJsonDataRet ret = r as HttpServerAPI.UploadJsonDataRet;
@@ -353,11 +362,11 @@ namespace Data
             if (ret.isOk)
             {
                 // Logs already sent are dropped and the account is saved again so the file no
-                // longer holds them; this also drops any log added while the upload was in
-                // progress.
-                AccountLog.clearLog();
+                // longer holds them; a log added while the upload was in progress stays.
+                AccountLog.clearLog(sent);
                 saveAccount();
-                // Cancels the raise made by that saveAccount and one earlier pending change.
+                // Cancels the raise made by that saveAccount; changes made since the snapshot
+                // stay pending.
                 CHANGE_FLAG--;
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Data
@@ -34,6 +35,36 @@ namespace Data
         public static void clearLog()
         {
             log = new JSONObject();
+        }
+
+        /// <summary>
+        /// The entries the log holds now, as an upload sends them.
+        /// </summary>
+        public static List<JSONObject> logEntries()
+        {
+            List<JSONObject> entries = new List<JSONObject>();
+            if (log.list != null)
+            {
+                foreach (JSONObject js in log.list)
+                {
+                    entries.AddRange(js.list);
+                }
+            }
+            return entries;
+        }
+
+        /// <summary>
+        /// Drops the given entries, once they are uploaded; entries added since stay.
+        /// </summary>
+        public static void clearLog(List<JSONObject> sent)
+        {
+            if (log.list != null)
+            {
+                foreach (JSONObject js in log.list)
+                {
+                    js.list.RemoveAll(e => sent.Contains(e));
+                }
+            }
         }
 
         public static void addEnergyLog(EnergyLog v)
@@ -101,11 +132,14 @@ namespace Data
             js.Add(v.toJson());
         }
 
+        private static long lastId;
+
         private static string getId()
         {
-            // "mm" is minutes and "ms" is minutes followed by seconds, so there are no
-            // milliseconds; two logs in the same second get the same id.
-            return DateTime.Now.ToString("yyyyMMddHHmmssms");
+            // The time to the millisecond, moved on past the last id so that two logs in the same
+            // millisecond still get their own.
+            lastId = Math.Max(long.Parse(DateTime.Now.ToString("yyyyMMddHHmmssfff")), lastId + 1);
+            return lastId.ToString();
         }
     }
 }

@@ -152,9 +152,8 @@ namespace Data
 			if (values.Contains (id)) {
 				return (float)values [id];
 			}
-			// Parses with the current culture, so a value written like "1.5" can fail or misread
-			// under locales that use a comma as the decimal separator.
-			float result = float.Parse (datas [id].val);
+			// The tables write "1.5" whatever the device's locale.
+			float result = float.Parse (datas [id].val, System.Globalization.CultureInfo.InvariantCulture);
 			values.Add (id, result);
 			return result;
 

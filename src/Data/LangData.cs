@@ -25,8 +25,8 @@ namespace Data
 			ms.Close ();
 		}
 		/// <summary>
-		/// Falls back to "Lang-" plus the id for unknown ids. Language values 0 and 1 both return
-		/// ch, and any other LANG value also gets the fallback.
+		/// Falls back to "Lang-" plus the id for unknown ids. Language 0 returns ch and 1 en, and
+		/// any other LANG value also gets the fallback.
 		/// </summary>
 		public static string get (int id)
 		{
@@ -35,7 +35,7 @@ namespace Data
 				case 0:
 					return datas [id].ch;
 				case 1:
-					return datas [id].ch;
+					return datas [id].en;
 				}			
 			}
 			return "Lang-" + id;

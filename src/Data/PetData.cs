@@ -27,8 +27,8 @@ namespace Data
 			}
 			for(int i = 0; i < 5; i++)
 			{
-				// The comparer never returns 0, so pets with equal ordersInColor end up in no
-				// fixed order.
+				// The sort is not stable, so pets with equal ordersInColor end up in no fixed
+				// order.
 				colors[i].Sort(new Comparison<Pet>(compareOrderInColor));
 			}
 		}
@@ -39,6 +39,10 @@ namespace Data
 			{
 				return 1;
 			}
+			if(a.orders == b.orders)
+			{
+				return 0;
+			}
 			return -1;
 		}
 		
@@ -47,6 +51,10 @@ namespace Data
 			if(a.ordersInColor > b.ordersInColor)
 			{
 				return 1;
+			}
+			if(a.ordersInColor == b.ordersInColor)
+			{
+				return 0;
 			}
 			return -1;
 		}

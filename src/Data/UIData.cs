@@ -51,12 +51,15 @@ namespace Data
 		}
 		
 		/// <summary>
-		/// Never returns 0, so buttons with equal pos have no fixed order.
+		/// The sort is not stable, so buttons with equal pos have no fixed order.
 		/// </summary>
 		public static int compare (UI a, UI b)
 		{
 			if (a.pos > b.pos) {
 				return 1;
+			}
+			if (a.pos == b.pos) {
+				return 0;
 			}
 			return -1;
 		}
