@@ -424,6 +424,11 @@ public class AttackManager : MonoBehaviour
                 FromEleToMonster(gmAttack, 0);
             }
         }
+        else if (gmAttack == null)
+        {
+            // A piece that could not be made counts as arrived at the pet.
+            attackMonsterNum++;
+        }
         else
         {
             // Kept so that FromPetToMonster can relaunch every piece from the pet once all of them
@@ -435,9 +440,9 @@ public class AttackManager : MonoBehaviour
 
     private void FromeEleToNull(GameObject gameObject)
     {
-        if (gameObject == null) { return; }
+        // A piece that could not be made still counts toward completion.
+        if (gameObject != null) { GameObj.DestroyGameObject(gameObject); }
 
-        GameObj.DestroyGameObject(gameObject);
         attackMonsterNum++;
         if (attackMonsterNum < attackMonsterCount)
         {

@@ -58,6 +58,8 @@ public class ElementSludge : Element, IEleAttackEle
         {
             sludgeList.Remove(sludge);
         }
+        // A sludge gone before its first turn ended does not join the list afterwards.
+        ProcessManager.Instance.onBoutOver -= sludge.onBoutOver;
 
         // When the last sludge is gone, the shared timer is reset. The next sludge created
         // re-initialises it.

@@ -173,6 +173,7 @@ public class ElementSpawn : MonoBehaviour
         }
         int index = SpawnedElementList.Count - 1;
         Element randomEle = null;
+        bool found = false;
         while (index > -1)
         {
             
@@ -189,14 +190,14 @@ public class ElementSpawn : MonoBehaviour
             else
             {
                 eleLineNumList.Add(randomEle.ObjIndex[1]);
+                found = true;
                 break;
             }
         }
-        // index is decremented before the break, so 0 here does not only mean the list was used
-        // up.
-        if (index == 0)
+        // No spawned element in a free column: the board gives the target instead.
+        if (!found)
         {
-            randomEle = SpawnedElementList[SpawnedElementList.Count - 1];
+            return GetCanBePetAttack2();
         }
         SpawnedElementList.Remove(randomEle);
         if (randomEle.ObjType() == 1)
@@ -273,7 +274,7 @@ public class ElementSpawn : MonoBehaviour
         {
             return false;
         }
-        string[] itemIds = data.itemParam.Split(',');
+        string[] itemIds = data.itemParam.Split(new char[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
         for (int i = 0, len = itemIds.Length; i < len; i++)
         {
             ItemView iv = ItemViewManager.Instance.GetItemView(int.Parse(itemIds[i]));

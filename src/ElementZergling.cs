@@ -132,10 +132,12 @@ public class ElementZergling : Element, IEleAttackEle
         boutNum = 2;
         ProcessManager.Instance.onElementAttackElementStart += onElementAttackElementStart;
 
-        ProcessManager.Instance.onInitOver += delegate
-        {
-            boutNum = 1;
-        };
+        ProcessManager.Instance.onInitOver += onInitOver;
+    }
+
+    private void onInitOver()
+    {
+        boutNum = 1;
     }
 
     private void Update()
@@ -278,11 +280,13 @@ public class ElementZergling : Element, IEleAttackEle
     {
         base.onClear();
         ProcessManager.Instance.onElementAttackElementStart -= onElementAttackElementStart;
+        ProcessManager.Instance.onInitOver -= onInitOver;
     }
 
     protected override void Destroy()
     {
         base.Destroy();
         ProcessManager.Instance.onElementAttackElementStart -= onElementAttackElementStart;
+        ProcessManager.Instance.onInitOver -= onInitOver;
     }
 }

@@ -153,9 +153,10 @@ public abstract class GameObj : MonoBehaviour
 			UISprite.spriteName = spriteName;
 		}
 		DepthReset();
-		// After a sprite change, a selected piece is shown with its highlight again. HoverObj
-		// returns early when already selected, so this adds no second "_h" suffix.
+		// After a sprite change, a selected piece is shown with its highlight again: the selection
+		// is dropped first, as HoverObj returns early when already selected.
 		if(IsSelect){
+			isSelect = false;
 			HoverObj();
 		}
 	}

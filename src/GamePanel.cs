@@ -410,9 +410,10 @@ public class GamePanel : MonoBehaviour
 		int row = gameData.Row;
 		int[] startPos = element.ObjIndex;
 		int[] beginPos = new int[]{startPos[0] + 1, startPos[1]};
-		// Steps down one row at a time; the first blocked step sets where the element stops. If it
-		// is blocked right away, false is returned and DropItem goes on to try sliding.
-		for(int i = startPos[0] + 1; i < row; i++){
+		// Steps down one row at a time; the first blocked step sets where the element stops, and
+		// the step past the last row is always blocked. If it is blocked right away, false is
+		// returned and DropItem goes on to try sliding.
+		for(int i = startPos[0] + 1; i <= row; i++){
 			startPos = new int[]{i - 1, startPos[1]};
 			beginPos = new int[]{i, startPos[1]};
 			if(!IsBottomDrop(startPos, beginPos)){
@@ -1052,6 +1053,10 @@ public class GamePanel : MonoBehaviour
 		for(int i=0;i<MoveElement.MoveNum;i++){
 			list[i].StartMove();
 		}
+		// Nothing to move: no reset event comes, so the board is checked again now.
+		if(MoveElement.MoveNum == 0){
+			onGameResetComplete2();
+		}
 	}
 	
 	/// <summary>
@@ -1120,13 +1125,13 @@ public class GamePanel : MonoBehaviour
 		if(count == 0){
 			return false;
 		}
-		// The handler is added before the early return when moveList is empty, so it may stay
-		// attached until some later reset fires.
 		MoveElement.onGameReset += onGameResetComplete;
 		SetCanLineEles(colorEles);
 		List<MoveElement> moveList = getMoveElements(colorEles, lineIndexs);
 		count = moveList.Count;
 		if(count == 0){
+			// No reset event comes for an empty move list.
+			MoveElement.onGameReset -= onGameResetComplete;
 			return false;
 		}
 		Debug.Log("resetView....");

@@ -128,13 +128,11 @@ public class ItemHammerEffect : ItemEffect {
 		System.Collections.Generic.List<int[]> beBombedList = BombRoundManager.Instance.beBombedList;
 		LineManager.Instance.ElementList.Clear ();
 
-		// Each entry is {flag, row, col}; only entries flagged 1 hit the monster. With no monster
-		// the whole loop is skipped, so nothing is bombed either.
+		// Each entry is {flag, row, col}; only entries flagged 1 hit the monster, when there is
+		// one. Every entry is bombed.
 		for (int i = 0; i < beBombedList.Count; i ++) {
-			if(monsterV==null)
-				continue;
 			int[] index = beBombedList [i];
-			if (index[0] == 1) {
+			if (index[0] == 1 && monsterV != null) {
 				Element ele = gm.GetElement (index[1], index[2]);
 				attackMonster (ele, monsterV);					
 			}

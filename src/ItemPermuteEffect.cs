@@ -39,8 +39,8 @@ public class ItemPermuteEffect : ItemEffect {
 	}
 	
 	/// <summary>
-	/// Takes either a single tapped element or a ready pair as an array; the use effect plays only
-	/// on a successful swap.
+	/// Takes either a single tapped element or a ready pair as an array; the use and done effects
+	/// play only on a successful swap, in that order.
 	/// </summary>
 	public override bool UseItem (object obj) {
 		Element element = obj as Element;
@@ -53,6 +53,8 @@ public class ItemPermuteEffect : ItemEffect {
 		if (r ) {
 			//道具使用时效果
 			itemView.itemUseEffect ();
+			//道具使用完毕时效果
+			itemView.itemUseDoneEffect ();
 		}
 		return r;
 	}
@@ -92,8 +94,6 @@ public class ItemPermuteEffect : ItemEffect {
 			GameControler.Instance.gamePanel.updateResetView();
 			//Convert过后
 			permuteLockEle.Clear ();
-			//道具使用完毕时效果
-			itemView.itemUseDoneEffect ();
 		}
 		return r;
 	}

@@ -293,12 +293,13 @@ public class ItemViewManager : MonoBehaviour
         flyObject = GameControler.Instance.gameUI.GetItemObject(itemView.Item, itemNum);
 
         flyObject.transform.position = objV3;
+        isScale = false;
         flyItemNum = itemNum;
         flyEndView = itemView;
 
         Vector3 ipos = GameControler.Instance.UICamera.WorldToScreenPoint(itemView.transform.position);
         float offsetX = itemView.ItemWidth / 2f + 9f;
-        float rightMax = NGUITools.screenSize.x - itemView.ItemWidth - offsetX;
+        float rightMax = NGUITools.screenSize.x - offsetX;
 
         if (ipos.x < offsetX || ipos.x > rightMax)
         {

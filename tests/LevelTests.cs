@@ -83,6 +83,7 @@ tree UI Root/AttackManager
     public void TheGuidedLinesLeaveThreeGreensWhoseLineWinsLevelOneAndOpensTheNextPoint()
     {
         HostRun r = HostRun.Run(HostRun.ToMap + Flows.Start1 + Draw("3_3", "3_4", "2_5") + Flows.Guided1 + "tree UI Root/Camera/Control-Guidance2(Clone)\n" + Flows.Finish1 + @"
+tree UI Root/GamePanel
 tree UI Root/Camera/succPanel
 call UI Root/Camera/succPanel SuccPanel.onClose
 frames 90
@@ -91,6 +92,9 @@ tree m_mapPoints
         Assert.Contains("! UI Root/GamePanel/ele_3_3 takes no touch (its collider is off)", r.Output);
         Assert.Contains(r.Tree("UI Root/GameUI/lblStep"), l => l.Contains("\"15\""));
         Assert.Contains(r.Tree("UI Root/Camera/Control-Guidance2(Clone)"), l => l.Contains("m_lblMsg [UILabel \"消除3个四叶草，才可以过关哟！~\"]"));
+        // The last line took two cells of the bottom row: the pieces above fall into them.
+        Assert.Contains(r.Tree("UI Root/GamePanel"), l => l.Contains("ele_6_1 [ElementHandle"));
+        Assert.Contains(r.Tree("UI Root/GamePanel"), l => l.Contains("ele_6_2 [ElementHandle"));
         Assert.Contains(r.Tree("UI Root/Camera/succPanel"), l => l.Contains("m_spoils [UISprite '10000']"));
         Assert.Contains(r.Tree("m_mapPoints"), l => l.Contains("point_2 [MapLevelPoint"));
         Assert.Equal(2, r.Player("mapPoint"));
