@@ -23,6 +23,10 @@ public  class BFSpineAnimation : MonoBehaviour
     private object[] animationEventParams;
 
     private SpineAnimationComplete animationComplete;
+    /// <summary>
+    /// Whether the current animation loops, as ChangeAnimation was asked; Reset keeps it.
+    /// </summary>
+    private bool isLoop = true;
 
 
 
@@ -185,6 +189,7 @@ public  class BFSpineAnimation : MonoBehaviour
         sAnimation.state.Complete -= SAComplete;
         if (!loop)
             sAnimation.state.Complete += SAComplete;
+        isLoop = loop;
 
         this.animationEvent = animationEvent;
         this.animationEventParams = objects;
@@ -200,9 +205,10 @@ public  class BFSpineAnimation : MonoBehaviour
         string animationName = AnimationName;
         sAnimation.Reset();
         this.sAnimation.state.SetAnimation(0, animationName, true);
-        // Subscribes without removing first, so each Reset adds another SAComplete subscription,
-        // even for looping animations.
-        sAnimation.state.Complete += SAComplete;
+        // A one-shot animation keeps its single SAComplete subscription; a looping one has none.
+        sAnimation.state.Complete -= SAComplete;
+        if (!isLoop)
+            sAnimation.state.Complete += SAComplete;
         return true;
     }
 

@@ -146,8 +146,10 @@ public class FailPanel : BFUIPanel
 
     void initViewByType() 
     {
-        // Only the matching label is turned on here; the others keep whatever active state the
-        // prefab gave them.
+        // Only the matching label is shown, also when the panel opens again with another type.
+        lblStarUp.gameObject.SetActive(false);
+        lblLevelUp.gameObject.SetActive(false);
+        lblGetpet.gameObject.SetActive(false);
         switch (failType)
         { 
             case FailType.STARUP:
@@ -175,6 +177,7 @@ public class FailPanel : BFUIPanel
         {
             if (i < max)
             {
+                startItems[i].gameObject.SetActive(true);
                 if(i<point.star)
                     startItems[i].transform.Find("star").gameObject.SetActive(true);
                 else
@@ -202,6 +205,7 @@ public class FailPanel : BFUIPanel
         {
             if (i < count)
             {
+                spoilItems[i].gameObject.SetActive(true);
                 spoilItems[i].init(ItemData.get(ids[i]), itemCounts[ids[i]]);
             }
             else {

@@ -204,8 +204,11 @@ public class FrameAnimation : MonoBehaviour
     private void LastFrame()
     {
         // Backwards play shows the current index and then decrements, so index 0 is the last frame
-        // shown before finishing or wrapping to FrameCount-1.
-        if(frameIndex == 0)
+        // shown before finishing or wrapping to FrameCount-1. Right after a forward pass it starts
+        // at the last frame.
+        if(frameIndex == frameData.FrameCount)
+            frameIndex--;
+        if(frameIndex < 0)
         {
             if(Loop)
                 frameIndex = frameData.FrameCount - 1;
@@ -223,7 +226,9 @@ public class FrameAnimation : MonoBehaviour
     private void NextFrame()
     {
         // frameIndex reaches FrameCount only after the last frame has been shown, so a looping run
-        // shows every frame before wrapping to 0.
+        // shows every frame before wrapping to 0. Right after a backward pass it starts at 0.
+        if(frameIndex < 0)
+            frameIndex = 0;
         if(frameIndex == frameData.FrameCount)
         {
             if(Loop)

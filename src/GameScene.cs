@@ -117,12 +117,13 @@ public class GameScene
     }
     /// <summary>
     /// Counts positions from the current one to the last, e.g. current pos 2 and last pos 5 gives
-    /// 4; this assumes positions are consecutive and in array order.
+    /// 4; this assumes positions are consecutive and in array order. After the last monster died
+    /// (currPos -1) it is 0.
     /// </summary>
     public int GetMonsterNum()
     {
         int len = levelMonsters.Length;
-        if (len == 0)
+        if (len == 0 || currPos == -1)
         {
             return 0;
         }

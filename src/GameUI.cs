@@ -79,8 +79,8 @@ public class GameUI : MonoBehaviour
         lblStep.text = string.Empty + step;
     }
     /// <summary>
-    /// Goal panels beyond the level's goal count are destroyed and nulled, so every loop over
-    /// GoalPanels must skip null slots.
+    /// Goal panels beyond the level's goal count are hidden, after the shown ones, and shown again
+    /// when a later level has more goals.
     /// </summary>
     private void initGoals()
     {
@@ -90,12 +90,12 @@ public class GameUI : MonoBehaviour
             GoalItem2 gp = GoalPanels[i];
             if (i < goalNum)
             {
+                gp.gameObject.SetActive(true);
                 gp.init(goals[i]);
             }
             else
             {
-                Destroy(gp.gameObject);
-                GoalPanels[i] = null;
+                gp.gameObject.SetActive(false);
             }
         }
     }
@@ -365,6 +365,11 @@ public class GameUI : MonoBehaviour
             if (iid > 0 && inum > 0)
             {
                 inum = (int)(inum * rate);
+                // A count that the rate takes below one gives nothing.
+                if (inum < 1)
+                {
+                    continue;
+                }
                 // The effect plays even if the item is not put in the bag; the bag add happens at
                 // once and does not wait for the animation.
                 PlayGetItemEffect(objV3, iid, inum, isScene);//播放获取效果

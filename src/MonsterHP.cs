@@ -281,8 +281,10 @@ public class MonsterHP : MonoBehaviour
     	atk = 0;
     	atkShow = 0;
 
-		// Clears the static Instance so panels checking it skip a destroyed bar.
-		instance = null;
+		// Clears the static Instance, when it is this bar, so panels checking it skip a destroyed
+		// bar.
+		if(instance == this)
+			instance = null;
 		isAddatk = false;
 	}
 }

@@ -175,8 +175,16 @@ public class MonsterView : MonoBehaviour
 		
 		int eleCount = monster.eleCount;
 		
-		// With eleCount at 0, attackOver is never called, so the turn is left waiting.
-		if(eleCount == 0) return;
+		// With eleCount at 0 nothing is thrown: the countdown restarts and the turn goes on.
+		if(eleCount == 0)
+		{
+			bountNum = monster.skillCycle;
+			if(attackOver != null)
+			{
+				attackOver();
+			}
+			return;
+		}
 		
 		bool result = spineAnimation.ChangeAnimation(SA_ATTACK, false, attackAnimationEvent, new object[]{ attackOver, eleCount });
 		
@@ -627,8 +635,9 @@ public class MonsterView : MonoBehaviour
 		
 		ImmunoView.Instance.ImmunoBeAttack ();
 		
-		// During one bounce flight only the first bounced piece ends the volley and plays the
-		// sound; other bounced pieces only clean up.
+		// During one bounce flight only the first bounced piece plays the sound. As for a hit, only
+		// the end-named piece ends the volley, so it ends once.
+		bool isEnd = GameObjDestroy.EndName == attack.name;
 		if(isFlick)
 		{
 			hotParms.OnComplete(delegate() {
@@ -636,6 +645,8 @@ public class MonsterView : MonoBehaviour
 				if(!attack.IsDestroy)  GameObj.DestroyGameObject(attack.gameObject);
 				
 				if(ImmunoView.Instance != null)	ImmunoView.Instance.ImmunoBeAttackOver();
+				
+				if(isEnd) attackBeAttackDone (attackMonsterDone);
 			});
 		}
 		else 
@@ -646,7 +657,7 @@ public class MonsterView : MonoBehaviour
 				
 				if(ImmunoView.Instance != null)	ImmunoView.Instance.ImmunoBeAttackOver();
 				
-				attackBeAttackDone (attackMonsterDone);
+				if(isEnd) attackBeAttackDone (attackMonsterDone);
 				
 				isFlick = false;
 			});

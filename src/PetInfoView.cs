@@ -98,11 +98,8 @@ public class PetInfoView : MonoBehaviour
 	
 	public void hideSkillItem()
 	{
-		// Zero energy is treated as full, so a meter that never changed starts full.
-		if(currEnergy <= 0)//若未跳动过，则为0
-		{
-			currEnergy = maxEnergy;
-		}
+		// The meter keeps the committed energy, empty too; the pet's skill refills it through
+		// ResetEnergy.
 		temEnergy = currEnergy;
 		// maxEnergy must be non-zero here or the fill is not a number.
 		skillItemMask.fillAmount = (float)currEnergy / maxEnergy;

@@ -345,6 +345,7 @@ public class PetView : MonoBehaviour
 		
 		if(petStar != null){
 			currentEnergy = MaxEnergy;
+			GameControler.Instance.petSkillPanel.ResetEnergy(pet.color);
 		}
 		if(petAttackComplete != null){
 			petAttackComplete();

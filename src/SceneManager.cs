@@ -159,6 +159,7 @@ public class SceneManager : MonoBehaviour
         m_transform = null;
         // Matches the subscription made in Start. ProcessManager outlives this scene object.
         ProcessManager.Instance.onGameWin -= GameOverCameraPath;
+        ProcessManager.Instance.onKeepGame -= onKeepGame;
         mainCamera = null;
         gameScene.Destroy();
         cp = null;
@@ -233,7 +234,8 @@ public class SceneManager : MonoBehaviour
         }
         string[] sa = eventParams.Split('_');
         int pos = int.Parse(sa[0]);
-        Vector3 postion = new UnityEngine.Vector3(float.Parse(sa[1]), float.Parse(sa[2]), float.Parse(sa[3]));
+        System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
+        Vector3 postion = new UnityEngine.Vector3(float.Parse(sa[1], invariant), float.Parse(sa[2], invariant), float.Parse(sa[3], invariant));
         currPos = pos;
         PlayPauseCamera(false);
         MainCamera.transform.position = postion;

@@ -53,6 +53,7 @@ public class StepDonePanel : BFUIPanel
 		{
 			if(i < starNum)
 			{
+				startItems[i].gameObject.SetActive(true);
 				if(i < mp.star)
 				{
 					startItems[i].transform.Find("star").gameObject.SetActive(true);
