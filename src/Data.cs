@@ -14,6 +14,10 @@ public class UIBase : MonoBehaviour
 
     protected UIPanel panel;
     private int preDepth;
+    /// <summary>
+    /// Set by changeDepth, so resetDepth puts back only a depth that was raised.
+    /// </summary>
+    private bool isDepthChanged;
 
     public int panelSound = 1;
 
@@ -91,6 +95,7 @@ public class UIBase : MonoBehaviour
     {
         preDepth = panel.depth;
         panel.depth = depth + panel.depth;
+        isDepthChanged = true;
         UIBaseChild[] childs = GetComponentsInChildren<UIBaseChild>(true);
         for (int i = 0; i < childs.Length; i++)
         {
@@ -100,10 +105,11 @@ public class UIBase : MonoBehaviour
 
     public void resetDepth()
     {
-        if (panel == null)
+        if (panel == null || !isDepthChanged)
         {
             return;
         }
+        isDepthChanged = false;
         panel.depth = preDepth;
         UIBaseChild[] childs = GetComponentsInChildren<UIBaseChild>(true);
         for (int i = 0; i < childs.Length; i++)

@@ -43,7 +43,11 @@ public class GuidanceView4 : GuidanceView
         // finishes last.
         isStart = true;
 
-        FromTo(direction, guidanceTransform.position,posOff);
+        // Without a target yet, StartGuidance places the hand once it has one.
+        if (guidanceTransform != null)
+        {
+            FromTo(direction, guidanceTransform.position,posOff);
+        }
 
 
     }

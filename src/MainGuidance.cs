@@ -175,10 +175,11 @@ public class MainGuidance : MonoBehaviour
 		if (currGuidance == null) {
 			return;
 		}
-		// First finished lesson: the list is just its id, and it stays in the guidances dictionary
-		// until the next load filters it out.
+		// First finished lesson: the list is just its id. A finished lesson leaves the guidances
+		// dictionary, so it is not offered again in this session.
 		if (Data.Account.player.guidanceDone == null || Data.Account.player.guidanceDone.Trim () == string.Empty) {
 			Data.Account.player.guidanceDone = string.Empty + currGuidance.guidanceId;
+			guidances.Remove (currGuidance.guidanceId);
 			Data.Account.player.guidanceSteps = string.Empty;
 			
 			Data.Account.savePlayer ();
@@ -567,8 +568,8 @@ public class MainGuidanceStep
 		if (ts == null) {
 			ts = gameObj.AddComponent<TweenScale>();
 			
-			ts.from = new Vector3 (1, 1);
-			ts.to = new Vector3 (1.5f, 1.5f);
+			ts.from = new Vector3 (1, 1, 1);
+			ts.to = new Vector3 (1.5f, 1.5f, 1);
 			
 			ts.style = UITweener.Style.PingPong;
 			
@@ -589,7 +590,7 @@ public class MainGuidanceStep
 		}
 
 		// Disabling the tween leaves the scale mid-pulse, so it is reset to 1 here.
-		gameObj.transform.localScale = new Vector3 (1, 1);
+		gameObj.transform.localScale = new Vector3 (1, 1, 1);
 	}
 }
 
@@ -646,6 +647,7 @@ internal class MainGuidanceStep1 : MainGuidanceStep
 	}
 
 	bool gameObjVisible;
+	bool isTweening;
 
 	void addGuidanceTween ()
 	{
@@ -658,8 +660,11 @@ internal class MainGuidanceStep1 : MainGuidanceStep
 
 		if (gameObj != null) {
 			// Records whether the target was active so endStep can restore that, since the tween
-			// helper forces it active.
-			gameObjVisible = gameObj.activeInHierarchy;
+			// helper forces it active; a step started again before it ends keeps the first record.
+			if (!isTweening) {
+				gameObjVisible = gameObj.activeInHierarchy;
+			}
+			isTweening = true;
 			MainGuidanceStep.addGuidanceTween (gameObj);
 		}
 	}
@@ -674,6 +679,7 @@ internal class MainGuidanceStep1 : MainGuidanceStep
 		}
 		if (gameObj != null) {
 			MainGuidanceStep.endGuidanceTween (gameObj);
+			isTweening = false;
 			
 			gameObj.SetActive (gameObjVisible);
 		}

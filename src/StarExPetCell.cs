@@ -103,6 +103,7 @@ public class StarExPetCell : MonoBehaviour {
         {
 			PetLevel pl = PetLevelData.get(PetInstanceData.get(starExchange.paramID).petLevelId);
 			UITopPanel.instance.createFlyPet(pl.petId, petSprite.gameObject);
+            hasPet = true;
             disable();
 			
 			// This advances the pet-exchange guidance step and saves the progress.

@@ -25,9 +25,9 @@ public class TestEasyTouch : MonoBehaviour {
 	
 	void OnDisable(){
 		EasyTouch.On_TouchStart -= onTouchStart;
-		EasyTouch.On_Drag -= onDrag;
-		EasyTouch.On_DragEnd -= onDragEnd;
-		EasyTouch.On_DragStart -= onDragStart;
+		EasyTouch.On_Swipe -= onDrag;
+		EasyTouch.On_SwipeEnd -= onDragEnd;
+		EasyTouch.On_SwipeStart -= onDragStart;
 	}
 
 	void onDragStart (Gesture gesture) {

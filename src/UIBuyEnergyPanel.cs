@@ -99,7 +99,7 @@ public class UIBuyEnergyPanel : UIBase
         GameService.Instance.EnergyService.changeEnerge(ConfigData.MAX_ENERGY, 6, 0);
         GameService.Instance.ResouceService.changeGem(-ConfigData.COST_FULL_ENERGY);
         
-        TalkingDataTest.Instance.OnPurchase("购买" + ConfigData.COST_ENERGY_PER_LEVEL + "点体力", 1, ConfigData.COST_FULL_ENERGY);
+        TalkingDataTest.Instance.OnPurchase("购买" + ConfigData.MAX_ENERGY + "点体力", 1, ConfigData.COST_FULL_ENERGY);
         
         // One fly animation per step, e.g. max 50 with 5 per step gives 10 flies.
         StartCoroutine(fly(ConfigData.MAX_ENERGY / ConfigData.COST_ENERGY_PER_LEVEL));

@@ -115,8 +115,8 @@ public class UIEggPanel : UIBase
         // Not enough gold: offer to cover the shortfall with gems.
         if (Account.player.gold - ConfigData.BUY_PET_PRICE < 0)
         {
-            // Shortfall turned into gems, e.g. gold 300, price 500, rate 100 gives 2 gems; integer
-            // division truncates before Ceil.
+            // Shortfall turned into gems, e.g. gold 300, price 500, rate 100 gives 2 gems; the rate is
+            // a float, so the division keeps the fraction that Ceil rounds up.
             int gem = (int)Mathf.Ceil(((Account.player.gold - ConfigData.BUY_PET_PRICE) / -ConfigData.GEM_TO_GOLD));
 			UIMsgBoxPanel.okEvent = onGoldOk;
 			UIMsgBoxPanel.cancelEvent = onGoldCancel;

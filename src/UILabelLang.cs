@@ -6,11 +6,11 @@ public class UILabelLang : MonoBehaviour {
 	private UILabel label;
 	
 	void Awake () {
+		label = this.GetComponent<UILabel>();
 		if(langId == 0){
 			return;
 		}
 		
-		label = this.GetComponent<UILabel>();
 		if(label == null){
 			return;
 		}

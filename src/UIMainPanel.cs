@@ -73,7 +73,7 @@ public class UIMainPanel : UIBase {
 
     private void updateStarTotal() {
         // Recount runs only while the saved total is below the current star count; n counts one
-        // per won map point, so three won points give a total of 3 however many stars each earned.
+        // per won map point, that is per star level won, whose first win gave its one star.
         if (Data.Account.player.starTotal < Data.Account.player.star) {
             int n = 0;
             //calc

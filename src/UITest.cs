@@ -24,9 +24,9 @@ public class UITest : MonoBehaviour {
 		Debug.Log ("222");
 		yield return www;
 		Debug.Log ("333");
-		Instantiate (www.assetBundle);
+		Instantiate (www.assetBundle.mainAsset);
 		Debug.Log ("444");
-		www.assetBundle.Unload (true);
+		www.assetBundle.Unload (false);
 	}
 	
 	public void load2 () {
@@ -46,8 +46,8 @@ public class UITest : MonoBehaviour {
 		if(www != null && www.isDone) {
 			Instantiate(www.assetBundle.mainAsset);
 			Debug.Log ("444");
-			// Unload(true) frees the bundle and every asset loaded from it.
-			www.assetBundle.Unload(true);
+			// Unload(false) frees the bundle but keeps the assets the new instance uses.
+			www.assetBundle.Unload(false);
 			www = null;
 		}
 	}

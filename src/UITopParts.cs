@@ -97,8 +97,8 @@ public class UIFlyGemContainer : MonoBehaviour
         flyGemObj.transform.parent = gameObject.transform;
         flyGemObj.transform.localPosition = new Vector3(UnityEngine.Random.Range(minX, maxX), UnityEngine.Random.Range(minY, maxY), 0);
         flyGemObj.transform.localScale = Vector3.one;
-        // This builds the quaternion directly from a raw number, not an angle in degrees.
-        flyGemObj.transform.localRotation = new Quaternion(0, 0, UnityEngine.Random.Range(0, 360), 0);
+        // A random angle in degrees about z.
+        flyGemObj.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, UnityEngine.Random.Range(0, 360)));
 
         // Only the last gem starts the timed cleanup; if num is zero, no gem is made and the
         // container stays active.

@@ -24,10 +24,7 @@ frames 2
 add Tests/Open TestOpen
 call Tests/Open TestOpen.click
 frames 30
-click UI Root/MainGuidance/BeginGuidanceView
-click UI Root/MainGuidance/BeginGuidanceView
-click UI Root/MainGuidance/BeginGuidanceView
-frames 30
+tree UI Root/MainGuidance
 touch m_mapPoints/point_3
 frames 3
 tree UI Root/UITopPanel/UIHintView
@@ -38,6 +35,8 @@ tree UI Root/UITopPanel/UIHintView
         Assert.Contains(start, l => l.Contains("stepLabel [UILabel \"15\"]"));
         Assert.Contains(start, l => l.Contains("energyLabel [UILabel \"x5\"]"));
         Assert.Contains(r.Tree("UI Root/UITopPanel/UIHintView"), l => l.Contains("累计获得2颗星星解锁该关卡"));
+        // The map built again: the finished opening lesson does not come back.
+        Assert.DoesNotContain(r.Tree("UI Root/MainGuidance"), l => l.Contains("BeginGuidanceView"));
     }
 
     [Fact]
