@@ -41,8 +41,8 @@ public class UIMainPanel : UIBase {
     }
 
     protected override void onInit() {
-        // Handlers are anonymous, so they cannot be unsubscribed; each onInit call adds another
-        // set that keeps updating these labels.
+        // Handlers are anonymous, so they cannot be unsubscribed; onInit runs once per panel, and
+        // a scene change (App.OnDestroy) clears all of GameService's handlers.
         GameService.Instance.goldChangeEvent += delegate (int preGold, int curGold, int changeVal) {
             goldText.num = curGold;
         };

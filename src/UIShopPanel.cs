@@ -42,7 +42,8 @@ public class UIShopPanel : UIBase {
         // the tween's finished list.
         ed = new EventDelegate(closeSelf);
         tp = base.gameObject.GetComponent<TweenPosition>();
-        // The anonymous handler is never removed, so it keeps this panel referenced after destroy.
+        // The anonymous handler is removed with all of GameService's handlers when the scene
+        // changes (App.OnDestroy), and the panel lives as long as its scene.
         GameService.Instance.gemChangeEvent += delegate(int preGem, int curGem, int changeVal) {
             resetGem();
         };
