@@ -60,8 +60,6 @@ public class AccountService : IService
 			if(new TimeSpan(now.Ticks - lastUploadTime.Ticks).TotalSeconds > UPLOAD_INTERVAL_SEC){
 				Account.uploadData();
 				lastUploadTime = DateTime.Now;
-
-				Account.CHANGE_FLAG = 0;
 			}
 		}
 	}
