@@ -421,13 +421,15 @@ public class AttackManager : MonoBehaviour
             }
             else
             {
+                // Kept so that a missing end-named piece can hand its name to the last one.
+                attackElements.Add(gmAttack);
                 FromEleToMonster(gmAttack, 0);
             }
         }
         else if (gmAttack == null)
         {
             // A piece that could not be made counts as arrived at the pet.
-            attackMonsterNum++;
+            ToPetComplete(null);
         }
         else
         {
@@ -435,6 +437,15 @@ public class AttackManager : MonoBehaviour
             // have arrived.
             attackElements.Add(gmAttack);
             FromEleToPet(gmAttack, 0);
+        }
+
+        if (gmAttack == null && monsterView != null && element.name == GameObjDestroy.EndName)
+        {
+            // The end-named piece could not be made: the last piece made that is still on its way
+            // takes its name and ends the volley, or the monster ends it now when there is none.
+            GameObject last = attackElements.FindLast(g => g != null);
+            if (last != null) { last.name = element.name; }
+            else { monsterView.attackBeAttackDone(AttackMonsterDone); }
         }
     }
 
@@ -534,11 +545,11 @@ public class AttackManager : MonoBehaviour
 
     void ToPetComplete(TweenEvent e)
     {
-        GameObject gameObject = ((object[])e.parms)[0] as GameObject;
+        GameObject gameObject = e == null ? null : ((object[])e.parms)[0] as GameObject;
 
         attackMonsterNum++;
 
-        Element element = gameObject.GetComponent<Element>();
+        Element element = gameObject == null ? null : gameObject.GetComponent<Element>();
         if (element != null)
         {
             element.OutObj();

@@ -670,7 +670,7 @@ public class MonsterView : MonoBehaviour
 		HOTween.To(attack.transform, 0.3f, hotParms);
 	}
 	
-	private void attackBeAttackDone(ProcessManager.VoidDelegate attackMonsterDone)
+	public void attackBeAttackDone(ProcessManager.VoidDelegate attackMonsterDone)
 	{
 		freeAtkClose();
 
