@@ -12,8 +12,8 @@ public class UIBtnEnergy : MonoBehaviour
 
     void Awake()
     {
-        // Subscribed in Awake and never removed, so the button follows energy changes all its
-        // life.
+        // Subscribed in Awake and not removed here: a scene change (App.OnDestroy) clears all of
+        // GameService's handlers, and the button lives as long as its scene.
         GameService.Instance.energeChangeEvent += this.onEnergeChange;
         GameService.Instance.energeCDEvent += this.onEnergeCDChange;
     }
