@@ -421,7 +421,7 @@ public class AttackManager : MonoBehaviour
             }
             else
             {
-                // Kept so that a missing end-named piece can hand its name to the last one.
+                // Kept until it arrives, so that a missing end-named piece can hand its name to it.
                 attackElements.Add(gmAttack);
                 FromEleToMonster(gmAttack, 0);
             }
@@ -588,6 +588,8 @@ public class AttackManager : MonoBehaviour
     void ToMonsterComplete(TweenEvent e)
     {
         GameObject gameObject = ((object[])e.parms)[0] as GameObject;
+        // Arrived: no longer on its way, so it can't take the name of a missing end-named piece.
+        attackElements.Remove(gameObject);
 
         Element element = gameObject.GetComponent<Element>();
 
