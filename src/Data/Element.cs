@@ -47,19 +47,19 @@ namespace Data
 			 typeParam = reader.ReadString(),
 			 devourParam = reader.ReadString(),
 			 color = reader.ReadInt32(),
-			 canFall = (reader.ReadByte()==0)?false:true,
-			 canSlide = (reader.ReadByte()==0)?false:true,
-			 canDetonate = (reader.ReadByte()==0)?false:true,
-			 canBeDetonate = (reader.ReadByte()==0)?false:true,
-			 canBeHighLight = (reader.ReadByte()==0)?false:true,
+			 canFall = reader.ReadByte() != 0,
+			 canSlide = reader.ReadByte() != 0,
+			 canDetonate = reader.ReadByte() != 0,
+			 canBeDetonate = reader.ReadByte() != 0,
+			 canBeHighLight = reader.ReadByte() != 0,
 			 detonateChangeId = reader.ReadInt32(),
-			 canBeBomb = (reader.ReadByte()==0)?false:true,
+			 canBeBomb = reader.ReadByte() != 0,
 			 bombChangeId = reader.ReadInt32(),
 			 itemId = reader.ReadString(),
 			 itemNum = reader.ReadString(),
-			 throughable = (reader.ReadByte()==0)?false:true,
-			 canResetMove = (reader.ReadByte()==0)?false:true,
-			 canBeConvert = (reader.ReadByte()==0)?false:true
+			 throughable = reader.ReadByte() != 0,
+			 canResetMove = reader.ReadByte() != 0,
+			 canBeConvert = reader.ReadByte() != 0
 			};
 		}
 		

@@ -32,9 +32,9 @@ namespace Data
 		{
 			if (datas.ContainsKey (id)) {
 				switch (Constants.LANG) {
-				case 0:
+				case Constants.LANG_CH:
 					return datas [id].ch;
-				case 1:
+				case Constants.LANG_EN:
 					return datas [id].en;
 				}			
 			}

@@ -11,12 +11,12 @@ namespace Data
 		/// <summary>
 		/// One list per color, where color 1..5 maps to index 0..4.
 		/// </summary>
-		public static List<Pet>[] colors = new List<Pet>[5];
+		public static List<Pet>[] colors = new List<Pet>[Constants.COLOR_MAX];
 		
 		public static void init ()
 		{
 			loadAll ();
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < Constants.COLOR_MAX; i++)
 			{
 				colors[i] = new List<Pet>();
 			}
@@ -25,7 +25,7 @@ namespace Data
 				// A color outside 1..5 throws an index exception during init.
 				colors[one.color - 1].Add(one);
 			}
-			for(int i = 0; i < 5; i++)
+			for(int i = 0; i < Constants.COLOR_MAX; i++)
 			{
 				// The sort is not stable, so pets with equal ordersInColor end up in no fixed
 				// order.
@@ -75,7 +75,7 @@ namespace Data
 		public static Pet getByColorPos(int color, int pos)
 		{
 			// Rejects colors outside 1..5 and positions past the end. A negative pos still throws.
-			if(color <= 0 || color > 5 || pos >= colors[color - 1].Count)
+			if(color <= 0 || color > Constants.COLOR_MAX || pos >= colors[color - 1].Count)
 			{
 				return null;
 			}

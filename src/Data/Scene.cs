@@ -20,7 +20,7 @@ namespace Data
 			 id = reader.ReadInt32(),
 			 resource = reader.ReadString(),
 			 totalFightPos = reader.ReadInt32(),
-			 isCycle = (reader.ReadByte()==0)?false:true
+			 isCycle = reader.ReadByte() != 0
 			};
 		}
 		

@@ -39,7 +39,7 @@ namespace Data
 			 discount = reader.ReadInt32(),
 			 nowPrice = reader.ReadInt32(),
 			 isLimited = reader.ReadInt32(),
-			 isIntroduction = (reader.ReadByte()==0)?false:true,
+			 isIntroduction = reader.ReadByte() != 0,
 			 introduction = reader.ReadString(),
 			 demo = reader.ReadString(),
 			 image = reader.ReadString(),

@@ -17,10 +17,10 @@ namespace Data
 				// Type 1 rows go to packs and type 2 rows to items. Other types stay reachable
 				// only by id.
 				switch (data.type) {
-				case 1:
+				case Constants.SHOP_TYPE_PACK:
 					packs.Add (data);
 					break;
-				case 2:
+				case Constants.SHOP_TYPE_ITEM:
 					items.Add (data);
 					break;
 				}

@@ -28,14 +28,14 @@ namespace Data
 				Signin data = Signin.read (reader);
 				// loop 0 is the first month and loop 1 every later month. Rows with other loop
 				// values are dropped.
-				if (data.loop == 0) {
+				if (data.loop == Constants.SIGN_LOOP_FIRST) {
 					firstMonth.Add (data.day, data);
 					FIRST_MONTH_COUNT++;
 					// A pointOut above 0 marks a big-reward day, kept in day-read order.
 					if (data.pointOut > 0) {
 						firstBigs.Add (data);
 					}
-				} else if (data.loop == 1) {
+				} else if (data.loop == Constants.SIGN_LOOP_OTHER) {
 					otherMonth.Add (data.day, data);
 					OTHER_MONTH_COUNT++;
 					if (data.pointOut > 0) {

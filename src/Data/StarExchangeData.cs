@@ -16,10 +16,10 @@ namespace Data
 				// Type 1 rows go to pets and type 2 rows to pieces. Rows of any other type are
 				// reachable only by id.
 				switch (data.type) {
-				case 1:
+				case Constants.STAR_EXCHANGE_TYPE_PET:
 					pets.Add (data);
 					break;
-				case 2:
+				case Constants.STAR_EXCHANGE_TYPE_PIECE:
 					pieces.Add (data);
 					break;			
 				}

@@ -33,10 +33,10 @@ namespace Data
 			data.sprite = reader.ReadString ();
 			// Reads one byte, not a 4-byte int; reading an int here would shift every field after
 			// it.
-			data.popup = !(reader.ReadByte () == 0);
+			data.popup = reader.ReadByte () != 0;
 			data.area = reader.ReadInt32 ();
 			data.pos = reader.ReadInt32 ();
-			data.openWithNetwork = !(reader.ReadByte () == 0);
+			data.openWithNetwork = reader.ReadByte () != 0;
 			return data;
 		}
 		public override string ToString ()

@@ -28,24 +28,24 @@ namespace Data
 		/// <summary>
 		/// One list per screen area, indexed by the AREA_ constants 0..3.
 		/// </summary>
-		public static List<UI>[] areas = new List<UI>[4];
+		public static List<UI>[] areas = new List<UI>[AREA_MAX];
 		public static void init ()
 		{
 			loadAll ();
 			
-			for (int i = 0; i < 4; i++) {
+			for (int i = 0; i < AREA_MAX; i++) {
 				areas [i] = new List<UI> ();
 			}
 
 			foreach (UI data in datas.Values) {
 				// Rows with area 4 or more are left out of every area list. A negative area would
 				// throw.
-				if (data.area < 4) {
+				if (data.area < AREA_MAX) {
 					areas [data.area].Add (data);
 				}
 			}
 			
-			for (int i = 0; i < 4; i++) {
+			for (int i = 0; i < AREA_MAX; i++) {
 				areas [i].Sort (new Comparison<UI> (compare));			
 			}
 		}

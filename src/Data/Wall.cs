@@ -39,9 +39,9 @@ namespace Data
 			Wall data = new Wall ();
 			data.id = reader.ReadInt32 ();
 			data.direction = reader.ReadInt32 ();
-			data.canBeDetonate = !(reader.ReadByte () == 0);
+			data.canBeDetonate = reader.ReadByte () != 0;
 			data.detonateChangeId = reader.ReadInt32 ();
-			data.canBeBomb = !(reader.ReadByte () == 0);
+			data.canBeBomb = reader.ReadByte () != 0;
 			data.effectID = reader.ReadString ();
 			data.bombChangeId = reader.ReadInt32 ();
 			return data;
