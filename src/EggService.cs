@@ -40,7 +40,7 @@ public class EggService :IService{
 			}
 		}
 		
-		if(openEgg(1)){//金币砸蛋
+		if(openEgg(Constants.EGG_TYPE_GOLD)){//金币砸蛋
 			GameService.Instance.ResouceService.changeGold(-ConfigData.BUY_PET_PRICE);
 			TalkingDataTest.Instance.OnUse("金币砸蛋", ConfigData.BUY_PET_PRICE);
 			return true;
@@ -68,7 +68,7 @@ public class EggService :IService{
 			}
 		}
 		
-		if(openEgg(2)){//钻石砸蛋
+		if(openEgg(Constants.EGG_TYPE_GEM)){//钻石砸蛋
 			GameService.Instance.ResouceService.changeGem(-ConfigData.BUY_PET_PRICE_2);
 			TalkingDataTest.Instance.OnPurchase("元宝砸蛋", 1, ConfigData.BUY_PET_PRICE_2);
 			return true;
@@ -118,14 +118,14 @@ public class EggService :IService{
 			return false;
 		}
 		//产生奖励物品
-		if(curEggItem.rewardType == 1){
+		if(curEggItem.rewardType == Constants.EGG_REWARD_TYPE_ITEM){
 			string[] key_val = curEggItem.reword.Split(Constants.SP_1);
 			int rewardItemId = int.Parse(key_val[0]);
 			int num = int.Parse(key_val[1]);
 			if(!GameService.Instance.ItemService.addItem(rewardItemId,num)){
 				return false;
 			}
-		}else if(curEggItem.rewardType == 2){
+		}else if(curEggItem.rewardType == Constants.EGG_REWARD_TYPE_PET){
 			int petInstanceId = int.Parse(curEggItem.reword);
 			PetInstance pi = PetInstanceData.get(petInstanceId);
 			if(pi != null){

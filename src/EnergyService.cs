@@ -15,7 +15,7 @@ public class EnergyService :IService{
 			return;
 		}
 
-		timeToEnergy(1);
+		timeToEnergy(Constants.ENERGE_EVENT_LOGIN_INIT);
 	}
 	
 	public void onTickSec(){
@@ -23,7 +23,7 @@ public class EnergyService :IService{
 			return;
 		}
 
-		timeToEnergy(2);
+		timeToEnergy(Constants.ENERGE_EVENT_AUTO_INCREASE);
 	}
 	
 	public void save(){
@@ -123,15 +123,15 @@ public class EnergyService :IService{
 		if(itemData == null){
 			return;
 		}
-		if(itemData.logic == 4){//增加体力
+		if(itemData.logic == Constants.ITEM_LOGIC_ENERGY){//增加体力
 			int addVal = Util.toInt(itemData.logicParam,0)*useNum;
-			changeEnerge(addVal,3,itemData.id);
+			changeEnerge(addVal,Constants.ENERGE_EVENT_USE_ITEM,itemData.id);
 		}
 	}
 
 	void onEndPlayLevel(Data.MapPoint point, Data.PlayLog log){
 		if(log.isWin && point.winTimes == 1){
-			changeEnerge(Data.ConfigData.COST_ENERGY_PER_LEVEL,5,point.id);
+			changeEnerge(Data.ConfigData.COST_ENERGY_PER_LEVEL,Constants.ENERGE_EVENT_WIN_NEW_MAP_POINT,point.id);
 		}
 	}
 }

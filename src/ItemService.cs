@@ -147,10 +147,10 @@ public class ItemService : IService
         {
             switch (item.logic)
             {
-                case 6://6：随机获得道具
+                case Constants.ITEM_LOGIC_RAND_ITEM://6：随机获得道具
                     toRandItems(item);
                     break;
-                case 7://7：指定获得道具
+                case Constants.ITEM_LOGIC_DESIGNATED_ITEM://7：指定获得道具
                     toDesignatedItems(item);
                     break;
             }

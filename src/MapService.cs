@@ -41,7 +41,7 @@ public class MapService : IService
 
     private int getMapPointId(int pointId, int star)
     {
-        return pointId + (star - 1) * 10000;
+        return pointId + (star - 1) * Constants.MAP_POINT_STAR_ID_OFFSET;
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ public class MapService : IService
     public int getPointStar(int pointId)
     {
         int star = 0;
-        for (int i = 1; i <= 3; i++)
+        for (int i = 1; i <= Constants.MAP_POINT_MAX_STAR; i++)
         {
             int mapPointId = getMapPointId(pointId, i);
             MapPoint tp = getMapPoint(mapPointId);
@@ -72,7 +72,7 @@ public class MapService : IService
     public int getPointMaxStar(int pointId)
     {
         int star = 0;
-        for (int i = 1; i <= 3; i++)
+        for (int i = 1; i <= Constants.MAP_POINT_MAX_STAR; i++)
         {
             int mapPointId = getMapPointId(pointId, i);
             Level lv = LevelData.get(mapPointId);
@@ -90,7 +90,7 @@ public class MapService : IService
     /// </summary>
     public Level getPointPlayableLevelByCurrentStar(int pointId, int star)
     {
-        if (star == 3)
+        if (star == Constants.MAP_POINT_MAX_STAR)
         {
             star--;
         }
@@ -98,7 +98,7 @@ public class MapService : IService
         for (int i = star; i >= 0; i--)
         {
             // i here is a star count, so i=1 gives pointId+10000, the id of the 2-star level.
-            int mapPointId = pointId + i * 10000;
+            int mapPointId = pointId + i * Constants.MAP_POINT_STAR_ID_OFFSET;
             lv = LevelData.get(mapPointId);
             if (lv != null)
             {
@@ -128,7 +128,7 @@ public class MapService : IService
     public int mapPointIdToPointId(int mapPointId)
     {
         // 20005 gives point 5; this relies on point ids staying below 10000.
-        return mapPointId % 10000;
+        return mapPointId % Constants.MAP_POINT_STAR_ID_OFFSET;
     }
 
     /// <summary>
@@ -136,9 +136,9 @@ public class MapService : IService
     /// </summary>
     public int mapPointIdToStar(int mapPointId)
     {
-        for (int i = 1; i <= 3; i++)
+        for (int i = 1; i <= Constants.MAP_POINT_MAX_STAR; i++)
         {
-            int mapPointStart = i * 10000;
+            int mapPointStart = i * Constants.MAP_POINT_STAR_ID_OFFSET;
             if (mapPointStart > mapPointId)
             {
                 return i;
@@ -176,7 +176,7 @@ public class MapService : IService
             Account.saveMapPoints();
         }
         TalkingDataTest.Instance.OnBegin(point);
-        GameService.Instance.EnergyService.changeEnerge(-ConfigData.COST_ENERGY_PER_LEVEL, 4, point.id);
+        GameService.Instance.EnergyService.changeEnerge(-ConfigData.COST_ENERGY_PER_LEVEL, Constants.ENERGE_EVENT_PLAY_LEVEL, point.id);
         GameService.Instance.onStartPlayLevel(point);
     }
 

@@ -268,7 +268,7 @@ public class PetService : IService
             return;
         }
 
-        if (item.logic == 9)
+        if (item.logic == Constants.ITEM_LOGIC_GETPET)
         {
             // logicParam is parsed with int.Parse, so text that is not a number throws here.
             PetInstance pi = PetInstanceData.get(int.Parse(item.logicParam));
@@ -282,7 +282,7 @@ public class PetService : IService
     public MyPet[] getSelectPets()
     {
         int[] ids = getSelectPetIds();
-        MyPet[] pets = new MyPet[5];
+        MyPet[] pets = new MyPet[Constants.COLOR_MAX];
         for (int i = 0; i < ids.Length; i++)
         {
             if (ids[i] != 0 && Account.myPets.ContainsKey(ids[i]))
@@ -295,7 +295,7 @@ public class PetService : IService
 
     public int[] getSelectPetIds()
     {
-        int[] sp = new int[5];
+        int[] sp = new int[Constants.COLOR_MAX];
         sp[0] = Account.player.selectPet1;
         sp[1] = Account.player.selectPet2;
         sp[2] = Account.player.selectPet3;
@@ -315,27 +315,27 @@ public class PetService : IService
         // Colours outside 1-5 change no slot but still save the account.
         switch (p.color)
         {
-            case 1:
+            case Constants.COLOR_PURPLE:
                 if (Account.player.selectPet1 == myPet.id)
                     return;
                 Account.player.selectPet1 = myPet.id;
                 break;
-            case 2:
+            case Constants.COLOR_RED:
                 if (Account.player.selectPet2 == myPet.id)
                     return;
                 Account.player.selectPet2 = myPet.id;
                 break;
-            case 3:
+            case Constants.COLOR_GREEN:
                 if (Account.player.selectPet3 == myPet.id)
                     return;
                 Account.player.selectPet3 = myPet.id;
                 break;
-            case 4:
+            case Constants.COLOR_BLUE:
                 if (Account.player.selectPet4 == myPet.id)
                     return;
                 Account.player.selectPet4 = myPet.id;
                 break;
-            case 5:
+            case Constants.COLOR_YELLOW:
                 if (Account.player.selectPet5 == myPet.id)
                     return;
                 Account.player.selectPet5 = myPet.id;
@@ -350,23 +350,23 @@ public class PetService : IService
         Pet p = PetData.get(p_level.petId);
         switch (p.color)
         {
-            case 1:
+            case Constants.COLOR_PURPLE:
                 if (Account.player.selectPet1 == 0)
                     selectPet(myPet);
                 break;
-            case 2:
+            case Constants.COLOR_RED:
                 if (Account.player.selectPet2 == 0)
                     selectPet(myPet);
                 break;
-            case 3:
+            case Constants.COLOR_GREEN:
                 if (Account.player.selectPet3 == 0)
                     selectPet(myPet);
                 break;
-            case 4:
+            case Constants.COLOR_BLUE:
                 if (Account.player.selectPet4 == 0)
                     selectPet(myPet);
                 break;
-            case 5:
+            case Constants.COLOR_YELLOW:
                 if (Account.player.selectPet5 == 0)
                     selectPet(myPet);
                 break;

@@ -12,7 +12,7 @@ public class PlatformObserver : MonoBehaviour {
 		int chargeResult = int.Parse (strs [1]);
 		int sdkId = int.Parse (strs [2]);
 		
-		if (chargeResult == 1) {
+		if (chargeResult == Constants.CHARGE_OK) {
 			TalkingDataTest.Instance.OnChargeSuccess ();
 		} 
 
@@ -23,7 +23,7 @@ public class PlatformObserver : MonoBehaviour {
 		Data.AccountLog.addPayLog (payLog);
 		
 		GameService.Instance.onChargeResult (chargeResult, chargeId);
-		if (chargeResult == 2 || chargeResult == 3) {
+		if (chargeResult == Constants.CHARGE_FAIL || chargeResult == Constants.CHARGE_CANCEL) {
 			StartCoroutine(showPayFail());
 		}
 	}

@@ -132,16 +132,16 @@ public class ResouceService : IService
         int val = 0;
         switch (item.logic)
         {
-            case 2://获得金币
+            case Constants.ITEM_LOGIC_GOLD://获得金币
                 // logicParam is the amount per unit, so 3 units of a 100-gold item give 300.
                 val = Util.toInt(item.logicParam, 0) * useNum;
                 changeGold(val);
                 break;
-            case 3://获得肥料
+            case Constants.ITEM_LOGIC_RARE://获得肥料
                 val = Util.toInt(item.logicParam, 0) * useNum;
                 changeRare(val);
                 break;
-            case 1://获得G点
+            case Constants.ITEM_LOGIC_GEM://获得G点
                 val = Util.toInt(item.logicParam, 0) * useNum;
                 changeGem(val);
                 break;

@@ -102,20 +102,20 @@ public class Util {
 	public static int colorToGoal(int color) {
 		int goal = 0;
 		switch(color) {
-		case 1:
-			goal = 5;
+		case Constants.COLOR_PURPLE:
+			goal = Constants.GOAL_PURPLE;
 			break;
-		case 2:
-			goal = 2;
+		case Constants.COLOR_RED:
+			goal = Constants.GOAL_RED;
 			break;
-		case 3:
-			goal = 1;
+		case Constants.COLOR_GREEN:
+			goal = Constants.GOAL_GREEN;
 			break;
-		case 4:
-			goal = 4;
+		case Constants.COLOR_BLUE:
+			goal = Constants.GOAL_BLUE;
 			break;
-		case 5:
-			goal = 3;
+		case Constants.COLOR_YELLOW:
+			goal = Constants.GOAL_YELLOW;
 			break;
 		}
 		return goal;
