@@ -178,7 +178,7 @@ public class Bootstrap : MonoBehaviour
         if (downloads.Count > 0)
         {
             UpdateFile uf = downloads.Dequeue();
-            loginPanel.setProgress((float)(totalUpdateCount - downloads.Count) / (float)totalUpdateCount);
+            loginPanel.setProgress((float)(totalUpdateCount - downloads.Count) / totalUpdateCount);
             StartCoroutine(startDownloadTask(uf));
         }
         else

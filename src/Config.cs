@@ -84,8 +84,8 @@ public class AppConfig
 		if (!System.IO.File.Exists(this.jsonPath)) 
 		{
 			// Even the empty file is encoded, because loadFromJson always decodes what it reads.
-			byte[] encodedDff = encode("{}");
-			System.IO.File.WriteAllBytes(this.jsonPath, encodedDff);			
+			byte[] encodedData = encode("{}");
+			System.IO.File.WriteAllBytes(this.jsonPath, encodedData);			
 		}
     }
 

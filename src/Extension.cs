@@ -6,17 +6,17 @@ public static class Extension {
 	/// <summary>
 	/// Returns the first match using ==, or -1 if there is none or the array is empty.
 	/// </summary>
-	public static int indexOf (this string[] list, string index) {
+	public static int indexOf (this string[] list, string value) {
 		for (int i = 0; i < list.Length; i ++) {
-			if (list [i] == index) {
+			if (list [i] == value) {
 				return i;
 			}
 		}
 		return -1;
 	}
-	public static int indexOf (this int[] list, int index) {
+	public static int indexOf (this int[] list, int value) {
 		for (int i = 0; i < list.Length; i ++) {
-			if (list [i] == index) {
+			if (list [i] == value) {
 				return i;
 			}
 		}

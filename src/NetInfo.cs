@@ -13,7 +13,7 @@ public class NetInfo : BytesStream {
 		write (s, true);
 	}
 
-	public virtual void write (Stream s, bool read_super)
+	public virtual void write (Stream s, bool write_super)
 	{
 
 	}
@@ -22,7 +22,7 @@ public class NetInfo : BytesStream {
 	{
 		read (s, true);
 	}
-	public virtual void read (Stream s, bool write_super)
+	public virtual void read (Stream s, bool read_super)
 	{
 
 	}

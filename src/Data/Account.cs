@@ -133,14 +133,14 @@ namespace Data
         //从json对象中转化 BagItems
         public static Dictionary<int, BagItem> toBagItems(JSONObject jo)
         {
-            Dictionary<int, BagItem> json = new Dictionary<int, BagItem>();
+            Dictionary<int, BagItem> bagItems = new Dictionary<int, BagItem>();
             if (jo != null)
             {
                 for (int i = 0; i < jo.Count; i++)
                 {
                     BagItem item = new BagItem(jo[i]);
                     // A duplicate id in the file makes Add throw and stops the load.
-                    json.Add(item.id, item);
+                    bagItems.Add(item.id, item);
                     // Keeps the counter at the largest loaded id; for example ids 3, 7 and 5 leave
                     // ITEMS_ID at 7, so the next item gets 8.
                     if (item.id > ITEMS_ID)
@@ -149,7 +149,7 @@ namespace Data
                     }
                 }
             }
-            return json;
+            return bagItems;
         }
 
         //转化为Json对象字符串
@@ -166,7 +166,7 @@ namespace Data
         //从json对象中转化 MapPoint
         public static Dictionary<int, MapPoint> toMapPoints(JSONObject jo)
         {
-            Dictionary<int, MapPoint> json = new Dictionary<int, MapPoint>();
+            Dictionary<int, MapPoint> points = new Dictionary<int, MapPoint>();
             if (jo != null)
             {
                 for (int i = 0; i < jo.Count; i++)
@@ -174,10 +174,10 @@ namespace Data
                     MapPoint mapPonint = new MapPoint(jo[i]);
                     // Map points keep the ids stored in the file and take no part in any counter;
                     // a duplicate id throws here too.
-                    json.Add(mapPonint.id, mapPonint);
+                    points.Add(mapPonint.id, mapPonint);
                 }
             }
-            return json;
+            return points;
         }
 
         //转化为Json对象字符串
@@ -194,20 +194,20 @@ namespace Data
         //从json对象中转化 MyPet
         public static Dictionary<int, MyPet> toMyPets(JSONObject jo)
         {
-            Dictionary<int, MyPet> json = new Dictionary<int, MyPet>();
+            Dictionary<int, MyPet> pets = new Dictionary<int, MyPet>();
             if (jo != null)
             {
                 for (int i = 0; i < jo.Count; i++)
                 {
                     MyPet pet = new MyPet(jo[i]);
-                    json.Add(pet.id, pet);
+                    pets.Add(pet.id, pet);
                     if (pet.id > PET_ID)
                     {
                         PET_ID = pet.id;
                     }
                 }
             }
-            return json;
+            return pets;
         }
 
         //转化为Json对象字符串
