@@ -106,7 +106,7 @@ public class AttackManager : MonoBehaviour
         m_transform = transform;
         // The attack panel sits at sort order 4 while idle; GetAttack drops it to 0 while pieces
         // fly and AttackMonsterDone restores it.
-        SetRenderSort(4);
+        SetRenderSort(Constants.SORTINGORDER_ATTACK);
 
         LineManager.Instance.FirstLineElementEvent += UpdateColorPet;
         ProcessManager.Instance.onCancelElement += CancelHandle;
@@ -141,7 +141,7 @@ public class AttackManager : MonoBehaviour
 
     private void SetRenderSort()
     {
-        attackPanel.sortingOrder = 4;
+        attackPanel.sortingOrder = Constants.SORTINGORDER_ATTACK;
     }
 
     private void SetRenderSort(int sort)
@@ -340,10 +340,10 @@ public class AttackManager : MonoBehaviour
 
         // Looks up the type-1 attack element of the tile's colour, falling back to the colour of
         // the first linked element.
-        Data.Element attackData = ElementData.getElementByTypeColor(1, element.GetColor());
+        Data.Element attackData = ElementData.getElementByTypeColor(ElementHandle.TYPE, element.GetColor());
         if (attackData == null)
         {
-            attackData = ElementData.getElementByTypeColor(1, colorAttack);
+            attackData = ElementData.getElementByTypeColor(ElementHandle.TYPE, colorAttack);
         }
 
         if (attackData == null)
@@ -351,7 +351,7 @@ public class AttackManager : MonoBehaviour
             return null;
         }
 
-        GameObject go = ElementFactory.Instance.CreateGo(AttackParent, 1, attackData.id, 0, 0);
+        GameObject go = ElementFactory.Instance.CreateGo(AttackParent, Constants.ELETYPE_ELE, attackData.id, 0, 0);
         if (go == null)
         {
             return null;
@@ -362,7 +362,7 @@ public class AttackManager : MonoBehaviour
         go.GetComponent<GameObj>().HoverObj();
 
         // Lowers the attack panel while pieces are in flight; AttackMonsterDone sets it back to 4.
-        instance.SetRenderSort(0);
+        instance.SetRenderSort(Constants.SORTINGORDER_ROOT);
         return go;
     }
 

@@ -219,8 +219,8 @@ public class BombRoundManager
             if (ints[0] != 1) { continue; }
 
             // Cells with x outside 0..6 or y outside 1..9 get no ring.
-            if (ints[1] < 0 || ints[1] > 6) { continue; }
-            if (ints[2] < 1 || ints[2] > 9) { continue; }
+            if (ints[1] < BOMBSCOPE_TOP || ints[1] > BOMBSCOPE_BOTTOM) { continue; }
+            if (ints[2] < BOMBSCOPE_LEFT || ints[2] > BOMBSCOPE_RIGHT) { continue; }
 
             GameEffect gmRound = GetBombRound(ints[1], ints[2]);
 
@@ -235,7 +235,7 @@ public class BombRoundManager
             AttackElement.Add(ele);
 
             // Object type 7 inside the range makes this a full bomb.
-            if (ele.ObjType() == 7)
+            if (ele.ObjType() == ElementBombAll.TYPE)
             {
                 isFullBomb = true;
             }
@@ -340,10 +340,10 @@ public class BombRoundManager
         List<int[]> intsList = new List<int[]>();
         intsList.Add(index);
 
-        intsList.Add(new int[3] { 3, x, y });
-        intsList.Add(new int[3] { 3, x + 1, y });
-        intsList.Add(new int[3] { 2, x, y });
-        intsList.Add(new int[3] { 2, x, y + 1 });
+        intsList.Add(new int[3] { Constants.ELETYPE_HWALL, x, y });
+        intsList.Add(new int[3] { Constants.ELETYPE_HWALL, x + 1, y });
+        intsList.Add(new int[3] { Constants.ELETYPE_VWALL, x, y });
+        intsList.Add(new int[3] { Constants.ELETYPE_VWALL, x, y + 1 });
 
         return intsList;
     }

@@ -74,7 +74,7 @@ public class BuyItemView : BFUIPanel
 		}
 		// Only ret 1 grants one unit of the item and closes the view. Any other result leaves the
 		// view open.
-		if(ret == 1)
+		if(ret == Constants.CHARGE_OK)
 		{
 			GameService.Instance.ItemService.addItem(m_charge.itemID, 1);
 			Close();

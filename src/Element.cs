@@ -247,7 +247,7 @@ public class Element : GameObj
             {
                 element.PlayBeCleanSound();
                 element.ShowDestroyEffect();
-                element.convertEle(changeId, 1);
+                element.convertEle(changeId, Constants.ELETYPE_ELE);
             }
         }
         return false;
@@ -274,7 +274,7 @@ public class Element : GameObj
             {
                 element.PlayBeCleanSound();
                 element.ShowDestroyEffect();
-                element.convertEle(changeId, 1);
+                element.convertEle(changeId, Constants.ELETYPE_ELE);
             }
         }
     }
@@ -477,7 +477,7 @@ public class Element : GameObj
             // The old data is kept so onConvertorRemove can restore it if the line is undone.
             convertBefore = this.Data;
             int id = data.id;
-            convertEle(id, 1, isLock);
+            convertEle(id, Constants.ELETYPE_ELE, isLock);
         }
     }
 
@@ -488,7 +488,7 @@ public class Element : GameObj
     {
         convertBefore = this.Data;
         int id = data.id;
-        convertEle(id, 1, false);
+        convertEle(id, Constants.ELETYPE_ELE, false);
     }
 
     /// <summary>
@@ -697,11 +697,11 @@ public class Element : GameObj
         }
         // During a full-board bomb only the type 7 piece plays its sound, so dozens of clears do
         // not stack up.
-        if (BombRoundManager.Instance.IsFullBomb && ObjType() != 7)
+        if (BombRoundManager.Instance.IsFullBomb && ObjType() != ElementBombAll.TYPE)
         {
             return;
         }
-        if (ObjType() == 1)
+        if (ObjType() == ElementHandle.TYPE)
         {
             SoundManager.instance.Play(Data.soundDispear, SceneManager.Instance.MainCamera.transform, GameObjDestroy.EleDestroyVoice);
         }

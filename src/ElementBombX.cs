@@ -23,7 +23,7 @@ public class ElementBombX : ElementBombBase
         {
             return;
         }
-        if (baseBomb.Data.type == TYPE || baseBomb.Data.type == 4)
+        if (baseBomb.Data.type == TYPE || baseBomb.Data.type == ElementBombAround.TYPE)
         {
             // Converts only once, while no earlier conversion is pending.
             if (convertBefore == null)

@@ -22,7 +22,7 @@ public class ElementBombY : ElementBombBase
         {
             return;
         }
-        if (baseBomb.Data.type == TYPE || baseBomb.Data.type == 4)
+        if (baseBomb.Data.type == TYPE || baseBomb.Data.type == ElementBombAround.TYPE)
         {
             if (convertBefore == null)
             {

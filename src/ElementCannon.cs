@@ -113,7 +113,7 @@ public class ElementCannon : Element, IEleAttackEle
     private bool StartConvert(ProcessManager.VoidDelegate attackOver)
     {
         int targetId = (cannonParam as CannonParam2).TargetId;
-        convertEle(targetId, 1);
+        convertEle(targetId, Constants.ELETYPE_ELE);
         if (gameEffect != null)
         {
             gameEffect.Destroy();
@@ -277,7 +277,7 @@ public class CannonParam1 : CannonParam
         {
             return null;
         }
-        GameObject go = ElementFactory.Instance.CreateGo(AttackManager.Instance.AttackParent, 1, petStar.elementId);
+        GameObject go = ElementFactory.Instance.CreateGo(AttackManager.Instance.AttackParent, Constants.ELETYPE_ELE, petStar.elementId);
         if (go == null)
         {
             return null;

@@ -102,7 +102,7 @@ public class ElementConvertor : Element
             if (convertorData == null)
             {
                 // Looked up once and cached, using the piece's colour at first access.
-                convertorData = ElementData.getElementByTypeColor(1, GetColor());
+                convertorData = ElementData.getElementByTypeColor(ElementHandle.TYPE, GetColor());
             }
 
             return convertorData;

@@ -141,7 +141,7 @@ public class ElementCreate : Element, IEleAttackEle
 
     private bool StartConvert(ProcessManager.VoidDelegate attackOver)
     {
-        convertEle(targetId, 1);
+        convertEle(targetId, Constants.ELETYPE_ELE);
 		// Resets the countdown so the piece fires again after boutCount more phases.
 		boutNum = boutCount;
 		
@@ -159,7 +159,7 @@ public class ElementCreate : Element, IEleAttackEle
     {
 		boutNum = boutCount;
 
-        GameObject eleObj = ElementFactory.Instance.CreateGo(AttackManager.Instance.AttackParent, 1, targetId);
+        GameObject eleObj = ElementFactory.Instance.CreateGo(AttackManager.Instance.AttackParent, Constants.ELETYPE_ELE, targetId);
         if (eleObj == null)
         {
             return false;

@@ -105,7 +105,7 @@ public class ElementFactory
         try
         {
             // Type 1 is an element, 2 or 3 a wall, 4 an item; any other type yields null.
-            if (type == 1)
+            if (type == Constants.ELETYPE_ELE)
             {
                 Data.Element elementItem = Data.ElementData.get(id);
                 if (elementItem == null) {
@@ -117,13 +117,13 @@ public class ElementFactory
                 pd.prefabName = "ElePrefab_" + elementItem.type + "_" + elementItem.displayType;
                 pd.data = elementItem;
             }
-            else if (type == 2 || type == 3)
+            else if (type == Constants.ELETYPE_VWALL || type == Constants.ELETYPE_HWALL)
             {
                 Data.Wall wallData = Data.WallData.get(id);
                 pd.prefabName = "EleWall_" + wallData.direction;
                 pd.data = wallData;
             }
-            else if (type == 4)
+            else if (type == Constants.ELETYPE_ITEM)
             {
                 Data.Item itemData = Data.ItemData.get(id);
 				pd.prefabName = "EleItem";

@@ -18,7 +18,7 @@ public class ElementNormal : Element
         // Converting into element 84 advances goal 8 by one.
         if (id == 84)
         {
-            GameControler.Instance.gameUI.UpdateGoal(8, 1);
+            GameControler.Instance.gameUI.UpdateGoal(Constants.GOAL_BOX, 1);
         }
         base.convertEle(id, type);
     }

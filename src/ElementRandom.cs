@@ -37,7 +37,7 @@ public class ElementRandom : Element
 
         float x = transform.localPosition.x;
         float y = transform.localPosition.y;
-        GameObject eleObj = ElementFactory.Instance.CreateGo(transform.parent, 1, eleTemp, x, y);
+        GameObject eleObj = ElementFactory.Instance.CreateGo(transform.parent, Constants.ELETYPE_ELE, eleTemp, x, y);
         // The new piece is created at the same local position before the placeholder is destroyed.
         Destroy();
         return eleObj;

@@ -184,7 +184,7 @@ public class ElementSludge : Element, IEleAttackEle
     private GameObject getAttack(int[] endIndex)
     {
         Vector3 endV3 = GameControler.Instance.gamePanel.GetV3ByBagPos(endIndex[0], endIndex[1]);
-        GameObject temp = ElementFactory.Instance.CreateGo(1, Data.id, endV3.x, endV3.y);
+        GameObject temp = ElementFactory.Instance.CreateGo(Constants.ELETYPE_ELE, Data.id, endV3.x, endV3.y);
         temp.transform.localScale = new Vector3(0, 0, 0);
         return temp;
     }

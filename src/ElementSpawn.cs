@@ -200,7 +200,7 @@ public class ElementSpawn : MonoBehaviour
             return GetCanBePetAttack2();
         }
         SpawnedElementList.Remove(randomEle);
-        if (randomEle.ObjType() == 1)
+        if (randomEle.ObjType() == ElementHandle.TYPE)
         {            
             return randomEle;
         }

@@ -137,7 +137,7 @@ public class ElementZergling : Element, IEleAttackEle
 
     private void onInitOver()
     {
-        boutNum = 1;
+        boutNum = BoutCount;
     }
 
     private void Update()
@@ -262,7 +262,7 @@ public class ElementZergling : Element, IEleAttackEle
         {
             list.Add(this);
             // Counter returns to 1, so the swarm attacks every phase.
-            boutNum = 1;
+            boutNum = BoutCount;
         }
     }
 

@@ -319,18 +319,18 @@ public class GameObjDestroy
             tag = beSweeped.ObjIndex[0] + "_" + beSweeped.ObjIndex[1];
             if (beSweeped is Wall)
             {
-                if ((beSweeped as Wall).Data.direction == 0)
+                if ((beSweeped as Wall).Data.direction == Wall.DIRECTION_H)
                 {
-                    tag = 3 + "_" + tag;
+                    tag = Constants.ELETYPE_HWALL + "_" + tag;
                 }
                 else
                 {
-                    tag = 2 + "_" + tag;
+                    tag = Constants.ELETYPE_VWALL + "_" + tag;
                 }
             }
             else
             {
-                tag = 1 + "_" + tag;
+                tag = Constants.ELETYPE_ELE + "_" + tag;
             }
             // BeSweepedList stays filled until the chain ends, so this duplicate check covers all
             // steps in the chain and not only this tile.

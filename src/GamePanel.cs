@@ -107,7 +107,7 @@ public class GamePanel : MonoBehaviour
 	}
 	
 	public bool IsCanHandle(){
-		if(GameControler.Instance.GameState != 1){
+		if(GameControler.Instance.GameState != GameControler.STATE_RUN){
 			return false;
 		}
 		if(SceneManager.CameraMoving){
@@ -148,11 +148,11 @@ public class GamePanel : MonoBehaviour
 		int size = LineManager.Instance.ElementList.Count;
 		// A line of 1 or 2 pieces is cancelled; 3 or more starts the move. An empty list does
 		// neither.
-		if(size > 0 && size < 3){
+		if(size > 0 && size < GameControler.LINE_COUNT){
 			//取消消除方法
 			CancelHandle();
 			return true;
-		}else if(size >= 3){
+		}else if(size >= GameControler.LINE_COUNT){
 			//执行消除方法
 			DoHandle();
 		}
@@ -185,8 +185,8 @@ public class GamePanel : MonoBehaviour
 		int[,] hWalls = gameData.Level.h_wall;
 		int[,] vWalls = gameData.Level.v_wall;
 		Data.Ele[,] eles = gameData.Level.elements;
-		InitWall(0, hWalls, lineX, lineY, row, col);
-		InitWall(1, vWalls, lineX, lineY, vRow, vCol);
+		InitWall(Wall.DIRECTION_H, hWalls, lineX, lineY, row, col);
+		InitWall(Wall.DIRECTION_V, vWalls, lineX, lineY, vRow, vCol);
 		InitElement(eles, lineX, lineY, row, col);
 	}
 	
@@ -220,7 +220,7 @@ public class GamePanel : MonoBehaviour
 					if(element != null && element.Data.canFall){
 						// Pieces that can fall are placed 60 units above their cell, so
 						// FallManager animates them into position as the level opens.
-						element.transform.localPosition = new Vector3(startX, startY + 60);
+						element.transform.localPosition = new Vector3(startX, startY + Constants.DEFAULT_ELE_OFFECT);
 						fallEles.Add(element);
 					}
 				}
@@ -262,10 +262,10 @@ public class GamePanel : MonoBehaviour
 	private GameObject addWall(int wallId, float x, float y, int type, int indexX, int indexY){
 		GameObject[,] walls = null;
 		string name = string.Empty;
-		if(type == 1){
+		if(type == Wall.DIRECTION_V){
 			name = "vWall";
 			walls = vWallObjects;
-		}else if(type == 0){
+		}else if(type == Wall.DIRECTION_H){
 			name = "hWall";
 			walls = hWallObjects;
 		}
@@ -614,7 +614,7 @@ public class GamePanel : MonoBehaviour
 				if(obj.ObjIndex != null && obj.ObjIndex[0] != -1 && obj.ObjIndex[1] != -1)
 				{
 					int type = (obj as Wall).Data.direction;
-					if(type == 0){
+					if(type == Wall.DIRECTION_H){
 						hWallObjects[obj.ObjIndex[0], obj.ObjIndex[1]] = null;
                     }else{
 						vWallObjects[obj.ObjIndex[0], obj.ObjIndex[1]] = null;
@@ -765,11 +765,11 @@ public class GamePanel : MonoBehaviour
 	 * ****************************************/
 	public GameObject GetGameObject(int type, int x, int y){
 		GameObject element = null;
-		if(type == 1){
+		if(type == Constants.ELETYPE_ELE){
 			element = GetElementObjects(x,y);
-		}else if(type == 2){
+		}else if(type == Constants.ELETYPE_VWALL){
 			element = GetVWallObjects(x,y);
-		}else if(type == 3){
+		}else if(type == Constants.ELETYPE_HWALL){
 			element = GetHWallObjects(x,y);
 		}
 		return element;
@@ -788,7 +788,7 @@ public class GamePanel : MonoBehaviour
 			// the grid and it is kept only as BottomObj of the piece on top.
 			moreElement = AddElement(ele.next, x, y, -1, -1);
 		}
-		GameObject go = ElementFactory.Instance.CreateGo(MTransform, 1, ele.id, x, y);
+		GameObject go = ElementFactory.Instance.CreateGo(MTransform, Constants.ELETYPE_ELE, ele.id, x, y);
 		SetGameObject(go, "ele", indexX, indexY, elementObjects);
 		if(moreElement != null){
 			go.GetComponent<GameObj>().BottomObj = moreElement.GetComponent<GameObj>();
@@ -1061,8 +1061,8 @@ public class GamePanel : MonoBehaviour
 	
 	/// <summary>
 	/// Picks three movable pieces of one colour and a random triple of connected cells, then moves
-	/// the pieces onto those cells. If either cannot be found, GameState is set to 4 and nothing
-	/// moves.
+	/// the pieces onto those cells. If either cannot be found, GameState is set to STATE_FAIL and
+	/// nothing moves.
 	/// </summary>
 	private bool ResetView(List<int[][]> indexs){
 		//没有可连线的情况
@@ -1074,13 +1074,13 @@ public class GamePanel : MonoBehaviour
 		List<Element> ess = getSameColor(objs);
 		if(ess == null){
 			Debug.Log("no same color element...");
-			GameControler.Instance.GameState = 4;
+			GameControler.Instance.GameState = GameControler.STATE_FAIL;
 			return false;
 		}
 		int[][] cs = getLineIndex(indexs);
 		if(cs == null){
 			Debug.Log("no can line element...");
-			GameControler.Instance.GameState = 4;
+			GameControler.Instance.GameState = GameControler.STATE_FAIL;
 			return false;			
 		}
 		return StartResetView(ess, cs);
@@ -1383,7 +1383,7 @@ public class GamePanel : MonoBehaviour
 	}
 	
 	private Element[] IsHaveLine(Element ele, List<int[][]> indexs, List<string> filterList){
-		if(ele.ObjType() == 6){
+		if(ele.ObjType() == ElementConvertor.TYPE){
 			return null;
 		}
 		if(ele.GetColor() <= 0){
@@ -1396,7 +1396,7 @@ public class GamePanel : MonoBehaviour
 			if(timer != null && timer.GetColor() == ele.GetColor() && IsLine(ele, timer)){
 				List<GameObject> olist = GetCanLineItems(timer);
 				//金属块只需相邻的可转换物体
-				if(timer.Data.type == 6){
+				if(timer.Data.type == ElementConvertor.TYPE){
 					for(int j=0;j < olist.Count; j++){
 						Element item = olist[j].GetComponent<Element>();
 						if(item != null && item != ele && item.Data.canBeConvert && IsLine(item, timer)){

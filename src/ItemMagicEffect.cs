@@ -74,7 +74,7 @@ public class ItemMagicEffect : ItemEffect {
 		
 		// The new element takes the pet's element id and the old tile's grid index; the old object
 		// is destroyed before the slot is overwritten.
-		GameObject go = ElementFactory.Instance.CreateGo (gm.MTransform, 1, elementId);
+		GameObject go = ElementFactory.Instance.CreateGo (gm.MTransform, Constants.ELETYPE_ELE, elementId);
 		int[] endIndex = new int[]{element.ObjIndex[0], element.ObjIndex[1]};
 		GameObj.DestroyGameObject (element.gameObject);
 		GameControler.Instance.gamePanel.SetGameObject (endIndex, (GameObj)go.GetComponent<Element>() );

@@ -142,19 +142,19 @@ public class ItemUseView : MonoBehaviour
 
         isUsingItem = true;
 
-        // Logic 14 only clears the board and sets no lock. Any logic not listed keeps isUsingItem
-        // true with the whole board undimmed.
+        // The attack-double item only clears the board and sets no lock. Any logic not listed keeps
+        // isUsingItem true with the whole board undimmed.
         switch (logic)
         {
-            case 10: 
+            case Constants.ITEM_LOGIC_HAMMER:
                 InitItemList1(row, col, gp); break;
-            case 11: 
+            case Constants.ITEM_LOGIC_MAGIC:
                 InitItemList2(row, col, gp); break;
-            case 13: 
+            case Constants.ITEM_LOGIC_PERMUTE:
                 InitItemList3(row, col, gp); break;
-            case 15: 
+            case Constants.ITEM_LOGIC_PETSKILL:
                 InitItemList(row, col, gp); break;
-            case 14: 
+            case Constants.ITEM_LOGIC_ATKDOUBLE:
                 isUsingItem = false; break;
         }
     }
@@ -237,7 +237,7 @@ public class ItemUseView : MonoBehaviour
 
                 // Pieces stay bright only when type and displayType are both 1 and their colour
                 // matches a pet on the field.
-                if (ele.Data.type == 1 && ele.Data.displayType == 1 && pitemColors.Contains(ele.GetColor()))
+                if (ele.Data.type == ElementHandle.TYPE && ele.Data.displayType == 1 && pitemColors.Contains(ele.GetColor()))
                 {
                     AddElement(ele);
                 }
@@ -310,7 +310,7 @@ public class ItemUseView : MonoBehaviour
                 }
                 // Pieces with ObjType 0 are skipped before masking, so they keep their current
                 // look.
-                if (ele.ObjType() == 0)
+                if (ele.ObjType() == ElementBackground.TYPE)
                 {//不可操作的对象
                     continue;
                 }

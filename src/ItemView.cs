@@ -286,8 +286,8 @@ public class ItemView : MonoBehaviour
                  tweenTxtMsg = null;
              }));
 
-        // Releasing a logic 14 item resets BombParam.ItemBombParam to 1.
-        if (Item.logic == 14)
+        // Releasing the attack-double item resets BombParam.ItemBombParam to 1.
+        if (Item.logic == Constants.ITEM_LOGIC_ATKDOUBLE)
         {
             BombParam.ItemBombParam = 1;
         }

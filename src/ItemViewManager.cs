@@ -60,25 +60,25 @@ public class ItemViewManager : MonoBehaviour
         ItemEffect effect = null;
         switch (logic)
         {
-            case 10:
+            case Constants.ITEM_LOGIC_HAMMER:
                 effect = new ItemHammerEffect();
                 break;
-            case 11:
+            case Constants.ITEM_LOGIC_MAGIC:
                 effect = new ItemMagicEffect();
                 break;
-            case 13:
+            case Constants.ITEM_LOGIC_PERMUTE:
                 effect = new ItemPermuteEffect();
                 break;
-            case 8:
+            case Constants.ITEM_LOGIC_STEP:
                 effect = new ItemAddStepEffect();
                 break;
-            case 12:
+            case Constants.ITEM_LOGIC_RESET:
                 effect = new ItemResetEffect();
                 break;
-            case 14:
+            case Constants.ITEM_LOGIC_ATKDOUBLE:
                 effect = new ItemAtkDoubleEffect();
                 break;
-            case 15:
+            case Constants.ITEM_LOGIC_PETSKILL:
                 effect = new ItemPetSkillEffect();
                 break;
         }

@@ -119,11 +119,11 @@ public class LineManager
         ItemView item = ItemViewManager.Instance.UsingItem;
         if (item != null && item.Item != null)
         {
-            // The 10 and 11 effects both block linking while their item is selected.
+            // The hammer and magic items both block linking while their item is selected.
             switch (item.Item.logic)
             {
-                case 10:
-                case 11:
+                case Constants.ITEM_LOGIC_HAMMER:
+                case Constants.ITEM_LOGIC_MAGIC:
                     return false;
             }
         }

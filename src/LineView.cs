@@ -30,7 +30,7 @@ public class LineView : MonoBehaviour
     	m_transform = transform;
     	mySprite = m_transform.GetComponent<UISprite>();
     	// Depth 1 keeps the link drawn below the elements it joins.
-    	mySprite.depth = 1;//设置连线显示在元素下方
+    	mySprite.depth = GameObj.GO_DEPTH_LINE;//设置连线显示在元素下方
     	
     	float distance = PointToDistance(start.transform.localPosition,end.transform.localPosition);
     	float startSize = start.MBoxCollider == null ? 0 : start.MBoxCollider.size.x;

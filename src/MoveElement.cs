@@ -45,7 +45,7 @@ class MoveElement
         GamePanel gp = GameControler.Instance.gamePanel;
         TweenParms parms = new TweenParms().Prop("localPosition", gp.GetV3ByBagPos(endIndex[0], endIndex[1])).Ease(EaseType.EaseOutQuart)
             .OnComplete(MoveComplete, element, endIndex).Delay(0.2f);
-        HOTween.To(element.transform, 0.5f, parms);
+        HOTween.To(element.transform, dropSpeed, parms);
     }
 
     private static void MoveComplete(TweenEvent e)

@@ -31,8 +31,8 @@ public class TreeSlice : MonoBehaviour {
 		float sum = 0;
 			
 		// The trunk height is split into 20 steps so the points climb evenly in a spiral.
-		float space = trunk.renderer.bounds.size.y / 20;
-		for (int n = 0; n < 20; n++)
+		float space = trunk.renderer.bounds.size.y / Constants.MAP_SLICE_POINT_NUM;
+		for (int n = 0; n < Constants.MAP_SLICE_POINT_NUM; n++)
 		{
 			sum += r;
 			float n1 = sum * Mathf.PI / 180;
@@ -43,7 +43,7 @@ public class TreeSlice : MonoBehaviour {
 			Vector3 pos = new Vector3(x, y, z);
 
 			// Point ids run on from slice to slice: slice 0 gets 1..20, slice 1 gets 21..40.
-			points.Add(createPoint(pos, sliceId * 20 + n + 1));
+			points.Add(createPoint(pos, sliceId * Constants.MAP_SLICE_POINT_NUM + n + 1));
 		}
 	}
 

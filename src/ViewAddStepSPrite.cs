@@ -38,7 +38,7 @@ public class ViewAddStepSPrite : ElementHandle
 			data = global::Data.ElementData.getElementByTypeDisplayColor(data.type, Data.displayType, data.color);
 			int newDataElementId = data.id; //新的ELEMENTid
 			
-			convertEle(newDataElementId, 1, isLock);
+			convertEle(newDataElementId, Constants.ELETYPE_ELE, isLock);
 		}
 	}
 	
