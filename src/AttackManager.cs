@@ -270,20 +270,20 @@ public class AttackManager : MonoBehaviour
 
         // The parameter order here (attacker, target, type, callback, params) must match the
         // indexes read back in AttackOver.
-        Sequence ASE = new Sequence(
+        Sequence sequence = new Sequence(
            new SequenceParms().OnComplete(action, attack, targetIndex, attackType, onAttackComplete, aecParams));
         //attacker position up
-        ASE.Append(HOTween.To(attack.transform, 0.4f, new TweenParms().
+        sequence.Append(HOTween.To(attack.transform, 0.4f, new TweenParms().
                 Prop("position", new Vector3(targetLocalPos.x * 0.8f, targetLocalPos.y * 0.6f)).
                 Prop("localScale", new Vector3(1.5f, 1.5f, 1.5f)).
                 Ease(EaseType.EaseOutCubic).Delay(0.1f)));
         //attack attacked
-        ASE.Append(HOTween.To(attack.transform, speed_Tm, new TweenParms().
+        sequence.Append(HOTween.To(attack.transform, speed_Tm, new TweenParms().
                 Prop("position", new Vector3(targetLocalPos.x, targetLocalPos.y)).
                 Prop("localScale", new Vector3(1f, 1f, 1f)).
                 Ease(EaseType.EaseOutQuint)));
 
-        ASE.Play();
+        sequence.Play();
 
         return true;
     }

@@ -116,14 +116,14 @@ public class BombRoundManager
         InitElementRound();
     }
 
-    public void SetBeBombItems(ElementBombBase baseBomb, List<Vector2[]> BeBombItems)
+    public void SetBeBombItems(ElementBombBase baseBomb, List<Vector2[]> beBombItems)
     {
-        SetBeBombItems(baseBomb, BeBombItems, true);
+        SetBeBombItems(baseBomb, beBombItems, true);
     }
 
-    void SetBeBombItems(ElementBombBase baseBomb, List<Vector2[]> BeBombItems, bool isBeBombedMap)
+    void SetBeBombItems(ElementBombBase baseBomb, List<Vector2[]> beBombItems, bool isBeBombedMap)
     {
-        if (baseBomb == null || BeBombItems == null || BeBombItems.Count == 0) { return; }
+        if (baseBomb == null || beBombItems == null || beBombItems.Count == 0) { return; }
 
         if (isBeBombedMap)
         {
@@ -134,10 +134,10 @@ public class BombRoundManager
 
         GamePanel gamePanel = GameControler.Instance.gamePanel;
 
-        int Count = BeBombItems.Count;
-        for (int k = 0; k < Count; k++)
+        int count = beBombItems.Count;
+        for (int k = 0; k < count; k++)
         {
-            Vector2[] vector2s = BeBombItems[k];
+            Vector2[] vector2s = beBombItems[k];
             for (int i = 0; i < vector2s.Length; i++)
             {
                 int[] ints = new int[3] { 1, (int)vector2s[i].x, (int)vector2s[i].y };
@@ -159,7 +159,7 @@ public class BombRoundManager
                 }
             }
 
-            if (k < Count - 1)
+            if (k < count - 1)
             {
                 beBombedList.Add(new int[3] { -1, -1, -1 });
             }
@@ -180,16 +180,16 @@ public class BombRoundManager
 
             if (baseBomb == null) { continue; }
 
-            List<Vector2[]> BeBombItems = baseBomb.GetBeBombList();
+            List<Vector2[]> beBombItems = baseBomb.GetBeBombList();
 
-            SetBeBombItems(baseBomb, BeBombItems, false);
+            SetBeBombItems(baseBomb, beBombItems, false);
         }
     }
 
     bool IsHaveBeBomb(int[] index)
     {
-        int Count = beBombedList.Count;
-        for (int i = 0; i < Count; i++)
+        int count = beBombedList.Count;
+        for (int i = 0; i < count; i++)
         {
             int[] arr = beBombedList[i];
             if (index[0] == arr[0] && index[1] == arr[1] && index[2] == arr[2])
@@ -209,12 +209,11 @@ public class BombRoundManager
 
         isFullBomb = false;
 
-        List<int[]> BeBombedList = beBombedList;
         Dictionary<Element, int> eleMap = LineManager.Instance.ElementList;
-        int count = BeBombedList.Count;
+        int count = beBombedList.Count;
         for (int i = 0; i < count; i++)
         {
-            int[] ints = BeBombedList[i];
+            int[] ints = beBombedList[i];
             // Only cell entries count; separators and other kinds are skipped.
             if (ints[0] != 1) { continue; }
 
@@ -287,13 +286,13 @@ public class BombRoundManager
             BeBombEffList.Add(index);
         }
 
-        List<int[]> BeBombList = GetBeBombList(index);
-        int count = BeBombList.Count;
+        List<int[]> beBombList = GetBeBombList(index);
+        int count = beBombList.Count;
         for (int i = 0; i < count; i++)
         {
-            type = BeBombList[i][0];
-            x = BeBombList[i][1];
-            y = BeBombList[i][2];
+            type = beBombList[i][0];
+            x = beBombList[i][1];
+            y = beBombList[i][2];
 
             GameObject gameObject = GameControler.Instance.gamePanel.GetGameObject(type, x, y);
 
@@ -313,11 +312,11 @@ public class BombRoundManager
             }
 
             // The key "type_x_y" stops a single object from being bombed twice.
-            string index2 = type + "_" + x + "_" + y;
-            if (GameObjDestroy.BeBombedList.IndexOf(index2) == -1)
+            string key = type + "_" + x + "_" + y;
+            if (GameObjDestroy.BeBombedList.IndexOf(key) == -1)
             {
                 gameObj.onBeBombed();
-                GameObjDestroy.BeBombedList.Add(index2);
+                GameObjDestroy.BeBombedList.Add(key);
             }
         }
     }
@@ -358,31 +357,27 @@ public class BombRoundManager
     /// <param name="y">The y coordinate.</param>
     GameEffect ShowBombEff(int x, int y)
     {
-        UnityEngine.Vector3 Tmp = GameControler.Instance.gamePanel.GetV3ByBagPos(x, y);
+        UnityEngine.Vector3 pos = GameControler.Instance.gamePanel.GetV3ByBagPos(x, y);
         // (-1,-1,-1) from GetV3ByBagPos means the cell is off the board.
-        if (Tmp.x == -1f && Tmp.y == -1f && Tmp.z == -1f)
+        if (pos.x == -1f && pos.y == -1f && pos.z == -1f)
         {
             return null;
         }
 
-        Tmp = GameControler.Instance.gamePanel.GetWorldPos(Tmp);
-        GameEffect tmpGmRound = GameEffect.ShowEffect(Tmp, "6");
-
-        return tmpGmRound;
+        pos = GameControler.Instance.gamePanel.GetWorldPos(pos);
+        return GameEffect.ShowEffect(pos, "6");
     }
 
     GameEffect GetBombRound(int x, int y)
     {
-        Vector3 Tmp = GameControler.Instance.gamePanel.GetV3ByBagPos(x, y);
-        if (Tmp.x == -1f && Tmp.y == -1f && Tmp.z == -1f)
+        Vector3 pos = GameControler.Instance.gamePanel.GetV3ByBagPos(x, y);
+        if (pos.x == -1f && pos.y == -1f && pos.z == -1f)
         {
             return null;
         }
 
-        Tmp = GameControler.Instance.gamePanel.GetWorldPos(Tmp);
-        GameEffect tmpGmRound = GameEffect.ShowEffect(Tmp, "5", true);
-
-        return tmpGmRound;
+        pos = GameControler.Instance.gamePanel.GetWorldPos(pos);
+        return GameEffect.ShowEffect(pos, "5", true);
     }
 
 }

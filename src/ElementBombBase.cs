@@ -93,14 +93,14 @@ public class ElementBombBase : Element
         items.Add(new Vector2[1] { new Vector2(centerData[0], centerData[1]) });
         for (int i = 0; i < BeBombItems.Count; i++)
         {
-            Vector2[] obj = BeBombItems[i];
-            Vector2[] items1 = new Vector2[obj.Length];
-            items.Add(items1);
-            for (int j = 0; j < obj.Length; j++)
+            Vector2[] offsets = BeBombItems[i];
+            Vector2[] cells = new Vector2[offsets.Length];
+            items.Add(cells);
+            for (int j = 0; j < offsets.Length; j++)
             {
-                int _row = centerData[0] + (int)obj[j].x;
-                int _col = centerData[1] + (int)obj[j].y;
-                items1[j] = new Vector2(_row, _col);
+                int row = centerData[0] + (int)offsets[j].x;
+                int col = centerData[1] + (int)offsets[j].y;
+                cells[j] = new Vector2(row, col);
             }
         }
         return items;
@@ -160,7 +160,7 @@ public class ElementBombBase : Element
         {
             return false;
         }
-        bool isOk = LineManager.Instance.AddOnLineItem(prev, this); ;
+        bool isOk = LineManager.Instance.AddOnLineItem(prev, this);
         if (!isOk)
         {
             return false;

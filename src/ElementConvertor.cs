@@ -61,28 +61,28 @@ public class ElementConvertor : Element
 	{
 		if(Data == null)return;
 
-		PetStar starTemp = null;
-		PetView petTemp = SceneManager.Instance.GameScene.GetPetByColor(GetColor());
+		PetStar targetStar = null;
+		PetView petView = SceneManager.Instance.GameScene.GetPetByColor(GetColor());
 		// The star of the pet on the field is used only when that pet's element is this piece.
 		// Otherwise the star comes from the owned pet, or else the default star for this element.
-		if((petTemp != null) && (petTemp.PetStar.elementId == Data.id))
+		if((petView != null) && (petView.PetStar.elementId == Data.id))
 		{
-			starTemp = petTemp.PetStar;
+			targetStar = petView.PetStar;
 		}
 		else
 		{
 			MyPet myPet = GameService.Instance.PetService.selectMyPetByElementId(Data.id);
 			if(myPet == null)
 			{
-				starTemp = PetStarData.getByElementIdAndStar(Data.id);
+				targetStar = PetStarData.getByElementIdAndStar(Data.id);
 			}
 			else
 			{
-				starTemp = PetStarData.get(myPet.petStarId);
+				targetStar = PetStarData.get(myPet.petStarId);
 			}
 		}
 
-		SetElementStar(starTemp);
+		SetElementStar(targetStar);
 		// The convertor deals no damage itself.
 		ATK = 0;
 	}

@@ -149,8 +149,8 @@ public class ElementFactory
 	/// <param name="y">The y coordinate.</param>
 	public GameObject GetElementRound(int x, int y)
 	{
-		UnityEngine.Vector3 Tmp = GameControler.Instance.gamePanel.GetV3ByBagPos(x, y);
-		if (Tmp.x == -1f && Tmp.y == -1f && Tmp.z == -1f)
+		UnityEngine.Vector3 pos = GameControler.Instance.gamePanel.GetV3ByBagPos(x, y);
+		if (pos.x == -1f && pos.y == -1f && pos.z == -1f)
 		{
 			return null;
 		}
@@ -161,7 +161,7 @@ public class ElementFactory
 		// Depth one above the current child count draws the ring above the existing board objects.
 		go.GetComponent<UISprite>().depth = GameControler.Instance.gamePanel.MTransform.childCount + 1;
 		go.transform.localScale = new Vector3(1f, 1f, 1f);
-		go.transform.localPosition = new Vector3(Tmp.x, Tmp.y);
+		go.transform.localPosition = new Vector3(pos.x, pos.y);
 
 		return go;
 	}

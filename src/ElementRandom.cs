@@ -26,9 +26,7 @@ public class ElementRandom : Element
 
     public override GameObject GetGameObject()
     {
-        int num = randomEleId.Length;
-        int rod = Random.Range(0, num);
-        int eleTemp = randomEleId[rod];
+        int eleTemp = randomEleId[Random.Range(0, randomEleId.Length)];
         // An entry of 0 keeps this placeholder.
         if (eleTemp == 0)
         {

@@ -169,7 +169,7 @@ public class ElementSpawn : MonoBehaviour
     {
         if (SpawnedElementList.Count == 0)
         {
-            return GetCanBePetAttack2();
+            return GetCanBePetAttackOnBoard();
         }
         int index = SpawnedElementList.Count - 1;
         Element randomEle = null;
@@ -197,7 +197,7 @@ public class ElementSpawn : MonoBehaviour
         // No spawned element in a free column: the board gives the target instead.
         if (!found)
         {
-            return GetCanBePetAttack2();
+            return GetCanBePetAttackOnBoard();
         }
         SpawnedElementList.Remove(randomEle);
         if (randomEle.ObjType() == ElementHandle.TYPE)
@@ -211,15 +211,15 @@ public class ElementSpawn : MonoBehaviour
     /// Fallback when nothing was spawned: returns the first cell in row-major order that has an
     /// ElementHandle.
     /// </summary>
-    private static Element GetCanBePetAttack2()
+    private static Element GetCanBePetAttackOnBoard()
     {
         GameObject[,] eleObjects = GameControler.Instance.gamePanel.ElementObjects;
 
-        int m_Row = GameControler.Instance.GameData.Row;
-        int m_Col = GameControler.Instance.GameData.Col;
-        for (int row = 0; row < m_Row; row++)
+        int rows = GameControler.Instance.GameData.Row;
+        int cols = GameControler.Instance.GameData.Col;
+        for (int row = 0; row < rows; row++)
         {
-            for (int col = 0; col < m_Col; col++)
+            for (int col = 0; col < cols; col++)
             {
                 GameObject obj = eleObjects[row, col];
                 if (obj == null)
@@ -240,13 +240,13 @@ public class ElementSpawn : MonoBehaviour
     
     private static bool IsHaveElement(int eleId)
     {
-        int m_Row = GameControler.Instance.GameData.Row;
-        int m_Col = GameControler.Instance.GameData.Col;
+        int rows = GameControler.Instance.GameData.Row;
+        int cols = GameControler.Instance.GameData.Col;
         GamePanel gp = GameControler.Instance.gamePanel;
 
-        for (int row = 0; row < m_Row; row++)
+        for (int row = 0; row < rows; row++)
         {
-            for (int col = 0; col < m_Col; col++)
+            for (int col = 0; col < cols; col++)
             {
                 Element ele = gp.GetElement(row, col);
                 if (ele == null)
@@ -384,7 +384,7 @@ public class ElementSpawn : MonoBehaviour
         }
 
         SpawnedElementList.Add(GetGameObject(gamePanel, lineIndex));
-        CreateElement(lineIndex += 1);
+        CreateElement(lineIndex + 1);
     }
 
     /// <summary>

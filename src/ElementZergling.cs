@@ -85,8 +85,7 @@ public class ElementZergling : Element, IEleAttackEle
             return null;
         }
 
-        int rod = Random.Range(0, num);
-        return canList[rod];
+        return canList[Random.Range(0, num)];
     }
 
     private static void initCanBeAttackList(int attackType)
@@ -98,14 +97,14 @@ public class ElementZergling : Element, IEleAttackEle
             ProcessManager.Instance.onBoutOver += onBoutOver;
             canBeAttack = new List<Element>();
 
-            int Row = GameControler.Instance.GameData.Row,
-                Col = GameControler.Instance.GameData.Col;
+            int row = GameControler.Instance.GameData.Row,
+                col = GameControler.Instance.GameData.Col;
 
             GameObject[,] eles = GameControler.Instance.gamePanel.ElementObjects;
 
-            for (int j = 0; j < Row; j++)
+            for (int j = 0; j < row; j++)
             {
-                for (int i = 0; i < Col; i++)
+                for (int i = 0; i < col; i++)
                 {
                     GameObject obj = eles[j, i];
                     if (obj == null)
@@ -196,13 +195,13 @@ public class ElementZergling : Element, IEleAttackEle
     {
         if (frameNum == 0)
         {
-            (this as GameObj).SetSprite(ResPath + "_1");
+            SetSprite(ResPath + "_1");
             frameNum = 1;
             nextTime = Time.time + speed;
         }
         else
         {
-            (this as GameObj).SetSprite(ResPath);
+            SetSprite(ResPath);
             frameNum = 0;
             float offTime = Random.Range(offTimeMin, offTimeMax);
             nextTime = Time.time + offTime;
@@ -213,12 +212,12 @@ public class ElementZergling : Element, IEleAttackEle
     {
         if (frameNum == 0)
         {
-            (this as GameObj).SetSprite(ResPath + "_2");
+            SetSprite(ResPath + "_2");
             frameNum = 2;
         }
         else
         {
-            (this as GameObj).SetSprite(ResPath);
+            SetSprite(ResPath);
             frameNum = 0;
         }
         // While flying, two frames alternate every 0.05 s.

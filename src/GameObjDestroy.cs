@@ -266,9 +266,9 @@ public class GameObjDestroy
         List<int[]> beBombedList = BombRoundManager.Instance.beBombedList;
         for (int i = 0; i < beBombedList.Count; i++)
         {
-            int[] tmp = beBombedList[i];
+            int[] entry = beBombedList[i];
             //需要插入新的引爆列表
-            if (tmp[0] == -1 && tmp[1] == -1 && tmp[2] == -1)
+            if (entry[0] == -1 && entry[1] == -1 && entry[2] == -1)
             {
                 // A -1,-1,-1 row separates bomb waves. A new instance is only started once the
                 // current one holds entries, so leading or doubled separators never make an empty

@@ -14,7 +14,7 @@ public class GamePanel : MonoBehaviour
 	public const int POSITION_LEFTTOP = 7;
 	public const int POSITION_RIGHTTOP = 8;
 	private const int HandleTime = 10;
-	private const int HandleTime2 = 3;
+	private const int HintRepeatTime = 3;
 	private const float hintOff = 0.4f;
 	
 	public float lineX;
@@ -435,8 +435,8 @@ public class GamePanel : MonoBehaviour
 	
 	//判断是否可掉落左下角
 	private bool IsLeftDrop(Element element, int middle){
-		GameObject timer = GetItemRound(element, POSITION_LEFTBOTTOM);
-		if(timer == null){
+		GameObject neighbour = GetItemRound(element, POSITION_LEFTBOTTOM);
+		if(neighbour == null){
 			int[] startIndex = element.ObjIndex;
 			int[] beginPos = new int[]{startIndex[0] + 1, startIndex[1] - 1};
 			if(IsLine(startIndex, beginPos)){				
@@ -453,8 +453,8 @@ public class GamePanel : MonoBehaviour
 	
 	//判断是否可掉落右下角
 	private bool IsRightDrop(Element element, int middle){
-		GameObject timer = GetItemRound(element, POSITION_RIGHTBOTTOM);
-		if(timer == null){
+		GameObject neighbour = GetItemRound(element, POSITION_RIGHTBOTTOM);
+		if(neighbour == null){
 			int[] startIndex = element.ObjIndex;
 			int[] beginPos = new int[]{startIndex[0] + 1, startIndex[1] + 1};
 			if(IsLine(startIndex, beginPos)){
@@ -472,42 +472,42 @@ public class GamePanel : MonoBehaviour
 	//获取某物体周围可连线物体
 	private List<GameObject> GetCanLineItems(int[] bagIndex){
 		List<GameObject> list = GetItemsRound(bagIndex);
-		GameObject timer = GetElementObjects(bagIndex[0] - 1, bagIndex[1] - 1);
-		if(timer != null){
-			list.Add(timer);
+		GameObject neighbour = GetElementObjects(bagIndex[0] - 1, bagIndex[1] - 1);
+		if(neighbour != null){
+			list.Add(neighbour);
 		}
-		timer = GetElementObjects(bagIndex[0] - 1, bagIndex[1] + 1);
-		if(timer != null){
-			list.Add(timer);
+		neighbour = GetElementObjects(bagIndex[0] - 1, bagIndex[1] + 1);
+		if(neighbour != null){
+			list.Add(neighbour);
 		}
-		timer = GetElementObjects(bagIndex[0] + 1, bagIndex[1] - 1);
-		if(timer != null){
-			list.Add(timer);
+		neighbour = GetElementObjects(bagIndex[0] + 1, bagIndex[1] - 1);
+		if(neighbour != null){
+			list.Add(neighbour);
 		}
-		timer = GetElementObjects(bagIndex[0] + 1, bagIndex[1] + 1);
-		if(timer != null){
-			list.Add(timer);
+		neighbour = GetElementObjects(bagIndex[0] + 1, bagIndex[1] + 1);
+		if(neighbour != null){
+			list.Add(neighbour);
 		}
 		return list;
 	}
 	
 	private List<GameObject> GetItemsRound(int[] bagIndex){
 		List<GameObject> list = new List<GameObject>();
-		GameObject timer = GetElementObjects(bagIndex[0], bagIndex[1] - 1);
-		if(timer != null){
-			list.Add(timer);
+		GameObject neighbour = GetElementObjects(bagIndex[0], bagIndex[1] - 1);
+		if(neighbour != null){
+			list.Add(neighbour);
 		}
-		timer = GetElementObjects(bagIndex[0], bagIndex[1] + 1);
-		if(timer != null){
-			list.Add(timer);
+		neighbour = GetElementObjects(bagIndex[0], bagIndex[1] + 1);
+		if(neighbour != null){
+			list.Add(neighbour);
 		}
-		timer = GetElementObjects(bagIndex[0] - 1, bagIndex[1]);
-		if(timer != null){
-			list.Add(timer);
+		neighbour = GetElementObjects(bagIndex[0] - 1, bagIndex[1]);
+		if(neighbour != null){
+			list.Add(neighbour);
 		}
-		timer = GetElementObjects(bagIndex[0] + 1, bagIndex[1]);
-		if(timer != null){
-			list.Add(timer);
+		neighbour = GetElementObjects(bagIndex[0] + 1, bagIndex[1]);
+		if(neighbour != null){
+			list.Add(neighbour);
 		}
 		return list;
 	}
@@ -517,62 +517,62 @@ public class GamePanel : MonoBehaviour
 		int row = gameData.Row;
 		int col = gameData.Col;
 		int[] index = obj.ObjIndex;
-		GameObject timer = obj.gameObject;
+		GameObject neighbour = obj.gameObject;
 		switch(position){
 			case POSITION_TOP : {
 				int x = index[0] - 1;
 				if(x >-1){
-					timer = GetElementObjects(x, index[1]);
+					neighbour = GetElementObjects(x, index[1]);
 				}
 			}break;
 			case POSITION_BOTTOM : {
 				int x = index[0] + 1;
 				if(x < row){
-					timer = GetElementObjects(x, index[1]);
+					neighbour = GetElementObjects(x, index[1]);
 				}
 			}break;
 			case POSITION_LEFT : {
 				int y = index[1] -1;
 				if(y > -1){
-					timer = GetElementObjects(index[0], y);
+					neighbour = GetElementObjects(index[0], y);
 				}
 			}break;
 			case POSITION_RIGHT : {
 				int y = index[1] + 1;
 				if(y < col){
-					timer = GetElementObjects(index[0], y);
+					neighbour = GetElementObjects(index[0], y);
 				}
 			}break;
 			case POSITION_LEFTBOTTOM : {
 				int y = index[1] - 1;
 				int x = index[0] +1;
 				if(y > -1 && x < row){
-					timer = GetElementObjects(x, y);
+					neighbour = GetElementObjects(x, y);
 				}
 			}break;
 			case POSITION_RIGHTBOTTOM : {
 				int y = index[1] + 1;
 				int x = index[0] + 1;
 				if(y < col && x < row){
-					timer = GetElementObjects(x, y);
+					neighbour = GetElementObjects(x, y);
 				}
 			}break;
 			case POSITION_LEFTTOP : {
 				int y = index[1] - 1;
 				int x = index[0] -1;
 				if(y > -1 && x > -1){
-					timer = GetElementObjects(x, y);
+					neighbour = GetElementObjects(x, y);
 				}
 			}break;
 			case POSITION_RIGHTTOP : {
 				int y = index[1] + 1;
 				int x = index[0] - 1;
 				if(y < col && x > -1){
-					timer = GetElementObjects(x, y);
+					neighbour = GetElementObjects(x, y);
 				}
 			}break;
 		}
-		return timer;
+		return neighbour;
 	}
 	
 /*******************************************方法*********************************************/	
@@ -855,9 +855,9 @@ public class GamePanel : MonoBehaviour
 		}else{
 			// ele2's index is copied first because SetGameObject overwrites ele2.ObjIndex with
 			// ele1's old cell.
-			int[] timers = new int[]{ele2.ObjIndex[0], ele2.ObjIndex[1]};
+			int[] index2 = new int[]{ele2.ObjIndex[0], ele2.ObjIndex[1]};
 			SetGameObject(ele1.ObjIndex ,ele2);
-			SetGameObject(timers,ele1);
+			SetGameObject(index2,ele1);
 		}
 		return true;
 	}
@@ -1041,11 +1041,11 @@ public class GamePanel : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Shuffles all movable pieces. onGameResetComplete2 then checks again for a line, and
+	/// Shuffles all movable pieces. onShuffleComplete then checks again for a line, and
 	/// reshuffles with a guaranteed triple if none is found.
 	/// </summary>
 	public void ResetView(){
-		MoveElement.onGameReset += onGameResetComplete2;
+		MoveElement.onGameReset += onShuffleComplete;
 		List<Element> eles = new List<Element>();
 		List<MoveElement> list = new List<MoveElement>();
 		SetOtherMoveList(eles, list);
@@ -1055,7 +1055,7 @@ public class GamePanel : MonoBehaviour
 		}
 		// Nothing to move: no reset event comes, so the board is checked again now.
 		if(MoveElement.MoveNum == 0){
-			onGameResetComplete2();
+			onShuffleComplete();
 		}
 	}
 	
@@ -1071,25 +1071,25 @@ public class GamePanel : MonoBehaviour
 		}
 		//获取相同颜色的物品列表
 		List<Element> objs = getSameColorList();
-		List<Element> ess = getSameColor(objs);
-		if(ess == null){
+		List<Element> colorEles = getSameColor(objs);
+		if(colorEles == null){
 			Debug.Log("no same color element...");
 			GameControler.Instance.GameState = GameControler.STATE_FAIL;
 			return false;
 		}
-		int[][] cs = getLineIndex(indexs);
-		if(cs == null){
+		int[][] lineIndexs = getLineIndex(indexs);
+		if(lineIndexs == null){
 			Debug.Log("no can line element...");
 			GameControler.Instance.GameState = GameControler.STATE_FAIL;
 			return false;			
 		}
-		return StartResetView(ess, cs);
+		return StartResetView(colorEles, lineIndexs);
 	}
 	
 	/// <summary>
 	/// Plays the stored hint pieces one by one every hintOff (0.4 s). After the last one it waits
-	/// HandleTime2 (3 s) before playing them again; with no hint it only moves the timer HandleTime
-	/// (10 s) ahead.
+	/// HintRepeatTime (3 s) before playing them again; with no hint it only moves the timer
+	/// HandleTime (10 s) ahead.
 	/// </summary>
 	private void StartHint(){
 		if(canLineEles == null){
@@ -1098,7 +1098,7 @@ public class GamePanel : MonoBehaviour
 			return;
 		}
 		if(hintIndex == canLineEles.Length){
-			freeTime = Time.time + HandleTime2;
+			freeTime = Time.time + HintRepeatTime;
 			hintIndex = 0;
 			return;
 		}
@@ -1115,8 +1115,8 @@ public class GamePanel : MonoBehaviour
 		}
 	}
 	
-	private void onGameResetComplete2(){
-		MoveElement.onGameReset -= onGameResetComplete2;
+	private void onShuffleComplete(){
+		MoveElement.onGameReset -= onShuffleComplete;
 		updateResetView();
 	}
 	
@@ -1373,9 +1373,9 @@ public class GamePanel : MonoBehaviour
 				if(ele == null){
 					continue;
 				}
-				Element[] temp = IsHaveLine(ele, indexs, filterList);
-				if(temp != null){
-					return temp;
+				Element[] line = IsHaveLine(ele, indexs, filterList);
+				if(line != null){
+					return line;
 				}
 			}
 		}
@@ -1392,22 +1392,22 @@ public class GamePanel : MonoBehaviour
 		List<GameObject> list = GetCanLineItems(ele);
 		int len = list.Count;
 		for(int i=0;i<len;i++){
-			Element timer = list[i].GetComponent<Element>();
-			if(timer != null && timer.GetColor() == ele.GetColor() && IsLine(ele, timer)){
-				List<GameObject> olist = GetCanLineItems(timer);
+			Element neighbour = list[i].GetComponent<Element>();
+			if(neighbour != null && neighbour.GetColor() == ele.GetColor() && IsLine(ele, neighbour)){
+				List<GameObject> olist = GetCanLineItems(neighbour);
 				//金属块只需相邻的可转换物体
-				if(timer.Data.type == ElementConvertor.TYPE){
+				if(neighbour.Data.type == ElementConvertor.TYPE){
 					for(int j=0;j < olist.Count; j++){
 						Element item = olist[j].GetComponent<Element>();
-						if(item != null && item != ele && item.Data.canBeConvert && IsLine(item, timer)){
-							return new Element[]{ele, timer};
+						if(item != null && item != ele && item.Data.canBeConvert && IsLine(item, neighbour)){
+							return new Element[]{ele, neighbour};
 						}
 					}
 				}else{
 					for(int j=0;j < olist.Count; j++){
 						Element item = olist[j].GetComponent<Element>();
-						if(item != null && item != ele && item.GetColor() == timer.GetColor() && IsLine(item, timer)){
-							return new Element[]{ele, timer, item};
+						if(item != null && item != ele && item.GetColor() == neighbour.GetColor() && IsLine(item, neighbour)){
+							return new Element[]{ele, neighbour, item};
 						}
 					}
 				}
@@ -1431,11 +1431,11 @@ public class GamePanel : MonoBehaviour
 		List<int[]> pos2 = null;
 		int[] p1 = null;
 		int[] p2 = null;
-		int ii1 = 0, ii2 = 0;
+		int count1 = 0, count2 = 0;
 		//获取起始点周围点坐标集
 		pos1 = GetCanLinePos(pos);
-		ii1 = pos1.Count;
-		for(int i=0; i<ii1; i++){
+		count1 = pos1.Count;
+		for(int i=0; i<count1; i++){
 			p1 = pos1[i];
 			element = GetElement(p1[0], p1[1]);
 			if(element != null && !element.Data.canResetMove){
@@ -1445,8 +1445,8 @@ public class GamePanel : MonoBehaviour
 				continue;
 			}
 			pos2 = GetCanLinePos(p1);
-			ii2 = pos2.Count;
-			for(int j=0;j<ii2;j++){
+			count2 = pos2.Count;
+			for(int j=0;j<count2;j++){
 				p2 = pos2[j];
 				if(p2[0] == pos[0] && p2[1] == pos[1]){
 					continue;

@@ -14,9 +14,7 @@ public class ItemAddStepEffect : ItemEffect {
         if (useSuccess)
         {
             // A placeholder object is passed only to select the object overload.
-            object i = new object();
-
-            UseItem(i);
+            UseItem(new object());
         }
         return useSuccess;
     }

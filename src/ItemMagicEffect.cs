@@ -77,7 +77,7 @@ public class ItemMagicEffect : ItemEffect {
 		GameObject go = ElementFactory.Instance.CreateGo (gm.MTransform, Constants.ELETYPE_ELE, elementId);
 		int[] endIndex = new int[]{element.ObjIndex[0], element.ObjIndex[1]};
 		GameObj.DestroyGameObject (element.gameObject);
-		GameControler.Instance.gamePanel.SetGameObject (endIndex, (GameObj)go.GetComponent<Element>() );
+		GameControler.Instance.gamePanel.SetGameObject (endIndex, go.GetComponent<Element>() );
 		GameControler.Instance.gamePanel.updateResetView ();
 		
 		//道具使用完毕时效果

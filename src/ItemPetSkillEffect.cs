@@ -59,10 +59,9 @@ public class ItemPetSkillEffect : ItemEffect {
 		//道具使用时效果
 		itemView.itemUseEffect ();
 
-		bool r = false;
 		// If the attack does not start, the done handler runs at once so the view and energy still
 		// reset.
-		r = petView.PetAttack (ElementSpawn.GetCanBePetAttack (), () => {
+		bool r = petView.PetAttack (ElementSpawn.GetCanBePetAttack (), () => {
 			petSkillDone(petView);
 		});
 		if (!r) {

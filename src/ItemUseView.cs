@@ -147,11 +147,11 @@ public class ItemUseView : MonoBehaviour
         switch (logic)
         {
             case Constants.ITEM_LOGIC_HAMMER:
-                InitItemList1(row, col, gp); break;
+                InitHammerList(row, col, gp); break;
             case Constants.ITEM_LOGIC_MAGIC:
-                InitItemList2(row, col, gp); break;
+                InitMagicList(row, col, gp); break;
             case Constants.ITEM_LOGIC_PERMUTE:
-                InitItemList3(row, col, gp); break;
+                InitPermuteList(row, col, gp); break;
             case Constants.ITEM_LOGIC_PETSKILL:
                 InitItemList(row, col, gp); break;
             case Constants.ITEM_LOGIC_ATKDOUBLE:
@@ -181,7 +181,7 @@ public class ItemUseView : MonoBehaviour
     /// <param name="row"></param>
     /// <param name="col"></param>
     /// <param name="gp"></param>
-    private void InitItemList1(int row, int col, GamePanel gp)
+    private void InitHammerList(int row, int col, GamePanel gp)
     {
         Element ele = null;
         for (int i = 0; i < row; i++)
@@ -210,7 +210,7 @@ public class ItemUseView : MonoBehaviour
     /// <param name="row"></param>
     /// <param name="col"></param>
     /// <param name="gp"></param>
-    private void InitItemList2(int row, int col, GamePanel gp)
+    private void InitMagicList(int row, int col, GamePanel gp)
     {
         PetView[] pitems = SceneManager.Instance.GameScene.GetAllPets();
         List<int> pitemColors = new List<int>();
@@ -251,7 +251,7 @@ public class ItemUseView : MonoBehaviour
     /// <param name="row"></param>
     /// <param name="col"></param>
     /// <param name="gp"></param>
-    private void InitItemList3(int row, int col, GamePanel gp)
+    private void InitPermuteList(int row, int col, GamePanel gp)
     {
         Element ele = null;
         for (int i = 0; i < row; i++)

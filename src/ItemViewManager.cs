@@ -156,7 +156,7 @@ public class ItemViewManager : MonoBehaviour
 
         // The first len slots show the level's items and the rest are destroyed and set to null.
         // Code reading itemViews must skip null entries.
-        for (int i = 0, ItemViewLen = itemViews.Length; i < ItemViewLen; i++ )
+        for (int i = 0, itemViewLen = itemViews.Length; i < itemViewLen; i++ )
         {
             if (i < len)
             {

@@ -91,11 +91,11 @@ public class KnockingView : MonoBehaviour
 			m_label = GetComponent<UILabel>();
 			m_label.transform.localPosition = new Vector3(m_knockingPos.x,m_knockingPos.y);
 		}
-		float tem = bp.Param;
+		float lineParam = bp.Param;
 		// The looked-up tier uses the product of link multiplier and item bonus, so colour and
 		// pulse size follow the combined value.
 		bp = BombParam.GetBombParam(bp.Param*BombParam.ItemBombParam);
-		m_label.text = "攻击X"+tem*BombParam.ItemBombParam;
+		m_label.text = "攻击X"+lineParam*BombParam.ItemBombParam;
 
 		float[] colors = bp.TextColor;
 		m_label.gradientBottom = new Color(colors[0],colors[1],colors[2]);

@@ -46,10 +46,8 @@ public class LineView : MonoBehaviour
 		// offset inside makes the sprite's vertical axis follow the link.
 		float angle = PointToAngle(end.transform.localPosition, start.transform.localPosition);
 		m_transform.Rotate(0, 0, angle);
-		float x;
-		float y;
-		x = start.transform.localPosition.x;
-		y = start.transform.localPosition.y;
+		float x = start.transform.localPosition.x;
+		float y = start.transform.localPosition.y;
 		float x1 = end.transform.localPosition.x;
 		float y1 = end.transform.localPosition.y;
 		// Midpoint of the two elements, so the scaled sprite is centred between them.
