@@ -28,14 +28,14 @@ public class ItemResetEffect : ItemEffect {
 		
 		TweenParms tp = new TweenParms().Prop("localPosition", mainV3);
 		// Grows to three times size while moving to the board centre, then passes the sprite to
-		// playEffect2 through the tween parms.
-		tp.Prop ("localScale", new Vector3 (3, 3)).OnComplete (playEffect2, itemSprite);
+		// playTurnEffect through the tween parms.
+		tp.Prop ("localScale", new Vector3 (3, 3)).OnComplete (playTurnEffect, itemSprite);
 		HOTween.To (itemSprite.transform, 0.5f, tp);
 
 		SoundManager.instance.Play ("item_reset", SceneManager.Instance.MainCamera.transform);
 	}
 
-	private void playEffect2 (TweenEvent e) {
+	private void playTurnEffect (TweenEvent e) {
 		UISprite itemSprite = (e.parms as object[])[0] as UISprite;
 		
 		TweenParms tp = new TweenParms().Prop("localRotation", new Vector3 (0, 0, -180));
