@@ -468,7 +468,7 @@ public class AttackManager : MonoBehaviour
     {
         // Pieces fly to the pet's "ui_hit" bone, converted through the pet's animation scale into
         // its parent's space and then to world space.
-        Spine.Bone bone = colorPet.spineAnimation.GetBoneByName("ui_hit");
+        Spine.Bone bone = colorPet.spineAnimation.GetBoneByName(BFSpineAnimation.UI_HIT);
         Vector3 petScale = colorPet.spineAnimation.animationScale;
         Vector3 boneLocalPos = Extension.GetBonePos(colorPet.transform.localPosition, bone, petScale);
         Vector3 boneWorldPos = colorPet.transform.parent.TransformPoint(boneLocalPos);
@@ -478,19 +478,19 @@ public class AttackManager : MonoBehaviour
 
     private void FromEleToMonster(GameObject gameObject, float delay)
     {
-        Vector3 bonePos = monsterView.spineAnimation.GetBonePosByNGUI(monsterView.MonsterPos, "ui_hit");
+        Vector3 bonePos = monsterView.spineAnimation.GetBonePosByNGUI(monsterView.MonsterPos, BFSpineAnimation.UI_HIT);
         MoveTo(gameObject, bonePos, speed_Tm, delay, ToMonsterComplete);
     }
 
     private void FromPetToMonster(float delay)
     {
-        Vector3 endPos = monsterView.spineAnimation.GetBonePosByNGUI(monsterView.MonsterPos, "ui_hit");
+        Vector3 endPos = monsterView.spineAnimation.GetBonePosByNGUI(monsterView.MonsterPos, BFSpineAnimation.UI_HIT);
         // Reset because the same counter is reused to count pieces from pet to monster.
         attackMonsterNum = 0;
 
         Vector3 petPos = colorPet.transform.localPosition;
         Vector3 petScale = colorPet.spineAnimation.animationScale;
-        colorPet.spineAnimation.ChangeAnimation("attack", false,
+        colorPet.spineAnimation.ChangeAnimation(PetView.SA_ATTACK, false,
             delegate(string animationName, Spine.Bone bone, object[] objects)
             {
                 GameObject gameObject = null;
@@ -576,7 +576,7 @@ public class AttackManager : MonoBehaviour
                 }
             }
 
-            colorPet.spineAnimation.ChangeAnimation("stand");
+            colorPet.spineAnimation.ChangeAnimation(PetView.SA_STAND);
             AttackMonsterDone();
         }
         else

@@ -65,8 +65,8 @@ public class FailPanel : BFUIPanel
     }
 
     /// <summary>
-    /// STARUP wins over LEVELUP, and GETPET is the fallback. isUp keeps the result of the last goal
-    /// with id 6 only. isLevelUp holds only if every other goal reached its num. With no goals at
+    /// STARUP wins over LEVELUP, and GETPET is the fallback. isUp keeps the result of the last
+    /// monster goal only. isLevelUp holds only if every other goal reached its num. With no goals at
     /// all, the result is LEVELUP.
     /// </summary>
     string initFailType()
@@ -82,7 +82,7 @@ public class FailPanel : BFUIPanel
         for (int i = 0; i < goals.Count; i++)
         {
             goal = goals[i];
-            if (goal.id == 6)
+            if (goal.id == Constants.GOAL_MONSTOR)
             {
                 if (doneGoals.ContainsKey(goal.id))
                 {
@@ -249,8 +249,8 @@ public class FailPanel : BFUIPanel
             return;
         }
 
-        // An item with logic 8 closes this panel.
-        if (item.logic == 8)//重置关卡
+        // A step item closes this panel.
+        if (item.logic == Constants.ITEM_LOGIC_STEP)//重置关卡
         {//关卡重置
             Close();
         }

@@ -102,7 +102,7 @@ public class GameUI : MonoBehaviour
     private void onElementBeClear(Element element)
     {
         // Object type 7 counts only toward the rock goal, whatever its color.
-        if (element.ObjType() == 7)//石头
+        if (element.ObjType() == ElementBombAll.TYPE)//石头
         {
             UpdateGoal((int)TargetType.ROCK, 1);
             return;

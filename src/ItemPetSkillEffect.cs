@@ -20,7 +20,7 @@ public class ItemPetSkillEffect : ItemEffect {
 	private void initEffect() {
 		PetView[] list = SceneManager.Instance.GameScene.GetAllPets ();
 		for (int i = 0; i < list.Length; i ++) {
-			list [i].spineAnimation.ChangeAnimation("prepair");
+			list [i].spineAnimation.ChangeAnimation(PetView.SA_PREPAIR);
 			list [i].InitPetAttackBgEff();
 		}
 	}	
@@ -32,7 +32,7 @@ public class ItemPetSkillEffect : ItemEffect {
 			if(petView == list[i]) 
 				continue;
 
-			list [i].spineAnimation.ChangeAnimation("stand");
+			list [i].spineAnimation.ChangeAnimation(PetView.SA_STAND);
 			list [i].DestroyPetAttackBgEff();
 		}
 	}	

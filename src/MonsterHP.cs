@@ -43,7 +43,7 @@ public class MonsterHP : MonoBehaviour
 		go.transform.parent = GameControler.Instance.UIRoot;
 		go.transform.localScale = new Vector3(1,1,1);
 		go.transform.localPosition = new Vector3(0,0,0);
-		go.transform.position = mv.spineAnimation.GetBonePosByNGUI(mv.transform.position,"ui_head");
+		go.transform.position = mv.spineAnimation.GetBonePosByNGUI(mv.transform.position,BFSpineAnimation.UI_HEAD);
 		MonsterHP mhp = go.GetComponent<MonsterHP>();
 		mhp.InitData(mv);
 		instance = mhp;

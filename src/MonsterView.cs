@@ -329,9 +329,9 @@ public class MonsterView : MonoBehaviour
 		{
 			Element e = list[i];
 			
-			// Bombs and type-6 pieces are the preferred targets; if there are none, a random
+			// Bombs and convertors are the preferred targets; if there are none, a random
 			// target is used.
-			if(e is ElementBombBase || e.ObjType() == 6)
+			if(e is ElementBombBase || e.ObjType() == ElementConvertor.TYPE)
 			{
 				bAList.Add(e);
 			}
@@ -475,7 +475,7 @@ public class MonsterView : MonoBehaviour
 		int attack = monster.skillElement;
 		
 		Transform attackParent = AttackManager.Instance.AttackParent;
-		GameObject attackGo = ElementFactory.Instance.CreateGo(attackParent, 1, attack);
+		GameObject attackGo = ElementFactory.Instance.CreateGo(attackParent, Constants.ELETYPE_ELE, attack);
 		
 		if(attackGo == null)
 		{
@@ -700,7 +700,7 @@ public class MonsterView : MonoBehaviour
 		{
 			// The hit effect and the hurt animation start only when gameEffect is null; once set,
 			// later hits in the volley play no extra effect.
-			Vector3 v3 = spineAnimation.GetBonePosByNGUI(monsterPos, "ui_hit");
+			Vector3 v3 = spineAnimation.GetBonePosByNGUI(monsterPos, BFSpineAnimation.UI_HIT);
 			gameEffect = GameEffect.ShowEffect(v3, "1");
 			
 			spineAnimation.ChangeAnimation(SA_BEATTACK, false);

@@ -80,7 +80,7 @@ public class PetInfoView : MonoBehaviour
 		
 		skillItem.spriteName = "element_"+star.elementId;
 		Data.Element element = Data.ElementData.get(star.elementId);
-		if(element.type == 6)	//光明回复套
+		if(element.type == ElementConvertor.TYPE)	//光明回复套
 		{
 			skillItemMask.spriteName = "20";
 			skillItemMask2.spriteName = "20";

@@ -133,7 +133,7 @@ public class PetView : MonoBehaviour
 
 	void Start ()
 	{
-		renderer.sortingOrder = 3;
+		renderer.sortingOrder = Constants.SORTINGORDER_PET;
 	}
 	
 	/// <summary>
@@ -295,7 +295,7 @@ public class PetView : MonoBehaviour
 		
 		Vector3 v = Extension.GetBonePos2(transform.localPosition, bone,
 						spineAnimation.animationScale);
-		GameObject ele = ElementFactory.Instance.CreateGo(AttackManager.Instance.AttackParent, 1, petStar.elementId);
+		GameObject ele = ElementFactory.Instance.CreateGo(AttackManager.Instance.AttackParent, Constants.ELETYPE_ELE, petStar.elementId);
 		
 		ele.transform.localPosition = v;
 		// Depth stays above the attack parent's children, so the flying tile draws over them.

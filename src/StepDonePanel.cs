@@ -115,7 +115,7 @@ public class StepDonePanel : BFUIPanel
 		{
 			return ;
 		}
-		if(ret == 1)	//成功
+		if(ret == Constants.CHARGE_OK)	//成功
 		{
 			GameControler.Instance.gameUI.AddStep(5);
 			Close();

@@ -16,7 +16,7 @@ public class TipsView : MonoBehaviour
 	private float m_tipsX;
 	private float m_tipsY;
 
-	private float currSpeed = 10;
+	private float currSpeed = StartSpeed;
 	private Vector3 endV3;
 	private bool isTween;
 	private TipsType tipsType;
