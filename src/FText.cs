@@ -22,13 +22,13 @@ public class FText : MonoBehaviour {
 	void onUpDate () {
 		// Runs on every tween update and starts a fresh 4-second fade per sprite each time. The
 		// object is destroyed at 3 seconds, before any fade completes.
-		SpriteRenderer[] array = transform.GetComponentsInChildren<SpriteRenderer> ();
+		SpriteRenderer[] sprites = transform.GetComponentsInChildren<SpriteRenderer> ();
 		Color color;
-		foreach (SpriteRenderer o in array) {
-			if (o) {
-				color = o.color;
+		foreach (SpriteRenderer sprite in sprites) {
+			if (sprite) {
+				color = sprite.color;
 				color.a = 0;
-				HOTween.To (o, 4, new TweenParms ().Prop ("color", color).Ease (EaseType.EaseOutBack));
+				HOTween.To (sprite, 4, new TweenParms ().Prop ("color", color).Ease (EaseType.EaseOutBack));
 			}
 		}
 	}

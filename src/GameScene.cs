@@ -225,7 +225,7 @@ public class GameScene
     /// </summary>
     private void initMonsterPos(GameObject sceneObj)
     {
-        Transform[] trans = sceneObj.GetComponentsInChildren<Transform>() as Transform[];
+        Transform[] trans = sceneObj.GetComponentsInChildren<Transform>();
         string str;
         string monsterKey = "monster_";
         for (int i = 0, len = trans.Length; i < len; i++)
@@ -246,8 +246,8 @@ public class GameScene
     {
         currPos = -1;
         Monstor mon;
-        List<Monstor> Mons = MonstorData.getLevelMonstor(GameControler.Instance.MapPoint.levelId);
-        levelMonsters = Mons.ToArray();
+        List<Monstor> mons = MonstorData.getLevelMonstor(GameControler.Instance.MapPoint.levelId);
+        levelMonsters = mons.ToArray();
         Monsters = new MonsterView[levelMonsters.Length];
 
         // For example, with 5 level monsters only indexes 0 and 1 are created here; the rest come
@@ -340,21 +340,21 @@ public class GameScene
         {
             return;
         }
-        MyPet[] sp = GameService.Instance.PetService.getSelectPets();
-        List<MyPet> temp = new List<MyPet>();
-        for (int i = 0; i < sp.Length; i++)
+        MyPet[] selectPets = GameService.Instance.PetService.getSelectPets();
+        List<MyPet> myPets = new List<MyPet>();
+        for (int i = 0; i < selectPets.Length; i++)
         {
-            MyPet p = sp[i];
+            MyPet p = selectPets[i];
             if (p == null)
             {
                 continue;
             }
-            temp.Add(p);
+            myPets.Add(p);
         }
-        Pets = new PetView[temp.Count];
+        Pets = new PetView[myPets.Count];
         for (int i = 0; i < Pets.Length; i++)
         {
-            Pets[i] = PetView.CreatePV(temp[i]);
+            Pets[i] = PetView.CreatePV(myPets[i]);
         }
         GameControler.Instance.petSkillPanel.InitPetSkillPanel();
     }

@@ -70,15 +70,15 @@ public class MonsterHP : MonoBehaviour
     			atkShow = atk = 0;
     			return ;
     		}
-    		int tem = atkShow;
+    		int lastShow = atkShow;
     		atkShow = atk = value;
     		BombParam bpParam = BombParam.GetBombParam(LineManager.Instance.LineCount);
-    		float t = bpParam.Param*BombParam.ItemBombParam;
+    		float multiplier = bpParam.Param*BombParam.ItemBombParam;
     		changeHpTextColor(bpParam.TextColor);
     		// E.g. atk 40 with multiplier 1.5 and item bonus 2 shows 120.
-    		atkShow = (int)(atk * t);
+    		atkShow = (int)(atk * multiplier);
     		// The text pulses only when the shown damage grew since the last set.
-    		isAddatk = atkShow > tem;
+    		isAddatk = atkShow > lastShow;
     		updateHP(bpParam);
     	}
     }
@@ -130,10 +130,10 @@ public class MonsterHP : MonoBehaviour
 		{
 			return;
 		}
-		int tmpColor = mv.Monstor.immunoColor;
+		int immuno = mv.Monstor.immunoColor;
 		// Elements matching the monster's immunity colour (colour 0 means none) add no attack;
 		// they only refresh the display and the immunity view.
-		if(tmpColor > 0 && tmpColor == element.GetColor())
+		if(immuno > 0 && immuno == element.GetColor())
 		{
 			isAddatk = true;
 			updateHP(BombParam.GetBombParam(LineManager.Instance.LineCount));
@@ -153,8 +153,8 @@ public class MonsterHP : MonoBehaviour
 		{
 			return;
 		}
-		int tmpColor = mv.Monstor.immunoColor;
-		if(tmpColor > 0 && tmpColor == element.GetColor())
+		int immuno = mv.Monstor.immunoColor;
+		if(immuno > 0 && immuno == element.GetColor())
 		{
 			isAddatk = false;
 			updateHP(BombParam.GetBombParam(LineManager.Instance.LineCount));
@@ -211,8 +211,8 @@ public class MonsterHP : MonoBehaviour
 	
 	private void txtHpTween(BombParam bpParam)
 	{
-		float tempScale1 = m_scaleMultiple[bpParam.Index];
-		float tempScale2 = m_scaleMultiple[bpParam.Index+1]+0.1f;
+		float baseScale = m_scaleMultiple[bpParam.Index];
+		float peakScale = m_scaleMultiple[bpParam.Index+1]+0.1f;
 		// A previous pulse is stopped and the scale reset so overlapping tweens don't stack.
 		if(txtHpTweenSequence != null)
 		{
@@ -224,13 +224,13 @@ public class MonsterHP : MonoBehaviour
 			{
 				txtHpTweenSequence.Clear();
 			}
-			txtHp.transform.localScale = new Vector3(tempScale1,tempScale1,tempScale1);
+			txtHp.transform.localScale = new Vector3(baseScale,baseScale,baseScale);
 		}
 		
 		
 		txtHpTweenSequence = new Sequence();
-		txtHpTweenSequence.Append(HOTween.To(txtHp.transform,0.2f, new TweenParms().Prop("localScale", new Vector3(tempScale2,tempScale2,tempScale2)).Ease(EaseType.EaseOutQuint)));
-		txtHpTweenSequence.Append(HOTween.To(txtHp.transform,0.15f,new TweenParms().Prop("localScale",new Vector3(tempScale1,tempScale1,tempScale1)).Ease(EaseType.EaseInQuart)));
+		txtHpTweenSequence.Append(HOTween.To(txtHp.transform,0.2f, new TweenParms().Prop("localScale", new Vector3(peakScale,peakScale,peakScale)).Ease(EaseType.EaseOutQuint)));
+		txtHpTweenSequence.Append(HOTween.To(txtHp.transform,0.15f,new TweenParms().Prop("localScale",new Vector3(baseScale,baseScale,baseScale)).Ease(EaseType.EaseInQuart)));
 		txtHpTweenSequence.Play();
 	}
 	

@@ -412,20 +412,20 @@ public class MonsterView : MonoBehaviour
 					continue;
 				}
 				
-				Element ecColose = go.GetComponent<Element>();
+				Element element = go.GetComponent<Element>();
 				
-				if(AttackManager.Instance.IsCanBeAttack(attackType, ecColose))
+				if(AttackManager.Instance.IsCanBeAttack(attackType, element))
 				{
 					// Matching is done by GameObject name, so two pieces with the same name would
 					// be treated as one.
-					if(filterList.Contains(ecColose.name))
+					if(filterList.Contains(element.name))
 					{
 						continue;
 					}
 					
 					List<Element> list = new List<Element> ();
 					
-					getCanLineElement(ecColose, filterList, list);
+					getCanLineElement(element, filterList, list);
 					
 					// Only groups of 7 or more connected same-colour pieces count as lines.
 					if(list.Count > 6)

@@ -30,7 +30,7 @@ public class PetInfoView : MonoBehaviour
 			petView = value;
 			if(petView != null)
 			{
-				temEnergy = currEnergy = maxEnergy = petView.MaxEnergy;
+				pendingEnergy = currEnergy = maxEnergy = petView.MaxEnergy;
 			}
 			initView();
 		}
@@ -57,7 +57,7 @@ public class PetInfoView : MonoBehaviour
 		ProcessManager.Instance.onAttackMonsterComplete -= onHandleComplete;
 		petView = null;
 
-		temEnergy = currEnergy = maxEnergy = 0;
+		pendingEnergy = currEnergy = maxEnergy = 0;
 	}
 	
 
@@ -100,7 +100,7 @@ public class PetInfoView : MonoBehaviour
 	{
 		// The meter keeps the committed energy, empty too; the pet's skill refills it through
 		// ResetEnergy.
-		temEnergy = currEnergy;
+		pendingEnergy = currEnergy;
 		// maxEnergy must be non-zero here or the fill is not a number.
 		skillItemMask.fillAmount = (float)currEnergy / maxEnergy;
 		skillItemMask2.fillAmount = (float)currEnergy / maxEnergy;
@@ -116,7 +116,7 @@ public class PetInfoView : MonoBehaviour
 	/// Pending energy while linking: each matching element lowers it, so the front mask previews
 	/// the drain against the committed currEnergy.
 	/// </summary>
-	private int temEnergy = 0;
+	private int pendingEnergy = 0;
 	
 	/*
 	 * 表示增加一个该技能可用元素
@@ -130,13 +130,13 @@ public class PetInfoView : MonoBehaviour
 		ShowSkillItem();
 		// Can go below zero; the fill is clamped to 0 while the count keeps going so removals stay
 		// balanced.
-		temEnergy--;//--不用++判断，减少计算负担
-		int temEnergy1 = temEnergy;
-		if(temEnergy < 0)
+		pendingEnergy--;//--不用++判断，减少计算负担
+		int shownEnergy = pendingEnergy;
+		if(pendingEnergy < 0)
 		{
-			temEnergy1 = 0;
+			shownEnergy = 0;
 		}
-		skillItemMask.fillAmount = (float)temEnergy1 / maxEnergy;
+		skillItemMask.fillAmount = (float)shownEnergy / maxEnergy;
 	}
 	
 	/*
@@ -150,17 +150,17 @@ public class PetInfoView : MonoBehaviour
 			return;
 		}
 		ShowSkillItem();
-		temEnergy++;
-		int temEnergy1 = temEnergy;
+		pendingEnergy++;
+		int shownEnergy = pendingEnergy;
 		// Once back to the committed energy the preview is over and the meter returns to its idle
 		// view.
-		if(temEnergy >= currEnergy)
+		if(pendingEnergy >= currEnergy)
 		{
-			temEnergy1 = currEnergy;
+			shownEnergy = currEnergy;
 			hideSkillItem();
 		}else
 		{
-			skillItemMask.fillAmount = (float)temEnergy1 / maxEnergy;
+			skillItemMask.fillAmount = (float)shownEnergy / maxEnergy;
 		}
 	}
 	
@@ -191,7 +191,7 @@ public class PetInfoView : MonoBehaviour
 	
 	public void ResetEnergy()
 	{
-		temEnergy = currEnergy = maxEnergy;
+		pendingEnergy = currEnergy = maxEnergy;
 		skillItemMask.fillAmount = 1;
 		skillItemMask2.fillAmount = 1;
 	}

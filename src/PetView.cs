@@ -91,8 +91,8 @@ public class PetView : MonoBehaviour
 	/// callback, and the ones after it pass null, so petAttackOver runs once.
 	/// </summary>
 	public static void PetAttack(ProcessManager.VoidDelegate petAttackOver){
-		int _length = petSkillList.Count;
-		if(_length == 0){
+		int count = petSkillList.Count;
+		if(count == 0){
 			if(petAttackOver != null)
 				petAttackOver();
 			return;
@@ -104,7 +104,7 @@ public class PetView : MonoBehaviour
 		// from a fresh count.
 		ElementSpawn.ResetEleLineNum();
 		
-		for(int i=0; i<_length; i++){
+		for(int i=0; i<count; i++){
 			if(isOtherWait){
 				petSkillList[i].PetAttack(
 					ElementSpawn.GetCanBePetAttack(),

@@ -97,12 +97,12 @@ public class SceneManager : MonoBehaviour
                 mainCamera = GetComponentInChildren<Camera>();
                 fieldOfView = mainCamera.fieldOfView;
                 mainCamera.GetComponent<AudioListener>().enabled = true;
-                UnityEngine.GameObject tmp=UnityEngine.Object.Instantiate(mapMusic) as GameObject;
-                tmp.name = "MusicPlayer";
-                tmp.transform.parent = mainCamera.transform;
+                UnityEngine.GameObject musicPlayer=UnityEngine.Object.Instantiate(mapMusic) as GameObject;
+                musicPlayer.name = "MusicPlayer";
+                musicPlayer.transform.parent = mainCamera.transform;
 
-                tmp.transform.position = mainCamera.transform.position;
-                MusicManager bgMusice = tmp.GetComponent<MusicManager>();
+                musicPlayer.transform.position = mainCamera.transform.position;
+                MusicManager bgMusice = musicPlayer.GetComponent<MusicManager>();
                 bgMusice.musicName = this.musiceBgName;
             }
             return mainCamera;

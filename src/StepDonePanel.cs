@@ -84,13 +84,13 @@ public class StepDonePanel : BFUIPanel
 			{
 				goal = goals[i];
 				item.init(goal);
-				int tempNum = goal.num;
+				int leftNum = goal.num;
 				if(doneGoals.ContainsKey(goal.id))
 				{
 					// Shows what is still needed: the goal total minus the amount done so far.
-					tempNum -= doneGoals[goal.id];
+					leftNum -= doneGoals[goal.id];
 				}
-				item.UpdateGoal(tempNum,false);
+				item.UpdateGoal(leftNum,false);
 			}else
 			{
 				item.gameObject.SetActive(false);
