@@ -29,7 +29,7 @@ public class GameControler : MonoBehaviour {
 	public const int STATE_FAIL = 4;
 
 	/// <summary>
-	/// States are plain ints: STATE_RUN 1, STATE_STOP 2, STATE_SUCC 3, STATE_FAIL 4.
+	/// The fewest pieces a line must link; a shorter line is cancelled when the finger lifts.
 	/// </summary>
 	public const int LINE_COUNT = 3;
 	
@@ -201,11 +201,11 @@ public class GameControler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Button 1 closes the topmost open panel in priority order, or opens the pause panel if none
-	/// is open.
+	/// The back button closes the topmost open panel in priority order, or opens the pause panel if
+	/// none is open.
 	/// </summary>
 	private void systemBtnClick (int btn) {
-		if (btn == 1) {
+		if (btn == Constants.SYSTEM_BTN_BACK) {
 			if (failPanel.IsOpen) {
 				failPanel.onClose ();
 			} else if (succPanel.IsOpen) {

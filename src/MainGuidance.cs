@@ -60,9 +60,9 @@ public class MainGuidance : MonoBehaviour
 	public static string guidance_openEgg = "open_BuyPet";
 	public static string guidance_closeEgg = "close_BuyPet";
 
-	public static string guidance_openPetGreen = "open_Pet_"+3;
-	public static string guidance_openPetYellow = "open_Pet_"+5;
-	public static string guidance_selectPetYellow = "select_Pet_"+5;
+	public static string guidance_openPetGreen = "open_Pet_"+Constants.COLOR_GREEN;
+	public static string guidance_openPetYellow = "open_Pet_"+Constants.COLOR_YELLOW;
+	public static string guidance_selectPetYellow = "select_Pet_"+Constants.COLOR_YELLOW;
 
 	public static string guidance_openStar = "open_Star";
 	public static string guidance_openMsgBox = "open_MsgBox";

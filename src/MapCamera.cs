@@ -134,7 +134,7 @@ public class MapCamera : MonoBehaviour
 		
 		float currX = guidanceHand.transform.localPosition.x;
 		Vector3 v3 = Extension.GetNGUIPosByWorldPos(curMLP.transform.position, realCamera, UIMainPanel.instance.uiCamera);
-		MainGuidance.Instance.HandFromTo(0, v3, new Vector2(60, 0));
+		MainGuidance.Instance.HandFromTo(MainGuidanceHand.DIRECTION_LEFT, v3, new Vector2(60, 0));
 		
 		//在指引开始前面先把X修改回去
 		float oldY = guidanceHand.transform.localPosition.y;

@@ -96,7 +96,7 @@ public class UIBuyEnergyPanel : UIBase
             return;
         }
         // Energy is added before gems are taken; the gem check above is the only guard.
-        GameService.Instance.EnergyService.changeEnerge(ConfigData.MAX_ENERGY, 6, 0);
+        GameService.Instance.EnergyService.changeEnerge(ConfigData.MAX_ENERGY, Constants.ENERGE_EVENT_BUY, 0);
         GameService.Instance.ResouceService.changeGem(-ConfigData.COST_FULL_ENERGY);
         
         TalkingDataTest.Instance.OnPurchase("购买" + ConfigData.MAX_ENERGY + "点体力", 1, ConfigData.COST_FULL_ENERGY);
@@ -112,7 +112,7 @@ public class UIBuyEnergyPanel : UIBase
 			UIControler.instance.showMsgBox(LangData.get(7));
 			return;
         }
-        GameService.Instance.EnergyService.changeEnerge(ConfigData.COST_ENERGY_PER_LEVEL, 6, 0);
+        GameService.Instance.EnergyService.changeEnerge(ConfigData.COST_ENERGY_PER_LEVEL, Constants.ENERGE_EVENT_BUY, 0);
         GameService.Instance.ResouceService.changeGem(-ConfigData.COST_FIVE_ENERGY);
         
         TalkingDataTest.Instance.OnPurchase("购买" + ConfigData.COST_ENERGY_PER_LEVEL + "点体力", 1, ConfigData.COST_FIVE_ENERGY);

@@ -61,7 +61,7 @@ public class UIControler : MonoBehaviour
     void onSystemBtnCLick(int btn)
     {
         //安卓返回键
-        if (btn == 1)
+        if (btn == Constants.SYSTEM_BTN_BACK)
         {
             if (UILoadingView.instance != null && UILoadingView.instance.IsOpen)
             {

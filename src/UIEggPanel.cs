@@ -211,8 +211,8 @@ public class UIEggPanel : UIBase
     void onItemAdded(BagItem bagItem, int addNum)
     {
         Item item = ItemData.get(bagItem.itemId);
-        // Type 3 items that use themselves at once are not shown as a hatched reward.
-        if (item == null || (item.type == 3 && item.autoUse))
+        // Normal items that use themselves at once are not shown as a hatched reward.
+        if (item == null || (item.type == Constants.ITEM_TYPE_NORMAL && item.autoUse))
         {
             Debug.Log("onItemAdded: the item can't show" + bagItem.itemId);
             return;

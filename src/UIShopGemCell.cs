@@ -68,7 +68,7 @@ public class UIShopGemCell : MonoBehaviour
         {
             return;
         }
-        if (ret == 1)
+        if (ret == Constants.CHARGE_OK)
         {
             // The gem count flown is PlayCount, which is a separate value from the item added.
             GameService.Instance.ItemService.addItem(charge.itemID, 1);

@@ -99,7 +99,7 @@ public class UISignInPanel : UIBase {
         List<Signin> ls = null;
         // Loop 0, or no signin record, uses the first-cycle milestones; later loops use the other
         // list.
-        if (cur == null || cur.loop == 0)
+        if (cur == null || cur.loop == Constants.SIGN_LOOP_FIRST)
         {
             ls = SigninData.firstBigs;
         }

@@ -156,7 +156,7 @@ public class UIStartPanel : UIBase
 	void setPets()
 	{
 		// One list per colour; colour values must lie in 1..5 or the indexing below throws.
-		List<MyPet>[] temp =  new List<MyPet>[5];
+		List<MyPet>[] temp =  new List<MyPet>[Constants.COLOR_MAX];
 		
 		for (int i = 0; i < temp.Length; i++)
 		{
