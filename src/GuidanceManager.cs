@@ -85,8 +85,7 @@ public class GuidanceManager
         {
             return null;
         }
-        IGuidance iGu = new Guidance1().InitGuidance(guidanceMap[level]);
-        return iGu;
+        return new Guidance1().InitGuidance(guidanceMap[level]);
     }
 
     public void InitGuidance(int level)

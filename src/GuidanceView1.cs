@@ -138,9 +138,7 @@ public class GuidanceView1 : GuidanceView
         // 设置cans
         List<Element> cans=new List<Element>();
 
-        List<int[]> tempGuidancePath=guidancePath;
-
-        foreach (int[] data in tempGuidancePath)
+        foreach (int[] data in guidancePath)
         {
             Element element=GameControler.Instance.gamePanel.GetElement(data[0], data[1]);
             cans.Add(element);
@@ -214,22 +212,22 @@ public class GuidanceView1 : GuidanceView
 
         // alpha效果
         m_sprite.alpha = 0;
-        TweenParms tp2 = new TweenParms().Prop("alpha", 1f);
-        HOTween.To(m_sprite, 0.5f, tp2);
+        TweenParms alphaTp = new TweenParms().Prop("alpha", 1f);
+        HOTween.To(m_sprite, 0.5f, alphaTp);
     }
 
     private void endTween()
     {
         isTween = false;
         // alpha效果
-        TweenParms tp2 = new TweenParms().
+        TweenParms alphaTp = new TweenParms().
             Prop("alpha", 0f).
             OnComplete(() =>
             {
                 startTween(); 
-            });;
+            });
 
-        HOTween.To(m_sprite, 0.5f, tp2);
+        HOTween.To(m_sprite, 0.5f, alphaTp);
     }
 
     // 取消响应
@@ -245,8 +243,7 @@ public class GuidanceView1 : GuidanceView
     {
         Visiable(false);
 
-        List<int[]> tempGuidancePath = guidancePath;
-        foreach (int[] data in tempGuidancePath)
+        foreach (int[] data in guidancePath)
         {
             Element element = GameControler.Instance.gamePanel.GetElement(data[0], data[1]);
             element.BoxColliderEnabled(true);

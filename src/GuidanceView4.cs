@@ -106,13 +106,13 @@ public class GuidanceView4 : GuidanceView
 
         FromTo(direction, guidanceTransform.position, posOff);
         // 监听手势点击
-        UIEventListener UIEL = guidanceTransform.gameObject.GetComponent<UIEventListener>();
-        if (UIEL == null)
+        UIEventListener listener = guidanceTransform.gameObject.GetComponent<UIEventListener>();
+        if (listener == null)
         {
-            UIEL = guidanceTransform.gameObject.AddComponent<UIEventListener>();
+            listener = guidanceTransform.gameObject.AddComponent<UIEventListener>();
         }
         // Assigning replaces any existing onClick handler on the target.
-        UIEL.onClick = gestureClick;
+        listener.onClick = gestureClick;
 
         // Applies the element highlight right away, the same way a cancel does.
         onCancelElement();

@@ -52,11 +52,11 @@ public class MainGuidanceView : MonoBehaviour
 		gameObj.transform.parent = MainGuidance.Instance.M_transform;
 		gameObj.transform.localScale = new Vector3 (1, 1, 1);
 		
-		MainGuidanceView bp = gameObj.GetComponent<MainGuidanceView> ();
+		MainGuidanceView view = gameObj.GetComponent<MainGuidanceView> ();
 
-		bp.initData ();
+		view.initData ();
 
-		return bp;
+		return view;
 	}
 
 	void Start ()
@@ -120,7 +120,7 @@ public class MainGuidanceView : MonoBehaviour
 				//gems
 				m_gems.gameObject.SetActive (true);
 				
-				onPlayEffect = playEffect1;
+				onPlayEffect = playGemEffect;
 				
 			} else if (funcName == MainGuidance.guidance_mainViewItem) {
 				//items
@@ -132,7 +132,7 @@ public class MainGuidanceView : MonoBehaviour
 					m_items [i].gameObject.SetActive (true);
 				}
 				
-				onPlayEffect = playEffect2;
+				onPlayEffect = playItemEffect;
 				
 			} else {
 				guidanceParam = string.Empty;
@@ -205,7 +205,7 @@ public class MainGuidanceView : MonoBehaviour
 		MainGuidance.Instance.Next (guidanceParam);
 	}
 	
-	private void playEffect1 ()
+	private void playGemEffect ()
 	{
 		GameService.Instance.ItemService.addItem (guidanceData.itemIds[0], guidanceData.itemNums[0]);
 		TalkingDataTest.Instance.OnReward (guidanceData.itemNums[0], "引导:赠送宝石");
@@ -235,7 +235,7 @@ public class MainGuidanceView : MonoBehaviour
 		HOTween.To (itemObj.transform, 1.5f, tparams);
 	}
 	
-	private void playEffect2 ()
+	private void playItemEffect ()
 	{
 		// Lowers the guidance panel under the top panel for 5 seconds so the flying items show
 		// over it.

@@ -12,7 +12,7 @@ public class MapCamera : MonoBehaviour
 	
 	private const float speedDown = 0.5f;
 	private const float startSpeed = 6f;
-	private const float speedDown2 = 0.3f;
+	private const float glideSpeedDown = 0.3f;
 	
 	public UnityEngine.Object mapMusic;
 	
@@ -26,7 +26,7 @@ public class MapCamera : MonoBehaviour
 	private Vector2 startPos;
 	
 	private MapLevelPoint targetPoint;
-	private float speed2 = startSpeed;
+	private float glideSpeed = startSpeed;
 	
 	private bool isTween = false;
 	
@@ -89,15 +89,15 @@ public class MapCamera : MonoBehaviour
 			Vector3 oldV3 = realCamera.transform.localPosition;
 			if(oldV3.z > posZ){
 				
-				// posZ is reused here as the step length. speed2 falls by 0.3 each frame but never
+				// posZ is reused here as the step length. glideSpeed falls by 0.3 each frame but never
 				// below 0.3, so the glide always reaches the target.
-				posZ = Mathf.Abs(Time.deltaTime * 2 * speed2);
+				posZ = Mathf.Abs(Time.deltaTime * 2 * glideSpeed);
 				
 				realCamera.transform.localPosition = new Vector3(oldV3.x, oldV3.y, oldV3.z - posZ);
 				
-				speed2 -= speedDown2;
-				if(speed2 < speedDown2)
-					speed2 = speedDown2;
+				glideSpeed -= glideSpeedDown;
+				if(glideSpeed < glideSpeedDown)
+					glideSpeed = glideSpeedDown;
 			}else{
 				targetPoint = null;
 				playTweenDone();
@@ -151,15 +151,15 @@ public class MapCamera : MonoBehaviour
 		if(targetPoint == null) return;
 		
 		Vector3 v3 = realCamera.transform.localPosition;
-		float posY = targetPoint.Position.z + camera_pos_off;
+		float posZ = targetPoint.Position.z + camera_pos_off;
 		// At the player's current point the camera starts 2 units farther along z and glides back
 		// from there.
 		if(targetPoint.PointId == Data.Account.player.mapPoint){
-			posY += camera_off;
-			speed2 = startSpeed;
+			posZ += camera_off;
+			glideSpeed = startSpeed;
 		}
 		
-		realCamera.transform.localPosition = new Vector3(v3.x, v3.y, posY);
+		realCamera.transform.localPosition = new Vector3(v3.x, v3.y, posZ);
 		realCamera.transform.parent = MapControler.instance.transform;
 	}
 	

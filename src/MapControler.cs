@@ -125,38 +125,38 @@ public class MapControler : MonoBehaviour
 	
 
 	private void cleanPoints(){
-		ICollection<MapLevelPoint> _pl = levelPoints.Values;
-		foreach(MapLevelPoint _b in _pl){
-			Destroy(_b.gameObject);
+		ICollection<MapLevelPoint> points = levelPoints.Values;
+		foreach(MapLevelPoint point in points){
+			Destroy(point.gameObject);
 		}
 		levelPoints.Clear();
 	}
 	private void initPoints(){
 		
-		Transform[] go = GetComponentsInChildren<Transform>();
+		Transform[] children = GetComponentsInChildren<Transform>();
 		
 		string name;
 		string pattern = "point";
 		string mapPattern = "point_";
 
-		int _length = go.Length;
+		int length = children.Length;
 		
 		MapLevelPoint mlp = null;
 		
-		for(int i=0; i<_length; i++){
+		for(int i=0; i<length; i++){
 			mlp = null;
-			name = go[i].name;
+			name = children[i].name;
 			// "point_" is checked before "point", because every name that starts with "point_"
 			// also starts with "point". Any other text after the prefix makes int.Parse throw.
 			if(name.IndexOf(mapPattern) == 0)
 			{
 				int point = int.Parse( name.Substring(mapPattern.Length));
 				
-				mlp = MapLevelPoint.CreateMapLevelPoint(point, go[i], m_mapPoints.transform);
+				mlp = MapLevelPoint.CreateMapLevelPoint(point, children[i], m_mapPoints.transform);
 			}else if(name.IndexOf(pattern) == 0){
 				int point = int.Parse( name.Substring(pattern.Length));
 				
-				mlp = MapLevelPoint.CreateMapLevelPoint(point, go[i], m_mapPoints.transform);
+				mlp = MapLevelPoint.CreateMapLevelPoint(point, children[i], m_mapPoints.transform);
 			}
 			
 			// When two points share an id, the first one found is kept.
@@ -180,10 +180,10 @@ public class MapControler : MonoBehaviour
 		}
 		else
 		{
-			MapPoint _mapPoint = Account.mapPoints[endMP.id];
+			MapPoint mapPoint = Account.mapPoints[endMP.id];
 			
 			// The unlock effect plays only on the first win of the point.
-			if(_mapPoint.isWined && _mapPoint.winTimes == 1)
+			if(mapPoint.isWined && mapPoint.winTimes == 1)
 			{
 				if(endMP.winTimes == 1 && endMP.star == 1)
 				{
@@ -192,8 +192,8 @@ public class MapControler : MonoBehaviour
 					gotoPoint(endMP.levelId);
 				}
 				// Throws if no point with endMP.levelId was built.
-				MapLevelPoint _mlp = levelPoints[endMP.levelId];
-				_mlp.PlayEffect(loadComplete);
+				MapLevelPoint mlp = levelPoints[endMP.levelId];
+				mlp.PlayEffect(loadComplete);
 			}else{
 				loadComplete();
 			}

@@ -176,9 +176,9 @@ public class MapLevelPoint : MonoBehaviour {
 			int total = Account.player.starTotal;
 			int needStarTotal = m_levelParam.starCount;
 			// Stars still missing, e.g. 30 needed with 21 owned gives 9.
-			int tmpStar = needStarTotal - total;
+			int lackStar = needStarTotal - total;
 			
-			UIHintView.Instance.Show("累计获得" + needStarTotal + "颗星星解锁该关卡，你目前已获得" + total + "颗，还需要" + tmpStar + "颗~");
+			UIHintView.Instance.Show("累计获得" + needStarTotal + "颗星星解锁该关卡，你目前已获得" + total + "颗，还需要" + lackStar + "颗~");
         }
 	}
 	

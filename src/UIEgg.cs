@@ -13,16 +13,16 @@ public class UIEgg : MonoBehaviour
     public TweenPosition tpFly;
     public UIEggHalo halo;
 
-    private EventDelegate ed;
-    private EventDelegate ed2;
+    private EventDelegate edOpen;
+    private EventDelegate edClose;
 
     // Use this for initialization
     void Start()
     {
         // Delegates are kept so the same instances can be removed from the tween's finished list
         // later.
-        ed = new EventDelegate(this, "onOpenOver");
-        ed2 = new EventDelegate(this, "onCloseOver");
+        edOpen = new EventDelegate(this, "onOpenOver");
+        edClose = new EventDelegate(this, "onCloseOver");
     }
 
     void Update()
@@ -47,13 +47,13 @@ public class UIEgg : MonoBehaviour
     {
         tpOpen.PlayForward();
         // Added after playing; the delegate is removed in onOpenOver so it fires once per opening.
-        tpOpen.AddOnFinished(ed);
+        tpOpen.AddOnFinished(edOpen);
         halo.startMove();
     }
 
     public void onOpenOver()
     {
-        tpOpen.RemoveOnFinished(ed);
+        tpOpen.RemoveOnFinished(edOpen);
         tpFly.PlayForward();
     }
 
@@ -65,13 +65,13 @@ public class UIEgg : MonoBehaviour
     {
         tpFly.enabled = false;
         // Uses the same tween reversed, so its finished event marks the closed state.
-        tpOpen.AddOnFinished(ed2);
+        tpOpen.AddOnFinished(edClose);
         tpOpen.PlayReverse();
     }
 
     void onCloseOver()
     {
-        tpOpen.RemoveOnFinished(ed2);
+        tpOpen.RemoveOnFinished(edClose);
         eggPanel.onEggClosed();
     }
 

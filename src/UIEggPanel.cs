@@ -255,19 +255,19 @@ public class UIEggPanel : UIBase
         eggScene.openEgg();
         // Reward cards are cloned from hidden prefabs under the same parent and kept inactive
         // until needed.
-        GameObject go = GameObject.Instantiate(eggPetPanelPrefab) as GameObject;
-        go.transform.parent = eggPetPanelPrefab.transform.parent;
-        go.transform.localPosition = eggPetPanelPrefab.transform.localPosition;
-        go.transform.localScale = eggPetPanelPrefab.transform.localScale;
-        eggPetPanel = go.GetComponent<UIEggPetPanel>();
-        go.SetActive(false);
+        GameObject petGo = GameObject.Instantiate(eggPetPanelPrefab) as GameObject;
+        petGo.transform.parent = eggPetPanelPrefab.transform.parent;
+        petGo.transform.localPosition = eggPetPanelPrefab.transform.localPosition;
+        petGo.transform.localScale = eggPetPanelPrefab.transform.localScale;
+        eggPetPanel = petGo.GetComponent<UIEggPetPanel>();
+        petGo.SetActive(false);
 
-        GameObject go2 = GameObject.Instantiate(eggItemPanelPrefab) as GameObject;
-        go2.transform.parent = eggItemPanelPrefab.transform.parent;
-        go2.transform.localPosition = eggItemPanelPrefab.transform.localPosition;
-        go2.transform.localScale = eggItemPanelPrefab.transform.localScale;
-        eggItemPanel = go2.GetComponent<UIEggItemPanel>();
-        go2.SetActive(false);
+        GameObject itemGo = GameObject.Instantiate(eggItemPanelPrefab) as GameObject;
+        itemGo.transform.parent = eggItemPanelPrefab.transform.parent;
+        itemGo.transform.localPosition = eggItemPanelPrefab.transform.localPosition;
+        itemGo.transform.localScale = eggItemPanelPrefab.transform.localScale;
+        eggItemPanel = itemGo.GetComponent<UIEggItemPanel>();
+        itemGo.SetActive(false);
 
         SoundManager.instance.Play("open_egg", MapControler.instance.mapCamera.realCamera.transform);
     }
@@ -282,17 +282,17 @@ public class UIEggPanel : UIBase
 
         if (aMyPet != null)
         {
-            beginAnimation1();
+            beginPetAnimation();
         }
         else if (aToPiecesPi != null)
         {
             // Shards are shown as the pet without growing; an effect then replaces it with the
             // item card.
-            beginAnimation2();
+            beginPiecesAnimation();
         }
         else if (aBagItem != null)
         {
-            beginAnimation3();
+            beginItemAnimation();
         }
         else
         {
@@ -300,21 +300,21 @@ public class UIEggPanel : UIBase
         }
     }
 
-    void beginAnimation1()
+    void beginPetAnimation()
     {
-        Debug.Log("beginAnimation1");
+        Debug.Log("beginPetAnimation");
         eggPetPanel.showPet(aMyPet.petLevelId, aMyPet.petStarId, true);
     }
 
-    void beginAnimation2()
+    void beginPiecesAnimation()
     {
-        Debug.Log("beginAnimation2");
+        Debug.Log("beginPiecesAnimation");
         eggPetPanel.showPet(aToPiecesPi.petLevelId, aToPiecesPi.petStarId, false);
     }
 
-    void beginAnimation3()
+    void beginItemAnimation()
     {
-        Debug.Log("beginAnimation3");
+        Debug.Log("beginItemAnimation");
         eggItemPanel.showItem(aBagItem.itemId, aBagItemAddNum);
     }
 

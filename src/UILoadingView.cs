@@ -53,10 +53,10 @@ public class UILoadingView : MonoBehaviour {
 			
 			newPos = new Vector3(vector.x , vector.y+40f );
 			HOTween.To(obj.transform,offTime,new TweenParms().Prop("localPosition",newPos).Ease(EaseType.EaseOutQuad)
-				.OnComplete(PlayTween2,obj,vector).Delay(i*offTime));
+				.OnComplete(PlayTweenBack,obj,vector).Delay(i*offTime));
 		}
     }
-	void PlayTween2(TweenEvent e){
+	void PlayTweenBack(TweenEvent e){
 		
 		UISprite sprite = e.parms[0] as UISprite;
 		Vector3 vec = (Vector3)e.parms[1];

@@ -57,20 +57,20 @@ public class UIMsgBoxPanel : UIBase {
 	public void onOK() {
 		// The handler and param are copied before closeSelf, because onClose nulls the statics.
 		// The handler may then set up and open a new box.
-		MsgBoxOKEvent mboe = okEvent;
-		object op = eventParam;
+		MsgBoxOKEvent handler = okEvent;
+		object param = eventParam;
 		closeSelf();
-		if(mboe != null) {
-			mboe(op);
+		if(handler != null) {
+			handler(param);
 		}
 	}
 
 	public void onCancel() {
-		MsgBoxCancelEvent mboe = cancelEvent;
-		object op = eventParam;
+		MsgBoxCancelEvent handler = cancelEvent;
+		object param = eventParam;
 		closeSelf();
-		if(mboe != null) {
-			mboe(op);
+		if(handler != null) {
+			handler(param);
 		}
 	}
 

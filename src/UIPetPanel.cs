@@ -46,18 +46,18 @@ public class UIPetPanel : UIBase {
 	protected override void onOpen (object param) {
 		// Opens on color 3 by default. A guidance step such as "open_Pet_2" opens color 2 and
 		// advances the guidance.
-		int cl = 3;
+		int color = 3;
 		if(MainGuidance.Instance != null && MainGuidance.Instance.CurrGuidance != null) {
-			string guid = MainGuidance.Instance.CurrGuidance.guidanceStep.funName;
-			if(guid.IndexOf("open_Pet_") == 0) {
-				cl = int.Parse(guid.Split('_')[2]);
-				MainGuidance.Instance.Next(guid);
+			string funName = MainGuidance.Instance.CurrGuidance.guidanceStep.funName;
+			if(funName.IndexOf("open_Pet_") == 0) {
+				color = int.Parse(funName.Split('_')[2]);
+				MainGuidance.Instance.Next(funName);
 			}
 		}
-		onColorClick(cl);
+		onColorClick(color);
 		// The tab is set directly as well as through onCenter, since centering can report a
 		// non-page object.
-		changeToColorTab(cl);
+		changeToColorTab(color);
 
 		this.goldText.text = Data.Account.player.gold+string.Empty;
 		this.rareText.text = Data.Account.player.rare+string.Empty;

@@ -52,12 +52,11 @@ public class UIPetScrollView : MonoBehaviour
 		Vector3 panelCenter = (corners[2] + corners[0]) * 0.5f;
 	
 		// Now we must figure out which child is closest to the center
-		Vector3 pickingPoint;
 		// The picking point is shifted by the damped momentum, so a fling picks the child in the
 		// direction of travel rather than the one under the center.
 		Vector3 momentum = scrollView.currentMomentum * scrollView.momentumAmount;
 		Vector3 constraint = NGUIMath.SpringDampen(ref momentum, 9f, 2f);
-		pickingPoint = panelCenter - constraint*0.01f;
+		Vector3 pickingPoint = panelCenter - constraint*0.01f;
 		
 		// Next we must determine which child is the closest to the panel's center
 		float min = float.MaxValue;
@@ -71,8 +70,7 @@ public class UIPetScrollView : MonoBehaviour
 				continue;
 			}
 			
-			float sqrDist;
-			sqrDist = Vector3.SqrMagnitude(trans.position - pickingPoint);
+			float sqrDist = Vector3.SqrMagnitude(trans.position - pickingPoint);
 			if (sqrDist < min) {
 				min = sqrDist;
 				closest = trans;

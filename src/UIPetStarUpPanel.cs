@@ -69,14 +69,14 @@ public class UIPetStarUpPanel : UIBase {
 		pieceLabel.text = petStar.starUpItemNum+string.Empty;
 		goldYN.setValue(Data.Account.player.gold >= petStar.starUpGold);
 		Data.BagItem bi = GameService.Instance.ItemService.findByItemId(petStar.starUpItemId);
-		bool b = true;
+		bool hasItems = true;
 		// A missing bag entry counts as having none of the item.
 		if(bi == null || bi.itemNum < petStar.starUpItemNum) {
-			b = false;
+			hasItems = false;
 		}
-		itemYN.setValue(b);
+		itemYN.setValue(hasItems);
 		
-		if(Data.Account.player.gold < petStar.starUpGold || !b) {
+		if(Data.Account.player.gold < petStar.starUpGold || !hasItems) {
 			gemSprite.SetActive(true);
 		}else {
 			gemSprite.SetActive(false);
@@ -102,22 +102,22 @@ public class UIPetStarUpPanel : UIBase {
 			// Items are checked before gold. Missing items lead to the BuyPet screen, not a gem
 			// purchase.
 			if(bag == null || bag.itemNum < petStar.starUpItemNum) {
-				int ds2 = 0;
+				int lackNum = 0;
 				if(bag != null) {
-					// ds2 is the item shortfall. For example, needing 5 and holding 2 gives 3.
-					ds2 = petStar.starUpItemNum - bag.itemNum;
+					// lackNum is the item shortfall. For example, needing 5 and holding 2 gives 3.
+					lackNum = petStar.starUpItemNum - bag.itemNum;
 				}else {
-					ds2 = petStar.starUpItemNum;
+					lackNum = petStar.starUpItemNum;
 				}
 				UIMsgBoxPanel.okEvent = new UIMsgBoxPanel.MsgBoxOKEvent(onItemOk);
 				UIMsgBoxPanel.cancelEvent = new UIMsgBoxPanel.MsgBoxCancelEvent(onItemCancel);
 				UIMsgBoxPanel.eventParam = myPet;
-				UIControler.instance.showMsgBox(string.Format(Data.LangData.get(10), ds2));
+				UIControler.instance.showMsgBox(string.Format(Data.LangData.get(10), lackNum));
 			}else {
-				int dgold2 = Data.Account.player.gold - petStar.starUpGold;
-				if(dgold2 < 0) {
+				int dgold = Data.Account.player.gold - petStar.starUpGold;
+				if(dgold < 0) {
 					// Only a gold shortfall can be covered with gems here.
-					int curGold = (int)Mathf.Ceil(-dgold2 / Data.ConfigData.GEM_TO_GOLD);
+					int curGold = (int)Mathf.Ceil(-dgold / Data.ConfigData.GEM_TO_GOLD);
 					UIMsgBoxPanel.okEvent = new UIMsgBoxPanel.MsgBoxOKEvent(onOk);
 					UIMsgBoxPanel.cancelEvent = new UIMsgBoxPanel.MsgBoxCancelEvent(onCancel);
 					UIMsgBoxPanel.eventParam = myPet;

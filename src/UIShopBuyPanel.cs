@@ -104,16 +104,16 @@ public class UIShopBuyPanel : UIBaseChild
         btnBuy.isEnabled = false;
         if (GameService.Instance.ShopService.buy(shop.id, currentNum))
         {
-			int fn=currentNum;
+			int flyNum=currentNum;
 			// Items in the special list fly as the bought quantity; other items fly as quantity
 			// times the pack's itemCount.
 			if(UITopPanel.item_specials.indexOf(item.id) == -1)
 			{
-				fn *= shop.itemCount;
+				flyNum *= shop.itemCount;
 			}
-			UITopPanel.instance.createFlyItemToBag(item.id, fn, itemSprite.gameObject);
+			UITopPanel.instance.createFlyItemToBag(item.id, flyNum, itemSprite.gameObject);
 
-			StartCoroutine(waitAndClose(fn));
+			StartCoroutine(waitAndClose(flyNum));
         }
         else
         {

@@ -156,11 +156,11 @@ public class UIStartPanel : UIBase
 	void setPets()
 	{
 		// One list per colour; colour values must lie in 1..5 or the indexing below throws.
-		List<MyPet>[] temp =  new List<MyPet>[Constants.COLOR_MAX];
+		List<MyPet>[] colorPets =  new List<MyPet>[Constants.COLOR_MAX];
 		
-		for (int i = 0; i < temp.Length; i++)
+		for (int i = 0; i < colorPets.Length; i++)
 		{
-			temp[i] = new List<MyPet>();
+			colorPets[i] = new List<MyPet>();
 		}
 		foreach (MyPet myPet in Account.myPets.Values)
 		{
@@ -175,16 +175,16 @@ public class UIStartPanel : UIBase
 				continue;
 			}
             // Pets whose level or pet data is missing are skipped rather than shown.
-            temp[p.color - 1].Add(myPet);
+            colorPets[p.color - 1].Add(myPet);
 		}
 
         // selectIds is indexed by colour slot, so it must hold at least five entries.
         int[] selectIds = GameService.Instance.PetService.getSelectPetIds();
 
-		for (int i = 0; i < temp.Length; i++)
+		for (int i = 0; i < colorPets.Length; i++)
 		{
-            temp[i].Sort(compareOrderInColor);
-            pets[i].resetPets(temp[i], selectIds[i]);
+            colorPets[i].Sort(compareOrderInColor);
+            pets[i].resetPets(colorPets[i], selectIds[i]);
 		}
         petGrids.Reposition();
 	}
